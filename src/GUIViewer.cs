@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class GUIViewer : MonoBehaviour
+{
+	//-------------------------------------
+	// MonoBehaviour Functions
+	//-------------------------------------
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+}

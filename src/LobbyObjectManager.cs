@@ -1,0 +1,3 @@
+[UnityEngine.AddComponentMenu("Mystery Squiggle/Lobby Object Manager")]
+public class LobbyObjectManager : BaseObject {
+    }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class NVIdleBehaviour : StateMachineBehaviour
+{
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        if (animator != null)
+        {
+            animator.SetInteger("Idle Index", Random.Range(0, 3));
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the audio listener on the selected vehicle through TransformFollower.
+/// </summary>
+public class PlayerAudioListener : MonoBehaviour 
+{
+    private AudioListener   _listener;
+    private TransformFollower _follower;
+
+    private void Awake()
+    {
+        _listener   = GetComponent<AudioListener>();
+        _follower   = GetComponent<TransformFollower>();
+    }
+
+    private void Start()
+	{
+		// Registered in Start, so EventManager.Instance must exist by then. Nothing here removes
+		// these listeners.
+		EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(OnEvent);
+        EventManager.Instance.AddListener<EvntGameSelectVehicle>(OnEvent);
+	}
+
+    private void OnEvent(EvntGameReturnToLobbyProcess e)
+    {
+        if (_listener == null)
+            return;
+
+        if (_follower == null)
+            return;
+
+        // The target is cleared only in the SceneTransition phase, so the listener stops following
+        // the vehicle across the scene change.
+        if (e.Phase == EvntGameReturnToLobbyProcess.PhaseType.SceneTransition)
+        {
+            _follower.Target = null;
+        }
+    }
+
+    private void OnEvent(EvntGameSelectVehicle e)
+    {
+        if (_listener == null)
+            return;
+
+        if (_follower == null)
+            return;
+
+        if (e.Vehicle == null)
+            return;
+
+        _follower.Target = e.Vehicle.transform;
+    }
+}
