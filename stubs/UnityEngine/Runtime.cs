@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine's runtime services: Input, Application, Debug, SystemInfo, LayerMask, Camera.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum KeyCode { None = 0, Escape = 27, Space = 32, LeftArrow = 276, RightArrow = 275, UpArrow = 273, DownArrow = 274 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+
+        // The host presses a key: GetKeyDown answers true until the end of the next frame.
+        public static void PressKey(KeyCode key) { _down.Add(key); }
+        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
+
+        internal static void EndFrame() { _down.Clear(); }
+    }
+
+    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+
+    public static class Application
+    {
+        // Set by the host (its --data option) or a test: the folder the game writes its save to.
+        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
+        public static bool IsQuitting { get; private set; }
+        public static event Action Quitting;
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+        public static void Quit()
+        {
+            IsQuitting = true;
+            if (Quitting != null) Quitting();
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
+    }
+
+    public static class SystemInfo
+    {
+        // Stable for this machine, as a device's id is.
+        public static string deviceUniqueIdentifier
+        {
+            get { return Environment.MachineName.GetHashCode().ToString("x8") + Environment.UserName.GetHashCode().ToString("x8"); }
+        }
+    }
+
+    public struct LayerMask
+    {
+        static readonly List<string> _layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+
+        public int value;
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+
+        // Layers past Unity's built-in ones are assigned in the order the game first names them.
+        public static int NameToLayer(string name)
+        {
+            if (!_layers.Contains(name)) _layers.Add(name);
+            return _layers.IndexOf(name);
+        }
+
+        public static int GetMask(params string[] names)
+        {
+            int mask = 0;
+            foreach (var n in names) mask |= 1 << NameToLayer(n);
+            return mask;
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return FindObjectOfType<Camera>(); } }
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+    }
+}
