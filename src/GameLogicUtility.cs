@@ -1,0 +1,40 @@
+using UnityEngine;
+using Common;
+
+/// <summary>
+/// The game's rules shared by several classes: the save path and the conversions from data codes to enums.
+/// </summary>
+public static class GameLogicUtility
+{
+    /// <summary>
+    /// A file in the folder the game may write to (file_name starts with "/")
+    /// </summary>
+    public static string PathForDocumentsFile(string file_name)
+    {
+        return Application.persistentDataPath + file_name;
+    }
+
+    /// <summary>
+    /// Studio equipment category of the data: 1 is uninitialized, 2.. are the types from Material on
+    /// </summary>
+    public static StudioEquipmentType ConvertToSEQType(int category)
+    {
+        return (StudioEquipmentType)(category - 1);
+    }
+
+    /// <summary>
+    /// Ability key of the data: the UserStatusType of the same value (0 = none)
+    /// </summary>
+    public static UserStatusType ConvertToUserStatus(int ability_key)
+    {
+        return (UserStatusType)ability_key;
+    }
+
+    /// <summary>
+    /// Rarity of the data: the Rarity of the same value (0 = None ... 5 = Myth)
+    /// </summary>
+    public static Rarity ConvertToRarity(int rarity)
+    {
+        return (Rarity)rarity;
+    }
+}

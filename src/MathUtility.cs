@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Random draws the game's rules rest on.
+/// </summary>
+public static class MathUtility
+{
+    /// <summary>
+    /// A normally distributed value around mean, width being its standard deviation
+    /// </summary>
+    public static float RandomGaussian(float mean, float width)
+    {
+        float u1 = 1.0f - Random.value;
+        float u2 = Random.value;
+        float normal = Mathf.Sqrt(-2.0f * Mathf.Log(u1)) * Mathf.Sin(2.0f * Mathf.PI * u2);
+        return mean + width * normal;
+    }
+
+    /// <summary>
+    /// An index picked with probability weight / sum of weights (-1 when no weight is positive)
+    /// </summary>
+    public static int RandomWeighted(List<int> weights)
+    {
+        return RandomWeighted(weights.ToArray());
+    }
+
+    public static int RandomWeighted(params int[] weights)
+    {
+        int total = 0;
+        foreach (int w in weights)
+            total += Mathf.Max(0, w);
+        if (total <= 0)
+            return -1;
+
+        int pick = Random.Range(0, total);
+        for (int i = 0; i < weights.Length; i++)
+        {
+            pick -= Mathf.Max(0, weights[i]);
+            if (pick < 0)
+                return i;
+        }
+        return -1;
+    }
+}
