@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The host example: builds the scene, runs the frames and reads commands from standard input (see README).
+    /// </summary>
+    public static class Program
+    {
+        const float kFrame = 1f / 30f;
+
+        public static int Main(string[] args)
+        {
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--data") Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
+            Directory.CreateDirectory(Application.persistentDataPath);
+
+            Scene.Build();
+            string line;
+            while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
+            {
+                List<string> words = Split(line);
+                if (words.Count == 0 || words[0].StartsWith("#")) continue;
+                Console.WriteLine("> " + line.Trim());
+                try
+                {
+                    if (!Run(words)) break;
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+                }
+            }
+            Console.WriteLine(Application.IsQuitting ? "(the game quit)" : "(end of input)");
+            return 0;
+        }
+
+        static bool Run(List<string> w)
+        {
+            switch (w[0])
+            {
+                case "frames":
+                    EngineLoop.RunFrames(w.Count > 1 ? int.Parse(w[1]) : 1, kFrame);
+                    break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+                    EngineLoop.RunFrame(kFrame);
+                    break;
+                case "tap":
+                    Tap(Find(w[1]), w.Count > 2 ? w[2] : null, w.Skip(3).ToList());
+                    EngineLoop.RunFrame(kFrame);
+                    break;
+                case "show":
+                    Console.WriteLine(w[2] + " = " + Format(Resolve(Find(w[1]), w[2])));
+                    break;
+                case "tree":
+                    PrintTree(w.Count > 1 ? Find(w[1]).transform : null);
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | show <path> <Component.member[.member]> | tree [path] | quit");
+                    break;
+            }
+            return true;
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null) throw new ArgumentException("no active object at " + path);
+            return go;
+        }
+
+        // A tap on a button runs its onClick; Component.Method calls that method (a button's or animation's handler).
+        static void Tap(GameObject go, string target, List<string> args)
+        {
+            if (target == null)
+            {
+                var button = go.GetComponent<UnityEngine.UI.Button>();
+                if (button == null) throw new ArgumentException(go.name + " has no button");
+                button.onClick.Invoke();
+                return;
+            }
+            string[] parts = target.Split('.');
+            Component c = ComponentOf(go, parts[0]);
+            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(x => x.Name == parts[1] && x.GetParameters().Length == args.Count);
+            if (m == null) throw new ArgumentException(parts[0] + " has no method " + parts[1] + " taking " + args.Count + " arguments");
+            object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            m.Invoke(c, values);
+        }
+
+        static object Convert(string s, Type t)
+        {
+            if (t.IsEnum) return Enum.Parse(t, s);
+            return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static Component ComponentOf(GameObject go, string typeName)
+        {
+            Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == typeName);
+            if (c == null) throw new ArgumentException(go.name + " has no " + typeName);
+            return c;
+        }
+
+        // Component.member.member...: fields, properties or parameterless methods, public or not.
+        static object Resolve(GameObject go, string path)
+        {
+            string[] parts = path.Split('.');
+            object value = ComponentOf(go, parts[0]);
+            foreach (string name in parts.Skip(1))
+            {
+                if (value == null) return null;
+                Type t = value.GetType();
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+                FieldInfo f = null; PropertyInfo p = null; MethodInfo m = null;
+                for (Type s = t; s != null && f == null && p == null && m == null; s = s.BaseType)
+                {
+                    f = s.GetField(name, flags);
+                    p = f == null ? s.GetProperty(name, flags) : null;
+                    m = f == null && p == null ? s.GetMethod(name, flags, null, Type.EmptyTypes, null) : null;
+                }
+                if (f != null) value = f.GetValue(value);
+                else if (p != null) value = p.GetValue(value);
+                else if (m != null) value = m.Invoke(value, null);
+                else throw new ArgumentException(t.Name + " has no member " + name);
+            }
+            return value;
+        }
+
+        static string Format(object value)
+        {
+            if (value == null) return "null";
+            if (value is string s) return "\"" + s + "\"";
+            if (value is System.Collections.IDictionary d)
+                return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => Format(k) + ": " + Format(d[k]))) + "}";
+            if (value is System.Collections.IEnumerable e && !(value is Transform))
+                return "[" + string.Join(", ", e.Cast<object>().Select(Format)) + "]";
+            if (value is GameDataEditor.IGDEData g) return g.GetType().Name + "(" + g.Key + ")";
+            if (value.GetType().IsValueType && !value.GetType().IsPrimitive && !value.GetType().IsEnum && value.GetType().Namespace != "UnityEngine")
+                return "{" + string.Join(", ", value.GetType().GetFields().Select(f => f.Name + ": " + Format(f.GetValue(value)))) + "}";
+            return System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static void PrintTree(Transform root)
+        {
+            IEnumerable<Transform> tops = root != null ? new[] { root } :
+                typeof(GameObject).GetField("Roots", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) is IEnumerable<GameObject> roots
+                    ? roots.Select(r => r.transform).ToList() : Enumerable.Empty<Transform>();
+            foreach (Transform t in tops) Print(t, 0);
+        }
+
+        static void Print(Transform t, int depth)
+        {
+            var line = new StringBuilder(new string(' ', depth * 2)).Append(t.gameObject.name);
+            if (!t.gameObject.activeSelf) line.Append(" (inactive)");
+            string comps = string.Join(", ", t.gameObject.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+            if (comps.Length > 0) line.Append(" [").Append(comps).Append("]");
+            Console.WriteLine(line);
+            foreach (Transform child in t) Print(child, depth + 1);
+        }
+
+        static List<string> Split(string line)
+        {
+            var words = new List<string>();
+            var current = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char ch in line.Trim())
+            {
+                if (ch == '"') { quoted = !quoted; any = true; }
+                else if (ch == ' ' && !quoted) { if (any) words.Add(current.ToString()); current.Clear(); any = false; }
+                else { current.Append(ch); any = true; }
+            }
+            if (any) words.Add(current.ToString());
+            return words;
+        }
+    }
+}

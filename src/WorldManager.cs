@@ -1,0 +1,109 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using GameDataEditor;
+
+/// <summary>
+/// Builds the run's map: pooled sector tiles of the current platform's areas, laid out around a coordinate.
+/// </summary>
+public class WorldManager : MonoBehaviour
+{
+    public static WorldManager Instance { get { return WorldManager._instance; } }
+
+    private const int kSectorRange = 1;
+
+    private static WorldManager _instance;
+    private List<string> _sectorPools = new List<string>();
+    private Dictionary<Coord, GameObject> _sectors = new Dictionary<Coord, GameObject>();
+
+    void Awake()
+    {
+        WorldManager._instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (WorldManager._instance == this)
+            WorldManager._instance = null;
+    }
+
+    /// <summary>
+    /// The sector pools of the current platform's areas ("Sector_<area id>")
+    /// </summary>
+    public void LoadPlatformSettings()
+    {
+        this._sectorPools.Clear();
+        GDEPlatformData pdata = CoreManager.Instance.GetCurrentPlatformData();
+        if (pdata == null)
+            return;
+
+        foreach (int area in new[] { pdata.area_1, pdata.area_2, pdata.area_3 })
+        {
+            if (area > 0)
+                this._sectorPools.Add("Sector_" + area);
+        }
+    }
+
+    /// <summary>
+    /// Sectors on every tile within range of the center, and none beyond it
+    /// </summary>
+    public IEnumerator AssembleSectors(Coord center)
+    {
+        foreach (Coord coord in this._sectors.Keys.ToList())
+        {
+            Coord d = coord - center;
+            if (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange)
+            {
+                ObjectPoolManager.Instance.ReturnGameObject(this._sectors[coord]);
+                this._sectors.Remove(coord);
+            }
+        }
+
+        for (int x = -kSectorRange; x <= kSectorRange; x++)
+        {
+            for (int y = -kSectorRange; y <= kSectorRange; y++)
+            {
+                Coord coord = center + new Coord(x, y);
+                if (this._sectors.ContainsKey(coord))
+                    continue;
+
+                GameObject sector = this.TakeSector();
+                if (sector == null)
+                    yield break;
+
+                sector.transform.SetParent(this.transform, false);
+                sector.transform.position = new Vector3(coord.x * Globals.TileWidth, 0.0f, coord.y * Globals.TileHeight);
+                sector.SetActive(true);
+                this._sectors.Add(coord, sector);
+                yield return null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Returns every sector to its pool
+    /// </summary>
+    public IEnumerator ClearSectors()
+    {
+        foreach (GameObject sector in this._sectors.Values.ToList())
+        {
+            ObjectPoolManager.Instance.ReturnGameObject(sector);
+            yield return null;
+        }
+        this._sectors.Clear();
+    }
+
+    private GameObject TakeSector()
+    {
+        List<string> pools = this._sectorPools.OrderBy(p => Random.value).ToList();
+        foreach (string pool in pools)
+        {
+            GameObject sector = ObjectPoolManager.Instance.GetGameObject(pool);
+            if (sector != null)
+                return sector;
+        }
+        return null;
+    }
+}

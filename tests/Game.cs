@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Starts the game as the host does (its scene, its frames) on a data folder of the test's own.
+    /// </summary>
+    public static class Game
+    {
+        public static string NewDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static CoreManager Boot(string dataFolder)
+        {
+            EngineLoop.Reset();
+            Application.persistentDataPath = dataFolder;
+            Host.Scene.Build();
+            Frames(5);
+            RunUntil(() => CoreManager.Instance.Phase == Common.GamePhaseType.Lobby);
+            return CoreManager.Instance;
+        }
+
+        public static void Frames(int count)
+        {
+            EngineLoop.RunFrames(count, 1f / 30f);
+        }
+
+        public static void RunUntil(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+                EngineLoop.RunFrame(1f / 30f);
+            Assert.True(condition(), "condition not reached within " + maxFrames + " frames");
+        }
+    }
+}
