@@ -74,6 +74,17 @@ namespace UnityEngine
 
         internal Component AddComponentInactive(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                // A UI object's transform is a RectTransform: it takes the plain Transform's place.
+                if (type.IsInstanceOfType(transform)) return transform;
+                var t = (Transform)Activator.CreateInstance(type, true);
+                t.Attach(this);
+                transform.ReplaceWith(t);
+                _components[_components.IndexOf(transform)] = t;
+                transform = t;
+                return t;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             _components.Add(c);

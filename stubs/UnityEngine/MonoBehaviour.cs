@@ -87,10 +87,11 @@ namespace UnityEngine
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = FindMessage(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
         }
 
         Coroutine StartCoroutine(IEnumerator routine, string methodName)

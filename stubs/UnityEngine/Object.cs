@@ -73,6 +73,12 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, false) { layer = source.layer, tag = source.tag };
             copy._activeSelf = source._activeSelf;
+            if (source.transform is RectTransform rect)
+            {
+                var copyRect = (RectTransform)copy.AddComponentInactive(typeof(RectTransform));
+                copyRect.sizeDelta = rect.sizeDelta;
+                copyRect.anchoredPosition = rect.anchoredPosition;
+            }
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;

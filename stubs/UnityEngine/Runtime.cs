@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
+        // No browser here: the address is logged.
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+
         public static void Quit()
         {
             IsQuitting = true;
@@ -84,5 +87,16 @@ namespace UnityEngine
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
+
+        internal const float ScreenWidth = 1280f, ScreenHeight = 720f;
+
+        // Perspective projection onto a 1280x720 screen: x and y run 0..1 across the view, z is the depth.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float halfHeight = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+            float halfWidth = halfHeight * ScreenWidth / ScreenHeight;
+            return new Vector3(0.5f + local.x / (2f * halfWidth), 0.5f + local.y / (2f * halfHeight), local.z);
+        }
     }
 }

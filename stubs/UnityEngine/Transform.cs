@@ -39,6 +39,20 @@ namespace UnityEngine
             else if (wasActive && !isActive) gameObject.DeactivateTree();
         }
 
+        // Hands this transform's place in the hierarchy to another (a RectTransform taking a plain Transform's place).
+        internal void ReplaceWith(Transform other)
+        {
+            other.localPosition = localPosition;
+            other.localRotation = localRotation;
+            other.localScale = localScale;
+            other._parent = _parent;
+            if (_parent != null) _parent.Children[_parent.Children.IndexOf(this)] = other;
+            foreach (var child in Children) child._parent = other;
+            other.Children.AddRange(Children);
+            Children.Clear();
+            _destroyed = true;
+        }
+
         public void SetAsLastSibling()
         {
             if (_parent == null) return;
@@ -95,6 +109,7 @@ namespace UnityEngine
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

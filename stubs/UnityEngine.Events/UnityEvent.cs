@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Events: UnityAction and UnityEvent, a list of listeners that Invoke calls in order.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { _listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
+        public void RemoveAllListeners() { _listeners.Clear(); }
+
+        public void Invoke()
+        {
+            foreach (var call in _listeners.ToArray()) if (call != null) call();
+        }
+    }
+}

@@ -1,0 +1,120 @@
+// Stand-in for UnityEngine's physics: rigidbodies and colliders as data holders; queries find nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    // Forces change the stored velocity at once (a force or acceleration as over one fixed step); nothing moves it.
+    public class Rigidbody : Component
+    {
+        public float mass = 1f;
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float angularDrag = 0.05f;
+        public bool isKinematic;
+        public bool detectCollisions = true;
+
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.VelocityChange: velocity += force; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                default: velocity += force * Time.fixedDeltaTime / mass; break;
+            }
+        }
+
+        // The turning part of an off-centre force is left out.
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
+
+        // Pushes away from the centre (lowered by upwardsModifier), fading to nothing at the radius.
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+        {
+            Vector3 centre = explosionPosition - Vector3.up * upwardsModifier;
+            Vector3 away = transform.position - centre;
+            float distance = away.magnitude;
+            if (explosionRadius > 0f && distance > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            Vector3 direction = distance > 0f ? away / distance : Vector3.up;
+            AddForce(direction * explosionForce * falloff, mode);
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+        // A unit box scaled by the transform.
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+    }
+
+    // No ground is simulated under a wheel: GetGroundHit finds none.
+    public class WheelCollider : Collider
+    {
+        public float steerAngle;
+
+        public bool GetGroundHit(out WheelHit hit)
+        {
+            hit = default(WheelHit);
+            return false;
+        }
+    }
+
+    // Holds a body to another; no force ever breaks it here.
+    public class FixedJoint : Component
+    {
+        public Rigidbody connectedBody;
+        public float breakForce = float.PositiveInfinity;
+        public float breakTorque = float.PositiveInfinity;
+    }
+
+    public struct WheelHit
+    {
+        public Vector3 point;
+    }
+
+    // What a collision message carries; the host (or a test) makes one when it delivers a collision.
+    public class Collision
+    {
+        public Collision(GameObject other)
+        {
+            rigidbody = other.GetComponentInParent<Rigidbody>();
+            gameObject = rigidbody != null ? rigidbody.gameObject : other;
+        }
+
+        public GameObject gameObject { get; private set; }
+        public Rigidbody rigidbody { get; private set; }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+        public Vector3 point;
+    }
+
+    public static class Physics
+    {
+        // Layer pairs whose collisions are off.
+        static readonly HashSet<(int, int)> _ignoredLayers = new HashSet<(int, int)>();
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
+
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation) { return 0; }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            var pair = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
+            if (ignore) _ignoredLayers.Add(pair); else _ignoredLayers.Remove(pair);
+        }
+    }
+}
