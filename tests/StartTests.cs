@@ -47,23 +47,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeInTheLobbyDoesNothingAndPlayGameStartsARunThatReturnsToTheLobby()
+        public void PlayGameStartsARunAndReturnToLobbyBringsTheLobbyBackAndSaves()
         {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
+            string folder = Game.NewDataFolder();
+            CoreManager core = Game.Boot(folder);
+
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            Assert.True(GameManager.Instance.IsPlaying);
+            Assert.Equal(9, GameObject.Find("/Managers/World Manager").transform.childCount);
+            GameObject vehicle = GameObject.Find("/vhc_DesertVan_01");
+            Assert.NotNull(vehicle.GetComponent<VehicleController>());
+
+            core.ReturnToLobby();
+            Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
+            Assert.True(File.Exists(Path.Combine(folder, "20121013.dat")));
+        }
+
+        [Fact]
+        public void EscapeDoesNothingInTheLobbyPausesARunThenAsksToExitAndOkSavesAndQuits()
+        {
+            string folder = Game.NewDataFolder();
+            CoreManager core = Game.Boot(folder);
             Input.PressKey(KeyCode.Escape);
             Game.Frames(1);
             Assert.False(UIManager.Instance.IsOpendDialogue());
 
             core.PlayGame();
             Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            Assert.True(GameManager.Instance.IsPlaying);
-            GameObject sectors = GameObject.Find("/Managers/World Manager");
-            Assert.Equal(9, sectors.transform.childCount);
-            Assert.NotNull(GameObject.Find("vhc_DesertVan_01"));
+            Input.PressKey(KeyCode.Escape);
+            Game.Frames(1);
+            Assert.False(GameManager.Instance.IsPlaying);
+            Assert.False(UIManager.Instance.IsOpendDialogue());
 
-            core.ReturnToLobby();
-            Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
-            Assert.Null(GameObject.Find("vhc_DesertVan_01"));
+            Input.PressKey(KeyCode.Escape);
+            Game.Frames(1);
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/YesNo Panel/YES").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(File.Exists(Path.Combine(folder, "20121013.dat")));
+            Assert.True(Application.IsQuitting);
         }
     }
 }
