@@ -21,30 +21,22 @@ namespace Common
         }
 
         private static EventManager _instance;
-        private readonly Dictionary<Type, Delegate> _listeners = new Dictionary<Type, Delegate>();
-        private readonly Dictionary<Type, GameEvent> _events = new Dictionary<Type, GameEvent>();
+        private readonly EventListeners _listeners = new EventListeners();
         private readonly Queue<GameEvent> _queue = new Queue<GameEvent>();
 
         public void AddListener<T>(Action<T> handler) where T : GameEvent
         {
-            Delegate d;
-            this._listeners.TryGetValue(typeof(T), out d);
-            this._listeners[typeof(T)] = Delegate.Combine(Delegate.Remove(d, handler), handler);
+            this._listeners.Add(handler);
         }
 
         public void RemoveListener<T>(Action<T> handler) where T : GameEvent
         {
-            Delegate d;
-            if (this._listeners.TryGetValue(typeof(T), out d))
-                this._listeners[typeof(T)] = Delegate.Remove(d, handler);
+            this._listeners.Remove(handler);
         }
 
         public T GetEvent<T>() where T : GameEvent, new()
         {
-            GameEvent e;
-            if (this._events.TryGetValue(typeof(T), out e) == false)
-                this._events.Add(typeof(T), e = new T());
-            return (T)e;
+            return this._listeners.GetEvent<T>();
         }
 
         public void QueueEvent(GameEvent e)
@@ -54,9 +46,7 @@ namespace Common
 
         public void TriggerEvent(GameEvent e)
         {
-            Delegate d;
-            if (this._listeners.TryGetValue(e.GetType(), out d) && d != null)
-                d.DynamicInvoke(e);
+            this._listeners.Deliver(e);
         }
 
         void Update()

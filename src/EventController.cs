@@ -1,0 +1,32 @@
+using UnityEngine;
+using System;
+using Common;
+
+/// <summary>
+/// An object's own event bus: its components listen here for what happens to this object (animation events,
+/// pool use, damage...), and others raise events on it directly.
+/// </summary>
+public class EventController : MonoBehaviour
+{
+    private readonly EventListeners _listeners = new EventListeners();
+
+    public void AddListener<T>(Action<T> handler) where T : GameEvent
+    {
+        this._listeners.Add(handler);
+    }
+
+    public void RemoveListener<T>(Action<T> handler) where T : GameEvent
+    {
+        this._listeners.Remove(handler);
+    }
+
+    public T GetEvent<T>() where T : GameEvent, new()
+    {
+        return this._listeners.GetEvent<T>();
+    }
+
+    public void Raise(GameEvent e)
+    {
+        this._listeners.Deliver(e);
+    }
+}
