@@ -1,6 +1,6 @@
 /// <summary>
 /// Event types for the run's life: initial loading, game start, game over, the resources redeemed after a run,
-/// and the return to the lobby.
+/// the return to the lobby; and what the run hears: money and life pickups, tick, trap and explosion damage, input.
 /// </summary>
 public class EvntGameInitialLoading : GameEvent
 {
@@ -43,4 +43,41 @@ public class EvntGameReturnToLobbyProcess : GameEvent
     }
 
     public PhaseType Phase;
+}
+
+public class EvntGameObtainMoneyParticle : GameEvent
+{
+    public MoneyType Type;
+    public int Amount;
+}
+
+public class EvntGameLifeStealObtain : GameEvent
+{
+    public int LifeAmount;
+}
+
+public class EvntGameTickDamage : GameEvent
+{
+    public TickDamageInfo Info;
+}
+
+public class EvntGameTrapDamage : GameEvent
+{
+    public int Damage;
+}
+
+public class EvntGameExplosion : GameEvent
+{
+    public UnityEngine.GameObject Owner;
+    public ETargetType TargetType;
+    public UnityEngine.Vector3 Position;
+    public int Damage;
+    public float Radius;
+    public float ExplosionForce;
+    public float ExplosionUpwardModifier;
+    public string ExplosionSoundName;
+}
+
+public class EvntInputBasciWeapon : GameEvent
+{
 }

@@ -37,4 +37,12 @@ public static class GameLogicUtility
     {
         return (Rarity)rarity;
     }
+
+    /// <summary>
+    /// The player's maximum health for a run: the base and the user's HP increment
+    /// </summary>
+    public static int CalculateMaxHP()
+    {
+        return 100 + Mathf.RoundToInt(CoreManager.Instance.GetUserStatus(UserStatusType.Vehicle_HP_Max_Increment));
+    }
 }

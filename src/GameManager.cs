@@ -1,11 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Text;
 using Common;
 using GameDataEditor;
 
 /// <summary>
-/// Keeps the run: readies it at the start (viewers, action progress, the player's vehicle from the pool) and
-/// clears it on the return to the lobby.
+/// Keeps the run: readies it at the start (viewers, action progress, the player's vehicle from the pool), keeps
+/// the player's health, the viewers, likes, stars, crime level, action progress and daily mission count from the
+/// run's events, ends it at zero health, and clears it on the return to the lobby.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
@@ -16,6 +18,26 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public bool IsPlaying { get { return this._playing && Time.timeScale > 0.0f; } }
 
+    public bool GameOver { get { return this._gameOver; } }
+    public int PlayerHealth { get { return this._health; } }
+    public Transform ParentEffects { get { return this._parentEffects; } }
+    public Transform VehicleTransform { get { return this._vehicle != null ? this._vehicle.transform : null; } }
+    public VehicleController VehicleController { get { return this._vehicleController; } }
+    public GameObject PlayerVehicle { get { return this._vehicle; } }
+    public int CurrentViewerCount { get { return Mathf.FloorToInt(this._viewerCount); } }
+    public int CurrentStarCount { get { return this._starCount; } }
+    public int CurrentLikeCount { get { return this._likeCount; } }
+    public float GameTime { get { return this._gameTime; } }
+    public int CrimeLevel { get { return Mathf.Min(this._crimeScore / kCrimeLevelStep, kMaxCrimeLevel); } }
+    public int StarIncomeActionProgress { get { return this.GetStarIncome(MoneySourceType.ActionProgress); } }
+    public int StarIncomeMapItem { get { return this.GetStarIncome(MoneySourceType.MapItem); } }
+    public int StarIncomeViewer { get { return this.GetStarIncome(MoneySourceType.Viewer); } }
+    public int StarIncomeSkill { get { return this.GetStarIncome(MoneySourceType.Skill); } }
+    public StringBuilder StringBuilder { get { return this._stringBuilder; } }
+
+    private const int kCrimeLevelStep = 100;
+    private const int kMaxCrimeLevel = 6;
+
     private static GameManager _instance;
     private bool _playing;
     private GameObject _vehicle;
@@ -23,11 +45,43 @@ public class GameManager : MonoBehaviour
     private float _viewerIncrement;
     private int _maxViewerCount;
     private Dictionary<ActionCategory, ActionProgressInfo> _actionProgress = new Dictionary<ActionCategory, ActionProgressInfo>();
+    private bool _gameOver;
+    private int _health;
+    private int _maxHealth;
+    private float _viewerCount;
+    private int _likeCount;
+    private int _starCount;
+    private Dictionary<MoneySourceType, int> _starIncomes = new Dictionary<MoneySourceType, int>();
+    private int _crimeScore;
+    private float _gameTime;
+    private Dictionary<ActionFeedbackType, float> _feedbackTimes = new Dictionary<ActionFeedbackType, float>();
+    private Dictionary<int, Bounds> _attackLocations = new Dictionary<int, Bounds>();
+    private Transform _parentEffects;
+    private StringBuilder _stringBuilder = new StringBuilder();
 
     void Awake()
     {
         GameManager._instance = this;
         EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
+        this._parentEffects = new GameObject("Effects").transform;
+        this._parentEffects.SetParent(this.transform, false);
+        EventManager.Instance.AddListener<EvntHCAttackDamage>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameTrapDamage>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameExplosion>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntPlayerHeal>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameLifeStealObtain>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameObtainMoneyParticle>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntPlayerSkillScore>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntVehicleNearMiss>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntVehicleCrash>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntPlayerPassTrap>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntCitizenDead>(this.OnEvent);
+    }
+
+    void Update()
+    {
+        if (this.IsPlaying && !this._gameOver)
+            this._gameTime += Time.deltaTime;
     }
 
     void OnDestroy()
@@ -43,6 +97,7 @@ public class GameManager : MonoBehaviour
     {
         this._viewerIncrement = CoreManager.Instance.CalculatePlatformViewerIncrement();
         this._maxViewerCount = CoreManager.Instance.CalculatePlatformMaxViewerCount();
+        this._viewerCount = Mathf.Min(CoreManager.Instance.GetUserStatus(UserStatusType.Viewer_Initial_Count), this._maxViewerCount);
     }
 
     /// <summary>
@@ -92,11 +147,264 @@ public class GameManager : MonoBehaviour
         this._vehicleController = null;
         this._actionProgress.Clear();
         Time.timeScale = 1.0f;
+        this._gameOver = false;
+        this._likeCount = 0;
+        this._starCount = 0;
+        this._starIncomes.Clear();
+        this._crimeScore = 0;
+        this._gameTime = 0.0f;
+        this._feedbackTimes.Clear();
+        this._attackLocations.Clear();
+    }
+
+    public bool GetActionProgress(ActionCategory category, out ActionProgressInfo info)
+    {
+        return this._actionProgress.TryGetValue(category, out info);
+    }
+
+    /// <summary>
+    /// World position of the player's vehicle (the origin when there is none)
+    /// </summary>
+    public Vector3 GetVehiclePosition()
+    {
+        return this._vehicle != null ? this._vehicle.transform.position : Vector3.zero;
+    }
+
+    /// <summary>
+    /// The map tile the player's vehicle is on
+    /// </summary>
+    public Coord GetPlayerCoord()
+    {
+        Vector3 position = this.GetVehiclePosition();
+        return new Coord(Mathf.RoundToInt(position.x / Globals.TileWidth), Mathf.RoundToInt(position.z / Globals.TileHeight));
+    }
+
+    public void RequestOccupingAttackLocation(int instance_id, Vector3 center, float length)
+    {
+        this._attackLocations[instance_id] = new Bounds(center, new Vector3(length * 2.0f, 0.0f, length * 2.0f));
+    }
+
+    public void RemoveAttackLocation(int instance_id)
+    {
+        this._attackLocations.Remove(instance_id);
+    }
+
+    /// <summary>
+    /// A pooled effect at the position, returned to its pool when it ends playing
+    /// </summary>
+    public GameObject CreateEffect(Vector3 position, string effect_name)
+    {
+        return this.CreateEffect(null, position, Quaternion.identity, effect_name, ParticleController.EDestroyType.OnEndPlay, 0.0f);
+    }
+
+    /// <summary>
+    /// A pooled effect under the parent (the effects' container when null), returned to its pool as the destroy type says
+    /// </summary>
+    public GameObject CreateEffect(Transform parent, Vector3 position, Quaternion rotation, string effect_name, ParticleController.EDestroyType destroy_type, float duration)
+    {
+        GameObject effect = ObjectPoolManager.Instance.GetGameObject(effect_name);
+        if (effect == null)
+            return null;
+
+        effect.transform.position = position;
+        effect.transform.rotation = rotation;
+        ParticleController pc = effect.GetComponent<ParticleController>();
+        if (pc != null)
+        {
+            pc.DestroyType = destroy_type;
+            pc.Duration = duration;
+            pc.OnUsed(parent != null ? parent : this._parentEffects);
+        }
+        return effect;
     }
 
     private void OnEvent(EvntGameStartProcess e)
     {
         if (e.Phase == EvntGameStartProcess.PhaseType.Done)
             this._playing = true;
+        else
+        {
+            this._maxHealth = GameLogicUtility.CalculateMaxHP();
+            this._health = this._maxHealth;
+        }
     }
+
+#region Health
+    private void OnEvent(EvntHCAttackDamage e)
+    {
+        this.UpdateHealth(HealthType.Damage_Normal, -e.Damage);
+    }
+
+    private void OnEvent(EvntGameTrapDamage e)
+    {
+        this.UpdateHealth(HealthType.Damage_Normal, -e.Damage);
+    }
+
+    private void OnEvent(EvntGameExplosion e)
+    {
+        if (e.TargetType == ETargetType.Citizen || this._vehicle == null)
+            return;
+        if (Vector3.Distance(this.GetVehiclePosition(), e.Position) <= e.Radius)
+        {
+            this.UpdateHealth(HealthType.Damage_Explosion, -e.Damage);
+            this.GiveActionFeedback(ActionFeedbackType.Damage_Explosion);
+        }
+    }
+
+    private void OnEvent(EvntPlayerHeal e)
+    {
+        this.UpdateHealth(HealthType.Heal_MapItem, e.Amount);
+    }
+
+    private void OnEvent(EvntGameLifeStealObtain e)
+    {
+        this.UpdateHealth(HealthType.Heal_Skill, e.LifeAmount);
+    }
+
+    /// <summary>
+    /// Health changed within 0..max; at zero the run is over
+    /// </summary>
+    private void UpdateHealth(HealthType type, int variation)
+    {
+        if (!this._playing || this._gameOver)
+            return;
+
+        int health = Mathf.Clamp(this._health + variation, 0, this._maxHealth);
+        variation = health - this._health;
+        this._health = health;
+
+        EvntPlayerUpdateHealth e = EventManager.Instance.GetEvent<EvntPlayerUpdateHealth>();
+        e.HealthType = type;
+        e.Health = health;
+        e.Variation = variation;
+        e.Max = this._maxHealth;
+        EventManager.Instance.QueueEvent(e);
+
+        if (health <= 0)
+        {
+            this._gameOver = true;
+            EventManager.Instance.QueueEvent(EventManager.Instance.GetEvent<EvntGameOver>());
+        }
+    }
+#endregion
+
+#region Money
+    private void OnEvent(EvntGameObtainMoneyParticle e)
+    {
+        this.AddMoney(e.Type, MoneySourceType.MapItem, e.Amount);
+    }
+
+    private void OnEvent(EvntPlayerSkillScore e)
+    {
+        this.AddMoney(e.MoneyType, MoneySourceType.Skill, e.Reward);
+    }
+
+    private void AddMoney(MoneyType type, MoneySourceType source, int amount)
+    {
+        if (type == MoneyType.Like)
+        {
+            this._likeCount += amount;
+            return;
+        }
+        this._starCount += amount;
+        this._starIncomes[source] = this.GetStarIncome(source) + amount;
+    }
+
+    private int GetStarIncome(MoneySourceType source)
+    {
+        int amount;
+        return this._starIncomes.TryGetValue(source, out amount) ? amount : 0;
+    }
+#endregion
+
+#region Action Feedback
+    private void OnEvent(EvntVehicleNearMiss e)
+    {
+        this.GiveActionFeedback(ActionFeedbackType.NearMiss);
+    }
+
+    private void OnEvent(EvntVehicleCrash e)
+    {
+        this.GiveActionFeedback(ActionFeedbackType.Damage_Crash);
+    }
+
+    private void OnEvent(EvntPlayerPassTrap e)
+    {
+        if (e.Succeed)
+            this.GiveActionFeedback(ActionFeedbackType.Pass_Trap);
+    }
+
+    private void OnEvent(EvntCitizenDead e)
+    {
+        this._crimeScore += e.CrimeScore;
+        switch (e.Type)
+        {
+            case ECitizenType.Police:
+                this.GiveActionFeedback(ActionFeedbackType.Eliminate_Police);
+                break;
+            case ECitizenType.PeacefulCitizen:
+                this.GiveActionFeedback(ActionFeedbackType.Attack_Citizen);
+                break;
+            case ECitizenType.HostileCitizen:
+                this.GiveActionFeedback(ActionFeedbackType.Eliminate_Hostile_Citizen);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Outside its cooldown, a feedback brings its like_reward times the viewer increment in viewers (up to the
+    /// platform's maximum), as much progress to its category (a star per level) and a count to the daily mission
+    /// </summary>
+    private void GiveActionFeedback(ActionFeedbackType type)
+    {
+        if (!this._playing || this._gameOver)
+            return;
+
+        GDEActionFeedbackData data = CoreManager.Instance.GetActionFeedbackData(type);
+        if (data == null)
+            return;
+
+        float last;
+        if (this._feedbackTimes.TryGetValue(type, out last) && this._gameTime - last < data.cooldown)
+            return;
+        this._feedbackTimes[type] = this._gameTime;
+
+        this._viewerCount = Mathf.Min(this._viewerCount + data.like_reward * this._viewerIncrement, this._maxViewerCount);
+
+        ActionCategory category = (ActionCategory)((int)type / 100);
+        ActionProgressInfo info;
+        if (this._actionProgress.TryGetValue(category, out info))
+        {
+            info.Progress += data.like_reward;
+            while (info.Progress >= info.Max)
+            {
+                info.Progress -= info.Max;
+                info.Level++;
+                this.AddMoney(MoneyType.Star, MoneySourceType.ActionProgress, 1);
+            }
+            this._actionProgress[category] = info;
+        }
+
+        this.CountDailyMission(category);
+    }
+
+    /// <summary>
+    /// A mission of this category (category = ActionCategory + 1) counts the feedback; at its level's count it is complete
+    /// </summary>
+    private void CountDailyMission(ActionCategory category)
+    {
+        DailyMissionInfo mission = CoreManager.Instance.GetDailyMissionInfo();
+        if (mission.Complete || mission.Category != (int)category + 1)
+            return;
+
+        GDEDailyMissionData data = CoreManager.Instance.GetDailyMissionData(mission.Category, mission.SubCategory);
+        if (data == null)
+            return;
+
+        mission.CurrentCount++;
+        int count = mission.Level == 3 ? data.lv3_count : (mission.Level == 2 ? data.lv2_count : data.lv1_count);
+        mission.Complete = mission.CurrentCount >= count;
+        CoreManager.Instance.UpdateDailyMissionInfo(mission);
+    }
+#endregion
 }

@@ -17,10 +17,30 @@ public class WorldManager : MonoBehaviour
     private static WorldManager _instance;
     private List<string> _sectorPools = new List<string>();
     private Dictionary<Coord, GameObject> _sectors = new Dictionary<Coord, GameObject>();
+    private Coord _playerCoord;
 
     void Awake()
     {
         WorldManager._instance = this;
+    }
+
+    /// <summary>
+    /// Builds the sectors around the player's tile when the player moves onto another one
+    /// </summary>
+    void Update()
+    {
+        if (GameManager.Instance == null || !GameManager.Instance.IsPlaying)
+            return;
+
+        Coord coord = GameManager.Instance.GetPlayerCoord();
+        if (coord.Equals(this._playerCoord))
+            return;
+
+        this._playerCoord = coord;
+        this.StartCoroutine(this.AssembleSectors(coord));
+        EvntPlayerUpdateCoord e = EventManager.Instance.GetEvent<EvntPlayerUpdateCoord>();
+        e.Coord = coord;
+        EventManager.Instance.QueueEvent(e);
     }
 
     void OnDestroy()
@@ -51,6 +71,7 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     public IEnumerator AssembleSectors(Coord center)
     {
+        this._playerCoord = center;
         foreach (Coord coord in this._sectors.Keys.ToList())
         {
             Coord d = coord - center;
