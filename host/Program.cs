@@ -78,14 +78,16 @@ namespace Host
             return go;
         }
 
-        // A tap on a button runs its onClick; Component.Method calls that method (a button's or animation's handler).
+        // A tap on a button runs its onClick (on a pointer handler, its OnPointerClick); Component.Method calls that method (a button's or animation's handler).
         static void Tap(GameObject go, string target, List<string> args)
         {
             if (target == null)
             {
                 var button = go.GetComponent<UnityEngine.UI.Button>();
-                if (button == null) throw new ArgumentException(go.name + " has no button");
-                button.onClick.Invoke();
+                var pointer = go.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>();
+                if (button == null && pointer == null) throw new ArgumentException(go.name + " has no button");
+                if (button != null) button.onClick.Invoke();
+                else pointer.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
                 return;
             }
             string[] parts = target.Split('.');

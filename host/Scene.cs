@@ -18,6 +18,7 @@ namespace Host
 
             Node(managers, "Event Manager", typeof(Common.EventManager));
             Node(managers, "Object Pool Manager", typeof(ObjectPoolManager));
+            Node(managers, "Resource Manager", typeof(ResourceManager));
             Node(managers, "Game Manager", typeof(GameManager));
             Node(managers, "World Manager", typeof(WorldManager));
             Node(managers, "Core Manager", typeof(CoreManager));
@@ -33,8 +34,12 @@ namespace Host
 
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
+            LobbyScreens(uiManager);
             uiManager.AddComponent<UIManager>();
+            GameObject baseCamp = Root("BaseCamp");
+            LobbyObjects(baseCamp);
 
+            baseCamp.SetActive(true);
             cameras.SetActive(true);
             ui.SetActive(true);
             managers.SetActive(true);
@@ -52,6 +57,50 @@ namespace Host
             Node(Node(box, "OK Panel"), "OK", typeof(UnityEngine.UI.Button));
             box.SetActive(false);
             dialogue.AddComponent<GUIModalDialogue>();
+        }
+
+        // The lobby's main menu (its panels start slid out) and the garage's brand list.
+        static void LobbyScreens(GameObject parent)
+        {
+            GameObject menu = Node(parent, "Main Menu", typeof(EventController));
+            GameObject panel = Node(menu, "Panel");
+            Node(menu, "Block").SetActive(false);
+            Node(menu, "Rarity Table").SetActive(false);
+            GameObject money = Panel(panel, "Money Panel", new Vector2(0, 80));
+            GameObject mission = Node(money, "Daily Mission");
+            Node(mission, "Notification").SetActive(false);
+            Node(mission, "Back Light").SetActive(false);
+            GameObject buttons = Panel(panel, "Menu Panel", new Vector2(220, 65));
+            Node(Node(Node(buttons, "Broadcasting"), "New"), "Count", typeof(TMPro.TextMeshProUGUI));
+            Node(Node(buttons, "Vehicle Shop"), "Free");
+            GameObject delivery = Node(buttons, "Delivery", typeof(Animator));
+            Node(delivery, "Button", typeof(UnityEngine.UI.Image));
+            Node(delivery, "Progress", typeof(TMPro.TextMeshProUGUI));
+            Node(delivery, "New");
+            Panel(panel, "Back Panel", new Vector2(150, 165));
+            menu.AddComponent<LobbyMainMenu>();
+
+            GameObject brands = Node(parent, "Brand Selection", typeof(RectTransform));
+            Node(Node(brands, "Selection", typeof(RectTransform)), "Contents", typeof(RectTransform));
+            LobbyBrandSelection selection = brands.AddComponent<LobbyBrandSelection>();
+            selection.PaddingLT = new Vector2(10, 10);
+            selection.PaddingRB = new Vector2(10, 10);
+            selection.Offset = new Vector2(200, 120);
+        }
+
+        static GameObject Panel(GameObject parent, string name, Vector2 position)
+        {
+            GameObject panel = Node(parent, name, typeof(RectTransform));
+            ((RectTransform)panel.transform).anchoredPosition = position;
+            return panel;
+        }
+
+        // The base camp's objects: the garage's vehicle model with its skill effect.
+        static void LobbyObjects(GameObject baseCamp)
+        {
+            baseCamp.AddComponent<LobbyObjectManager>();
+            GameObject model = Node(Node(baseCamp, "Garage"), "Vehicle Model", typeof(Animator), typeof(LobbyModel));
+            Node(model, "Skill Effect", typeof(ParticleSystem), typeof(LobbyModelEffect));
         }
 
         static GameObject Root(string name)

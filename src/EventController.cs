@@ -29,4 +29,14 @@ public class EventController : MonoBehaviour
     {
         this._listeners.Deliver(e);
     }
+
+    /// <summary>
+    /// The animator's animation events arrive here, raised as EvntInternalAnimationEvent
+    /// </summary>
+    public void OnAnimationEvent(string event_name)
+    {
+        EvntInternalAnimationEvent e = this.GetEvent<EvntInternalAnimationEvent>();
+        e.EventName = event_name;
+        this.Raise(e);
+    }
 }

@@ -8,3 +8,11 @@ public class EvntInternalOnUsed : GameEvent
 public class EvntInternalOnReturnToObjectPool : GameEvent
 {
 }
+
+/// <summary>
+/// An animation event of the object's animator, by its name.
+/// </summary>
+public class EvntInternalAnimationEvent : GameEvent
+{
+    public string EventName;
+}

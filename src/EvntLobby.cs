@@ -60,3 +60,23 @@ public class EvntLobbyRegionActivationResult : GameEvent
 {
     public string RegionKey;
 }
+
+public class EvntLobbySelectBrand : GameEvent
+{
+    public bool MenuMove;
+    public bool DefaultSelection;
+    public string SelectedVehicleKey;
+    public int IconIndex;
+    public string BrandKey;
+}
+
+public class EvntLobbyMenuChange : GameEvent
+{
+    public LobbyMenuType CurrentMenuType;
+    public LobbyMenuType PrevMenuType;
+}
+
+public class EvntLobbyPlatformInfoOpen : GameEvent
+{
+    public bool Open;
+}

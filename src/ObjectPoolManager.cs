@@ -36,6 +36,7 @@ public class ObjectPoolManager : MonoBehaviour
         public int Count;
         public bool InGame;
         public string[] Components;
+        public Dictionary<string, string[]> Children;
     }
 
     private class Pool
@@ -156,13 +157,18 @@ public class ObjectPoolManager : MonoBehaviour
     private GameObject CreateObject(Pool pool)
     {
         GameObject go = new GameObject(pool.Info.Name);
+        if (pool.Info.Children != null)
+            foreach (KeyValuePair<string, string[]> child in pool.Info.Children)
+                new GameObject(child.Key, child.Value.Select(ComponentType).ToArray()).transform.SetParent(go.transform, false);
         foreach (string type_name in pool.Info.Components)
-        {
-            Type type = typeof(ObjectPoolManager).Assembly.GetType(type_name) ?? typeof(GameObject).Assembly.GetType(type_name);
-            go.AddComponent(type);
-        }
+            go.AddComponent(ComponentType(type_name));
         go.SetActive(false);
         go.transform.SetParent(pool.Root, false);
         return go;
+    }
+
+    private static Type ComponentType(string type_name)
+    {
+        return typeof(ObjectPoolManager).Assembly.GetType(type_name) ?? typeof(GameObject).Assembly.GetType(type_name);
     }
 }

@@ -1,5 +1,9 @@
 using UnityEngine;
 using UnityEngine.Events;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using GameDataEditor;
 
 /// <summary>
 /// The screens' manager: the modal dialog (GUIModalDialogue), pausing the run, and the screen fade.
@@ -59,4 +63,113 @@ public class UIManager : MonoBehaviour
     {
         Time.timeScale = 0.0f;
     }
+
+    #region Lobby
+    /// <summary>
+    /// The lobby's current menu (None until the lobby is entered)
+    /// </summary>
+    public LobbyMenuType CurrentLobbyMenuType { get { return this._currentLobbyMenuType; } }
+
+    // The camera node of each LobbyMenuType (Delivery, Garage, VehicleShop, Studio)
+    private static readonly LobbyCameraController.NodeType[] kMenuNodes = { LobbyCameraController.NodeType.Delivery,
+        LobbyCameraController.NodeType.Garage, LobbyCameraController.NodeType.VehicleShop, LobbyCameraController.NodeType.Studio };
+    private LobbyMenuType _currentLobbyMenuType = LobbyMenuType.None;
+
+    void Start()
+    {
+        EventManager.Instance.AddListener<EvntGameInitialLoading>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntLobbySelectBrand>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntLobbyRentResult>(this.OnEvent);
+    }
+
+    /// <summary>
+    /// Leaves the current lobby menu for another (the lobby's menu buttons): the camera moves to its node
+    /// </summary>
+    public void ChangeLobbyMenu(LobbyMenuType menu_type)
+    {
+        LobbyMenuType prev = this._currentLobbyMenuType;
+        LobbyMenu[] menus = this.GetComponentsInChildren<LobbyMenu>(true);
+        foreach (LobbyMenu menu in menus.Where(m => m.GetMenuType() == prev))
+            menu.OnExit();
+        this._currentLobbyMenuType = menu_type;
+        foreach (LobbyMenu menu in menus.Where(m => m.GetMenuType() == menu_type))
+            menu.OnEnter();
+
+        if (CoreManager.Instance.LobbyCameraController != null)
+            CoreManager.Instance.LobbyCameraController.MoveToNodeImmediately(kMenuNodes[(int)menu_type]);
+
+        EvntLobbyMenuChange e = EventManager.Instance.GetEvent<EvntLobbyMenuChange>();
+        e.CurrentMenuType = menu_type;
+        e.PrevMenuType = prev;
+        EventManager.Instance.QueueEvent(e);
+    }
+
+    /// <summary>
+    /// Shows that tutorial after delay seconds unless it is done (force: even so); its OK marks it done
+    /// </summary>
+    public void ShowTutorial(UserBehaviourCheckType type, bool force, float delay)
+    {
+        if (force == false && CoreManager.Instance.IsDoneUserBehaviour(type))
+            return;
+        this.StartCoroutine(this.ShowTutorialProcess(type, delay));
+    }
+
+    private IEnumerator ShowTutorialProcess(UserBehaviourCheckType type, float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        this.ShowModalPanel(I2.Loc.ScriptLocalization.Get("Tutorial/" + type), () => CoreManager.Instance.MarkDoneUserBehaviour(type));
+    }
+
+    /// <summary>
+    /// Makes the vehicle of that rental slot the current one (renting it: CoreManager.RequestRentalVehicle)
+    /// </summary>
+    public void SelectRentalSlot(int slot_index)
+    {
+        EvntLobbySelectRentalSlot e = EventManager.Instance.GetEvent<EvntLobbySelectRentalSlot>();
+        e.SlotIndex = slot_index;
+        EventManager.Instance.QueueEvent(e);
+    }
+
+    private void LoadBrandEntries()
+    {
+        LobbyBrandSelection selection = this.GetComponentInChildren<LobbyBrandSelection>(true);
+        if (selection != null)
+            selection.LoadBrandEntries();
+    }
+
+    // The lobby is entered at the garage, with the brand list
+    private void OnEvent(EvntGameInitialLoading e)
+    {
+        if (e.Phase != EvntGameInitialLoading.PhaseType.End)
+            return;
+        this.ChangeLobbyMenu(LobbyMenuType.Garage);
+        this.LoadBrandEntries();
+    }
+
+    // The brand's vehicle (the one named, else its first owned, else its first) becomes the chosen one
+    private void OnEvent(EvntLobbySelectBrand e)
+    {
+        string vehicle_key = e.SelectedVehicleKey;
+        if (string.IsNullOrEmpty(vehicle_key))
+        {
+            List<string> vehicles = new List<string>();
+            if (CoreManager.Instance.GetVehiclesOfBrand(e.BrandKey, ref vehicles) == false || vehicles.Count == 0)
+                return;
+            vehicle_key = vehicles.FirstOrDefault(CoreManager.Instance.IsOwnedVehicle) ?? vehicles[0];
+        }
+
+        GDEVehicleData data;
+        if (CoreManager.Instance.GetVehicleData(vehicle_key, out data) == false)
+            return;
+        EvntLobbySelectVehicle select = EventManager.Instance.GetEvent<EvntLobbySelectVehicle>();
+        select.VehicleData = data;
+        EventManager.Instance.QueueEvent(select);
+    }
+
+    // A rental moves the rented key to another brand: the brand list is loaded again
+    private void OnEvent(EvntLobbyRentResult e)
+    {
+        this.LoadBrandEntries();
+    }
+    #endregion
 }

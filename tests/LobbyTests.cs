@@ -1,0 +1,167 @@
+using System.Linq;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LobbyTests
+    {
+        static BrandSelectionEntry BrandEntry(string brand_key)
+        {
+            return GameObject.Find("/UI/UI Manager/Brand Selection").GetComponentsInChildren<BrandSelectionEntry>()
+                .First(e => e.BrandData.Key == brand_key);
+        }
+
+        static string Text(Component entry, string child)
+        {
+            return entry.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text;
+        }
+
+        static void TapBrand(string brand_key)
+        {
+            BrandEntry(brand_key).OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+            Game.Frames(2);
+        }
+
+        [Fact]
+        public void MenuChangesMoveTheCameraAndTheMainMenuReactsOnReturnToTheGarage()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Transform camera = GameObject.Find("/Cameras/Lobby Camera").transform;
+            Transform menu = GameObject.Find("/UI/UI Manager/Main Menu").transform;
+            var menuPanel = (RectTransform)menu.Find("Panel/Menu Panel");
+            Game.Frames(30);
+            Assert.Equal(LobbyMenuType.Garage, UIManager.Instance.CurrentLobbyMenuType);
+            Assert.Equal(new Vector2(-20, 65), menuPanel.anchoredPosition);
+            Assert.True(menu.Find("Panel/Menu Panel/Vehicle Shop/Free").gameObject.activeSelf);
+
+            var poses = new[] { (LobbyMenuType.VehicleShop, new Vector3(0, 12, 30)), (LobbyMenuType.Studio, new Vector3(30, 12, -20)),
+                (LobbyMenuType.Delivery, new Vector3(-30, 12, -20)) };
+            foreach (var (type, pose) in poses)
+            {
+                UIManager.Instance.ChangeLobbyMenu(type);
+                Game.Frames(30);
+                Assert.Equal(type, UIManager.Instance.CurrentLobbyMenuType);
+                Assert.Equal(pose, camera.position);
+                Assert.True(menu.Find("Rarity Table").gameObject.activeSelf);
+                Assert.Equal(new Vector2(220, 65), menuPanel.anchoredPosition);
+            }
+
+            core.MarkDoneUserBehaviour(UserBehaviourCheckType.VehicleShop_FreeDraw);
+            UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Garage);
+            Game.Frames(30);
+            Assert.Equal(new Vector3(0, 12, -20), camera.position);
+            Assert.False(menu.Find("Rarity Table").gameObject.activeSelf);
+            Assert.Equal(new Vector2(-20, 65), menuPanel.anchoredPosition);
+            Assert.False(menu.Find("Panel/Menu Panel/Vehicle Shop/Free").gameObject.activeSelf);
+            Assert.Equal("<color=#fbb324>" + core.DeliveryProgress + "</color>/5", Text(menuPanel, "Delivery/Progress"));
+            Assert.True(menu.Find("Block").gameObject.activeSelf);
+            menu.GetComponent<EventController>().OnAnimationEvent("End_Active");
+            Assert.False(menu.Find("Block").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BrandListHasOneEntryPerBrandInARowAndATapChoosesTheBrandsVehicle()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Game.Frames(2);
+            var contents = (RectTransform)GameObject.Find("/UI/UI Manager/Brand Selection/Selection/Contents").transform;
+            Assert.Equal(core.Brands.Select(b => b.Key), contents.GetComponentsInChildren<BrandSelectionEntry>().Select(e => e.BrandData.Key));
+            Assert.Equal(new Vector2(410, -10), ((RectTransform)BrandEntry(core.Brands[2].Key).transform).anchoredPosition);
+            Assert.Equal(new Vector2(10 + 4 * 200 + 10, 10 + 120 + 10), contents.sizeDelta);
+
+            TapBrand("brand_space");
+            Assert.Equal("vhc_SpaceRunner_01", core.CurrentVehicleData.Key);
+            TapBrand("brand_classic");
+            Assert.Equal("vhc_Classic_01", core.CurrentVehicleData.Key);
+            Assert.False(core.IsOwnedVehicle("vhc_Classic_01"));
+        }
+
+        [Fact]
+        public void BrandWithANamedVehicleChoosesThatOne()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            var e = EventManager.Instance.GetEvent<EvntLobbySelectBrand>();
+            e.BrandKey = "brand_desert";
+            e.SelectedVehicleKey = "vhc_Safari_01";
+            EventManager.Instance.QueueEvent(e);
+            Game.Frames(2);
+            Assert.Equal("vhc_Safari_01", core.CurrentVehicleData.Key);
+        }
+
+        [Fact]
+        public void BuyingTheCurrentVehicleNeedsItsPriceInStarsAndUpdatesTheBrandCount()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Game.Frames(2);
+            TapBrand("brand_classic");
+            core.UpdateStar(199 - core.CurrentStar);
+            Assert.Equal("0/2", Text(BrandEntry("brand_classic"), "Count"));
+
+            Assert.False(core.BuyCurrentVehicle());
+            Assert.Equal(199, core.CurrentStar);
+            Assert.False(core.IsOwnedVehicle("vhc_Classic_01"));
+
+            core.UpdateStar(1);
+            Assert.True(core.BuyCurrentVehicle());
+            Game.Frames(1);
+            Assert.Equal(0, core.CurrentStar);
+            Assert.True(core.IsOwnedVehicle("vhc_Classic_01"));
+            Assert.Equal("1/2", Text(BrandEntry("brand_classic"), "Count"));
+        }
+
+        [Fact]
+        public void ARentalSlotBecomesCurrentRentsOncePerVisitAndTheNextRunClearsIt()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            core.UpdateLike(5000);
+            string rental = core.GetRentalShopVehicleKey(0);
+            GameDataEditor.GDEVehicleData data;
+            core.GetVehicleData(rental, out data);
+
+            UIManager.Instance.SelectRentalSlot(0);
+            Game.Frames(1);
+            Assert.Equal(rental, core.CurrentVehicleData.Key);
+
+            int likes = core.CurrentLike;
+            core.RequestRentalVehicle(0);
+            Assert.Equal(likes - data.retal_price, core.CurrentLike);
+            Assert.Equal(0, core.RentedSlotIndex);
+            Game.Frames(3);
+            Assert.True(BrandEntry(data.brand).transform.Find("Rented Key").gameObject.activeSelf);
+
+            core.RequestRentalVehicle(1);
+            Assert.Equal(0, core.RentedSlotIndex);
+            Assert.Equal(likes - data.retal_price, core.CurrentLike);
+
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            Assert.Equal(-1, core.RentedSlotIndex);
+        }
+
+        [Fact]
+        public void AnEntryBackInThePoolStopsListeningAndListensOnceWhenHandedOutAgain()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Game.Frames(2);
+            TapBrand("brand_classic");
+            BrandSelectionEntry entry = BrandEntry("brand_classic");
+            ObjectPoolManager.Instance.ReturnGameObject(entry.gameObject);
+            entry.transform.Find("Count").GetComponent<TMPro.TextMeshProUGUI>().SetText("-");
+            int handlers = 0;
+            entry.GetComponent<EventController>().AddListener<EvntInternalOnUsed>(e => handlers++);
+
+            core.UpdateStar(200);
+            core.BuyCurrentVehicle();
+            Game.Frames(1);
+            Assert.Equal("-", Text(entry, "Count"));
+
+            GameObject.Find("/UI/UI Manager/Brand Selection").GetComponent<LobbyBrandSelection>().LoadBrandEntries();
+            Game.Frames(2);
+            Assert.Equal(1, handlers);
+            Assert.Same(entry, BrandEntry("brand_classic"));
+            Assert.Equal("1/2", Text(entry, "Count"));
+        }
+    }
+}
