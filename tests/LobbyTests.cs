@@ -62,6 +62,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNextLobbyTutorialShowsOnEnteringTheGarageAndItsOkMarksItDone()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            core.MarkDoneUserBehaviour(UserBehaviourCheckType.Tutorial_Lobby_MovingMart);
+            UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Garage);
+            Game.Frames(3);
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/OK Panel/OK").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(core.IsDoneUserBehaviour(UserBehaviourCheckType.Tutorial_Lobby_DailyMission));
+        }
+
+        [Fact]
         public void BrandListHasOneEntryPerBrandInARowAndATapChoosesTheBrandsVehicle()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
@@ -163,5 +175,56 @@ namespace Game.Tests
             Assert.Same(entry, BrandEntry("brand_classic"));
             Assert.Equal("1/2", Text(entry, "Count"));
         }
-    }
+
+        // A grid of three emblem entries from their pool, two per row, the second selected at first.
+        class EmblemGrid : ScrollSelection
+        {
+            public static readonly Sprite On = new Sprite(), Off = new Sprite();
+
+            protected override void LoadEntries()
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject go = ObjectPoolManager.Instance.GetGameObject("Emblem_Selection_Entry");
+                    var entry = go.GetComponent<EmblemSelectionEntry>();
+                    entry.Index = i;
+                    entry.EmblemOn = On;
+                    entry.EmblemOff = Off;
+                    entry.OnUsed(_rttrContents);
+                    ((RectTransform)go.transform).anchoredPosition = CalculateEntryPosition(i % 2, i / 2);
+                    _entries.Add(go);
+                }
+                _initialEntryIndex = 1;
+            }
+
+            public void Load() { StartCoroutine(LoadEntriesProcess()); }
+        }
+
+        [Fact]
+        public void ScrollSelectionLaysOutByColumnAndRowAndSelectsOnlyAnExistingIndex()
+        {
+            Game.Boot(Game.NewDataFolder());
+            GameObject go = Host.Scene.Node(GameObject.Find("/UI"), "Emblems", typeof(RectTransform));
+            Host.Scene.Node(Host.Scene.Node(go, "Selection", typeof(RectTransform)), "Contents", typeof(RectTransform));
+            var grid = go.AddComponent<EmblemGrid>();
+            grid.PaddingLT = new Vector2(5, 5);
+            grid.PaddingRB = new Vector2(5, 5);
+            grid.Offset = new Vector2(100, 50);
+            grid.Load();
+            Game.Frames(2);
+
+            var contents = (RectTransform)go.transform.Find("Selection/Contents");
+            var icons = contents.GetComponentsInChildren<EmblemSelectionEntry>().OrderBy(e => e.Index)
+                .Select(e => e.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>()).ToArray();
+            Assert.Equal(new Vector2(5, -55), ((RectTransform)icons[2].transform.parent).anchoredPosition);
+            Assert.Equal(new Vector2(210, 110), contents.sizeDelta);
+            Assert.Same(EmblemGrid.On, icons[1].sprite);
+
+            grid.SelectEntry(0);
+            Assert.Same(EmblemGrid.On, icons[0].sprite);
+            Assert.Same(EmblemGrid.Off, icons[1].sprite);
+            grid.SelectEntry(3);
+            Assert.Same(EmblemGrid.On, icons[0].sprite);
+        }
+}
 }
