@@ -20,6 +20,7 @@ namespace Host
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--data") Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
             Directory.CreateDirectory(Application.persistentDataPath);
+            WWW.ServerHost = "127.0.0.1:" + GameServers.GameServer.Start().Port;
 
             Scene.Build();
             string line;
@@ -94,12 +95,15 @@ namespace Host
                 .FirstOrDefault(x => x.Name == parts[1] && x.GetParameters().Length == args.Count);
             if (m == null) throw new ArgumentException(parts[0] + " has no method " + parts[1] + " taking " + args.Count + " arguments");
             object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
-            m.Invoke(c, values);
+            // A coroutine handler (such as an intro's process) runs as a coroutine of its component.
+            if (m.Invoke(c, values) is System.Collections.IEnumerator routine)
+                ((MonoBehaviour)c).StartCoroutine(routine);
         }
 
         static object Convert(string s, Type t)
         {
             if (t.IsEnum) return Enum.Parse(t, s);
+            if (s == "null" && !t.IsValueType) return null;
             return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
         }
 

@@ -21,6 +21,8 @@ namespace Host
             Node(managers, "Game Manager", typeof(GameManager));
             Node(managers, "World Manager", typeof(WorldManager));
             Node(managers, "Core Manager", typeof(CoreManager));
+            Node(managers, "Resource Manager", typeof(ResourceManager));
+            Node(managers, "IAP Manager", typeof(IAPManager));
 
             GameObject lobbyCamera = Node(cameras, "Lobby Camera", typeof(Camera), typeof(UnityStandardAssets.ImageEffects.Antialiasing),
                 typeof(HighlightingSystem.HighlightingRenderer), typeof(LobbyCameraController));
@@ -34,6 +36,7 @@ namespace Host
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
             uiManager.AddComponent<UIManager>();
+            LobbyScreens(ui);
 
             cameras.SetActive(true);
             ui.SetActive(true);
@@ -52,6 +55,42 @@ namespace Host
             Node(Node(box, "OK Panel"), "OK", typeof(UnityEngine.UI.Button));
             box.SetActive(false);
             dialogue.AddComponent<GUIModalDialogue>();
+        }
+
+        // The loading screen, the intro and the options panel (its buttons call LobbyOption's methods).
+        static void LobbyScreens(GameObject ui)
+        {
+            GameObject loading = Node(ui, "Loading Screen");
+            GameObject progress = Node(loading, "Progress");
+            Node(progress, "Gauge", typeof(RectTransform)).GetComponent<RectTransform>().sizeDelta = new Vector2(400, 20);
+            Node(progress, "Text", typeof(TMPro.TextMeshProUGUI));
+            Node(loading, "Version", typeof(TMPro.TextMeshProUGUI));
+            loading.AddComponent<LoadingScreen>();
+
+            GameObject intro = Node(ui, "Intro");
+            GameObject scenes = Node(intro, "Scenes");
+            for (int i = 1; i <= 3; i++) Node(scenes, i.ToString()).SetActive(false);
+            GameObject next = Node(intro, "Button", typeof(UnityEngine.UI.Button));
+            next.SetActive(false);
+            next.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(intro.AddComponent<GUIIntro>().OnClickNext);
+
+            GameObject option = Node(ui, "Lobby Option");
+            GameObject options = Node(option, "Options");
+            GameObject panel = Node(options, "Panel");
+            GameObject quality = Node(Node(panel, "Graphic"), "Quality");
+            Node(quality, "Text", typeof(TMPro.TextMeshProUGUI));
+            Node(quality, "Icon", typeof(UnityEngine.UI.Image));
+            GameObject sound = Node(panel, "Sound");
+            foreach (string name in new[] { "BGM", "SFX" })
+            {
+                GameObject s = Node(sound, name);
+                Node(s, "Text", typeof(TMPro.TextMeshProUGUI));
+                Node(s, "Icon", typeof(UnityEngine.UI.Image));
+            }
+            options.SetActive(false);
+            Node(option, "Language").SetActive(false);
+            Node(option, "Staff").SetActive(false);
+            option.AddComponent<LobbyOption>();
         }
 
         static GameObject Root(string name)

@@ -726,6 +726,7 @@ public class CoreManager : MonoBehaviour
 
         MasterAudio.PlaylistsMuted = this._save.MuteBGM;
         MasterAudio.MixerMuted = this._save.MuteSFX;
+        QualitySettings.SetQualityLevel(this._save.GraphicQuality);
         I2.Loc.LocalizationManager.CurrentLanguage = this._save.Language;
     }
 #endregion

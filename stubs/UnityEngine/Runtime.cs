@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static void EndFrame() { _down.Clear(); }
     }
 
-    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+    public enum RuntimePlatform { OSXPlayer = 1, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
 
     public static class Application
     {
