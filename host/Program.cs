@@ -56,6 +56,10 @@ namespace Host
                     Tap(Find(w[1]), w.Count > 2 ? w[2] : null, w.Skip(3).ToList());
                     EngineLoop.RunFrame(kFrame);
                     break;
+                case "collide":
+                    EngineLoop.SendMessage(Find(w[1]), "OnCollisionEnter", new Collision(Find(w[2])));
+                    EngineLoop.RunFrame(kFrame);
+                    break;
                 case "show":
                     Console.WriteLine(w[2] + " = " + Format(Resolve(Find(w[1]), w[2])));
                     break;
@@ -65,7 +69,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | show <path> <Component.member[.member]> | tree [path] | quit");
+                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | collide <pathA> <pathB> | show <path> <Component.member[.member]> | tree [path] | quit");
                     break;
             }
             return true;

@@ -34,6 +34,7 @@ namespace Host
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
             uiManager.AddComponent<UIManager>();
+            InGameControls(ui);
 
             cameras.SetActive(true);
             ui.SetActive(true);
@@ -52,6 +53,16 @@ namespace Host
             Node(Node(box, "OK Panel"), "OK", typeof(UnityEngine.UI.Button));
             box.SetActive(false);
             dialogue.AddComponent<GUIModalDialogue>();
+        }
+
+        // The in-game controls: the steering (arrow keys) and the basic weapon button.
+        static void InGameControls(GameObject ui)
+        {
+            GameObject canvas = Node(ui, "InGame Canvas", typeof(Canvas));
+            Node(canvas, "Steering", typeof(Steering));
+            GameObject weapon = Node(canvas, "Basic Weapon");
+            Node(Node(weapon, "Button", typeof(Animator)), "Icon", typeof(UnityEngine.UI.Image));
+            weapon.AddComponent<BasicWeaponButton>();
         }
 
         static GameObject Root(string name)

@@ -81,3 +81,21 @@ public class EvntGameExplosion : GameEvent
 public class EvntInputBasciWeapon : GameEvent
 {
 }
+
+public class EvntInputSteering : GameEvent
+{
+    public enum PhaseType
+    {
+        Start,
+        InProgress,
+        End
+    }
+
+    public PhaseType Phase;
+    public float SteerRatio;
+}
+
+public class EvntGameSelectVehicle : GameEvent
+{
+    public UnityEngine.GameObject Vehicle;
+}

@@ -45,4 +45,20 @@ public static class GameLogicUtility
     {
         return 100 + Mathf.RoundToInt(CoreManager.Instance.GetUserStatus(UserStatusType.Vehicle_HP_Max_Increment));
     }
+
+    /// <summary>
+    /// Damage dealt over time (poison, flame)
+    /// </summary>
+    public static bool IsTickDamageType(HealthType type)
+    {
+        return type == HealthType.Damage_Poison || type == HealthType.Damage_Flame;
+    }
+
+    /// <summary>
+    /// No collider of the layers lies within the radius of the position
+    /// </summary>
+    public static bool IsEmptyArea(Vector3 position, float radius, int layer_mask)
+    {
+        return Physics.OverlapSphere(position, radius, layer_mask).Length == 0;
+    }
 }

@@ -58,6 +58,12 @@ public class GameManager : MonoBehaviour
     private Dictionary<int, Bounds> _attackLocations = new Dictionary<int, Bounds>();
     private Transform _parentEffects;
     private StringBuilder _stringBuilder = new StringBuilder();
+    private int _basicWeaponCount;
+    private bool _basicWeaponActive;
+
+    private const int kBasicWeaponCount = 3;
+    private const float kBasicWeaponDuration = 3.0f;
+    private const float kBasicWeaponSpeedRatio = 1.5f;
 
     void Awake()
     {
@@ -76,6 +82,7 @@ public class GameManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntVehicleCrash>(this.OnEvent);
         EventManager.Instance.AddListener<EvntPlayerPassTrap>(this.OnEvent);
         EventManager.Instance.AddListener<EvntCitizenDead>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntInputBasciWeapon>(this.OnEvent);
     }
 
     void Update()
@@ -134,6 +141,10 @@ public class GameManager : MonoBehaviour
 
         this._vehicle = vehicle;
         this._vehicleController = vehicle.GetComponent<VehicleController>();
+        this._basicWeaponCount = 0;
+        EvntGameSelectVehicle e = EventManager.Instance.GetEvent<EvntGameSelectVehicle>();
+        e.Vehicle = vehicle;
+        EventManager.Instance.QueueEvent(e);
         return vehicle;
     }
 
@@ -155,6 +166,7 @@ public class GameManager : MonoBehaviour
         this._gameTime = 0.0f;
         this._feedbackTimes.Clear();
         this._attackLocations.Clear();
+        this._basicWeaponActive = false;
     }
 
     public bool GetActionProgress(ActionCategory category, out ActionProgressInfo info)
@@ -405,6 +417,39 @@ public class GameManager : MonoBehaviour
         int count = mission.Level == 3 ? data.lv3_count : (mission.Level == 2 ? data.lv2_count : data.lv1_count);
         mission.Complete = mission.CurrentCount >= count;
         CoreManager.Instance.UpdateDailyMissionInfo(mission);
+    }
+#endregion
+
+#region Basic Weapon
+    /// <summary>
+    /// The weapon button asks for the boost: while the run lasts, it isn't active and uses are left (3 and the
+    /// skill count status), it runs for 3 s and the skill duration status at 1.5 times the speed
+    /// </summary>
+    private void OnEvent(EvntInputBasciWeapon e)
+    {
+        int max = kBasicWeaponCount + Mathf.RoundToInt(CoreManager.Instance.GetUserStatus(UserStatusType.Vehicle_Skill_Max_Count));
+        bool success = this.IsPlaying && !this._gameOver && !this._basicWeaponActive && this._basicWeaponCount < max;
+        float duration = kBasicWeaponDuration + CoreManager.Instance.GetUserStatus(UserStatusType.Vehicle_Skill_Duration_Increment);
+        if (success)
+        {
+            this._basicWeaponCount++;
+            this._basicWeaponActive = true;
+            this.StartCoroutine(this.DeactivateBasicWeapon(duration));
+        }
+
+        EvntPlayerActivateBasicWeapon a = EventManager.Instance.GetEvent<EvntPlayerActivateBasicWeapon>();
+        a.Success = success;
+        a.Duration = duration;
+        a.RemainCount = max - this._basicWeaponCount;
+        a.SpeedModifier = kBasicWeaponSpeedRatio;
+        EventManager.Instance.QueueEvent(a);
+    }
+
+    private System.Collections.IEnumerator DeactivateBasicWeapon(float duration)
+    {
+        yield return new WaitForSeconds(duration);
+        this._basicWeaponActive = false;
+        EventManager.Instance.QueueEvent(EventManager.Instance.GetEvent<EvntPlayerDeactivateBasicWeapon>());
     }
 #endregion
 }

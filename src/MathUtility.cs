@@ -42,4 +42,13 @@ public static class MathUtility
         }
         return -1;
     }
+
+    /// <summary>
+    /// Euler angles in -180..180 instead of 0..360
+    /// </summary>
+    public static Vector3 AdjustRotation(Vector3 euler)
+    {
+        return new Vector3(euler.x > 180.0f ? euler.x - 360.0f : euler.x, euler.y > 180.0f ? euler.y - 360.0f : euler.y,
+            euler.z > 180.0f ? euler.z - 360.0f : euler.z);
+    }
 }

@@ -38,8 +38,30 @@ public class Steering : MonoBehaviour
         StartCoroutine("UpdateVirtualControl");
     }
 
+    // The arrow keys steer: left or right turns fully that way until the up arrow centres the wheel.
     protected virtual void UpdateControlState()
     {
+        float ratio = Input.GetKeyDown(KeyCode.LeftArrow) ? -1f : (Input.GetKeyDown(KeyCode.RightArrow) ? 1f : 0f);
+        if (ratio != 0f)
+        {
+            if (!_visible)
+                SendSteering(EvntInputSteering.PhaseType.Start, 0f);
+            _visible = true;
+            SendSteering(EvntInputSteering.PhaseType.InProgress, ratio);
+        }
+        else if (_visible && Input.GetKeyDown(KeyCode.UpArrow))
+        {
+            _visible = false;
+            SendSteering(EvntInputSteering.PhaseType.End, 0f);
+        }
+    }
+
+    void SendSteering(EvntInputSteering.PhaseType phase, float ratio)
+    {
+        EvntInputSteering e = new EvntInputSteering();
+        e.Phase = phase;
+        e.SteerRatio = ratio;
+        EventManager.Instance.QueueEvent(e);
     }
 
     protected virtual void ShowSteering()

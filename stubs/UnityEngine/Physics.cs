@@ -53,15 +53,16 @@ namespace UnityEngine
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
-    // No ground is simulated under a wheel: GetGroundHit finds none.
+    // The ground is the plane y = 0: a wheel at most 0.5 above it touches it.
     public class WheelCollider : Collider
     {
         public float steerAngle;
 
         public bool GetGroundHit(out WheelHit hit)
         {
-            hit = default(WheelHit);
-            return false;
+            Vector3 p = transform.position;
+            hit = new WheelHit { point = new Vector3(p.x, 0f, p.z) };
+            return p.y <= 0.5f;
         }
     }
 
@@ -107,6 +108,8 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             return false;
         }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
 
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation) { return 0; }
 
