@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class VehicleTests
+    {
+        private static PlayerVehicleController StartRun()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            Game.Frames(2);
+            return (PlayerVehicleController)GameManager.Instance.VehicleController;
+        }
+
+        private static List<T> Hear<T>() where T : GameEvent
+        {
+            var heard = new List<T>();
+            EventManager.Instance.AddListener<T>(e => heard.Add(e));
+            return heard;
+        }
+
+        private static void Collide(VehicleController vehicle, string target)
+        {
+            EngineLoop.SendMessage(vehicle.gameObject, "OnCollisionEnter", new Collision(new GameObject(target)));
+        }
+
+        private static void Damage(int amount)
+        {
+            EvntHCAttackDamage e = EventManager.Instance.GetEvent<EvntHCAttackDamage>();
+            e.Damage = amount;
+            EventManager.Instance.TriggerEvent(e);
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)typeof(VehicleController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        [Fact]
+        public void PlayGameDrivesTheVehicleTheArrowKeysSteerAndTheWeaponBoosts()
+        {
+            PlayerVehicleController pvc = StartRun();
+            Assert.True(GameManager.Instance.IsPlaying);
+            Assert.True(pvc.Speed > 0f);
+
+            Input.PressKey(KeyCode.LeftArrow);
+            Game.Frames(3);
+            Assert.True(Field<VehicleController.Wheel>(pvc, "_frontWheel").ColliderLeft.steerAngle < 0f);
+            Input.PressKey(KeyCode.UpArrow);
+            Game.Frames(3);
+            Assert.Equal(0f, Field<VehicleController.Wheel>(pvc, "_frontWheel").ColliderLeft.steerAngle);
+
+            var activated = Hear<EvntPlayerActivateBasicWeapon>();
+            var deactivated = Hear<EvntPlayerDeactivateBasicWeapon>();
+            Game.Frames(60);
+            float cruise = pvc.Speed;
+            typeof(BasicWeaponButton).GetMethod("ActivateWeapon", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Object.FindObjectOfType<BasicWeaponButton>(), null);
+            Game.Frames(60);
+            Assert.True(activated[0].Success);
+            Assert.True(pvc.Speed > cruise);
+            Game.Frames(60);
+            Assert.Single(deactivated);
+        }
+
+        [Fact]
+        public void ACrashIsSentAndZeroHealthDestroysTheCarOnceAndEndsTheRun()
+        {
+            PlayerVehicleController pvc = StartRun();
+            var crashes = Hear<EvntVehicleCrash>();
+            var health = Hear<EvntPlayerUpdateHealth>();
+            Collide(pvc, "Block");
+            Game.Frames(2);
+            Assert.Single(crashes);
+
+            Damage(1000);
+            Damage(1000);
+            Game.Frames(2);
+            Assert.Single(health);
+            Assert.False(Field<bool>(pvc, "_alive"));
+            Assert.Equal(GamePhaseType.Result, CoreManager.Instance.Phase);
+        }
+
+        [Fact]
+        public void CrashesAndHitsMakeTheCarInvincibleByTheThresholdsAboveAndBelow30Health()
+        {
+            PlayerVehicleController pvc = StartRun();
+            var invincible = Hear<EvntPlayerInvincible>();
+            Collide(pvc, "A");
+            Collide(pvc, "B");
+            Game.Frames(4);
+            Damage(20);
+            Game.Frames(4);
+            Damage(1);
+            Game.Frames(4);
+            Assert.Empty(invincible);
+
+            Damage(GameManager.Instance.PlayerHealth - 30);
+            Game.Frames(2);
+            Assert.True(invincible[0].Invincible);
+        }
+
+        [Fact]
+        public void SteeringOneWayFor12SecondsSlowsTheCarButTurningBackRestartsTheCount()
+        {
+            PlayerVehicleController pvc = StartRun();
+            var mods = Field<List<VehicleModInfo>>(pvc, "_speedModifiers");
+            Input.PressKey(KeyCode.LeftArrow);
+            Game.Frames(300);
+            Input.PressKey(KeyCode.RightArrow);
+            Game.Frames(300);
+            Assert.Empty(mods);
+            Game.Frames(100);
+            Assert.Equal(-10f, mods[0].FFSValue);
+        }
+    }
+}
