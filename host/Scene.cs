@@ -39,6 +39,7 @@ namespace Host
             cameras.SetActive(true);
             ui.SetActive(true);
             managers.SetActive(true);
+            ui.transform.Find("InGame Canvas").gameObject.SetActive(true);
         }
 
         static void ModalDialogue(GameObject parent)
@@ -55,14 +56,21 @@ namespace Host
             dialogue.AddComponent<GUIModalDialogue>();
         }
 
-        // The in-game controls: the steering (arrow keys) and the basic weapon button.
+        // The in-game controls and HUD: the steering (arrow keys), the basic weapon button and the health bar.
         static void InGameControls(GameObject ui)
         {
+            // Woken after the managers: its GUIs listen to the Event Manager as they wake.
             GameObject canvas = Node(ui, "InGame Canvas", typeof(Canvas));
+            canvas.SetActive(false);
             Node(canvas, "Steering", typeof(Steering));
             GameObject weapon = Node(canvas, "Basic Weapon");
             Node(Node(weapon, "Button", typeof(Animator)), "Icon", typeof(UnityEngine.UI.Image));
             weapon.AddComponent<BasicWeaponButton>();
+            GameObject healthBar = Node(canvas, "Health Bar");
+            Node(healthBar, "Current", typeof(UnityEngine.UI.Image));
+            Node(healthBar, "Decrement", typeof(UnityEngine.UI.Image));
+            Node(healthBar, "Text", typeof(TMPro.TextMeshProUGUI));
+            healthBar.AddComponent<InGameHealthBar>();
         }
 
         static GameObject Root(string name)

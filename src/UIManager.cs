@@ -59,4 +59,42 @@ public class UIManager : MonoBehaviour
     {
         Time.timeScale = 0.0f;
     }
+
+#region In-Game GUI
+    private System.Collections.Generic.Dictionary<Common.InGameGUIType, Common.InGameGUIInfo> _ingameGUIs =
+        new System.Collections.Generic.Dictionary<Common.InGameGUIType, Common.InGameGUIInfo>();
+
+    void Start()
+    {
+        EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.OnEvent);
+    }
+
+    public void RegisterIngameGUI(Common.InGameGUIType type, Common.InGameGUIInfo info)
+    {
+        this._ingameGUIs[type] = info;
+    }
+
+    /// <summary>
+    /// The in-game GUIs are readied when the run starts and come in when it is under way
+    /// </summary>
+    private void OnEvent(EvntGameStartProcess e)
+    {
+        foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
+        {
+            if (e.Phase == EvntGameStartProcess.PhaseType.Start)
+                info.Controller.OnStartGame();
+            else
+                info.Controller.Enter();
+        }
+    }
+
+    private void OnEvent(EvntGameReturnToLobbyProcess e)
+    {
+        if (e.Phase != EvntGameReturnToLobbyProcess.PhaseType.Start)
+            return;
+        foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
+            info.Controller.OnEndGame();
+    }
+#endregion
 }

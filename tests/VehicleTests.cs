@@ -87,6 +87,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheHealthBarShowsTheMaximumAndDamageDropsItAtOnceWithTheLagBarFollowing()
+        {
+            StartRun();
+            Transform bar = GameObject.Find("/UI/InGame Canvas/Health Bar").transform;
+            int max = GameManager.Instance.PlayerHealth;
+            Assert.Equal(max + " / " + max, bar.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Damage(max / 2);
+            Game.Frames(2);
+            var current = bar.Find("Current").GetComponent<UnityEngine.UI.Image>();
+            var lag = bar.Find("Decrement").GetComponent<UnityEngine.UI.Image>();
+            Assert.Equal(0.5f, current.fillAmount, 2);
+            Assert.Equal(1f, lag.fillAmount);
+            Game.Frames(120);
+            Assert.Equal(0.5f, lag.fillAmount, 2);
+        }
+
+        [Fact]
         public void CrashesAndHitsMakeTheCarInvincibleByTheThresholdsAboveAndBelow30Health()
         {
             PlayerVehicleController pvc = StartRun();
