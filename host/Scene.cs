@@ -40,11 +40,12 @@ namespace Host
             GameObject baseCamp = Root("BaseCamp");
             LobbyObjects(baseCamp);
             ServiceScreens(ui);
+            InGameControls(ui);
 
-            baseCamp.SetActive(true);
             cameras.SetActive(true);
-            ui.SetActive(true);
             managers.SetActive(true);
+            baseCamp.SetActive(true);
+            ui.SetActive(true);
         }
 
         static void ModalDialogue(GameObject parent)
@@ -139,6 +140,21 @@ namespace Host
             Node(option, "Language").SetActive(false);
             Node(option, "Staff").SetActive(false);
             option.AddComponent<LobbyOption>();
+        }
+
+        // The in-game controls and HUD: the steering (arrow keys), the basic weapon button and the health bar.
+        static void InGameControls(GameObject ui)
+        {
+            GameObject canvas = Node(ui, "InGame Canvas", typeof(Canvas));
+            Node(canvas, "Steering", typeof(Steering));
+            GameObject weapon = Node(canvas, "Basic Weapon");
+            Node(Node(weapon, "Button", typeof(Animator)), "Icon", typeof(UnityEngine.UI.Image));
+            weapon.AddComponent<BasicWeaponButton>();
+            GameObject healthBar = Node(canvas, "Health Bar");
+            Node(healthBar, "Current", typeof(UnityEngine.UI.Image));
+            Node(healthBar, "Decrement", typeof(UnityEngine.UI.Image));
+            Node(healthBar, "Text", typeof(TMPro.TextMeshProUGUI));
+            healthBar.AddComponent<InGameHealthBar>();
         }
 
         static GameObject Root(string name)

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Text;
 
 /// <summary>
-/// Shared resources: one StringBuilder for the screens' texts, and the icons (blank sprites here, no art ships).
+/// Shared resources: one StringBuilder for the screens' texts, and the game's art looked up by code (icons,
+/// vehicle materials, skid marks; blank placeholders here, no art ships).
 /// </summary>
 public class ResourceManager : MonoBehaviour
 {
@@ -17,12 +18,28 @@ public class ResourceManager : MonoBehaviour
     }
 
     public StringBuilder StringBuilder { get { return this._stringBuilder; } }
+    public Material VehicleInvincibleMaterial { get { return this._invincibleMaterial; } }
+    public Material VehicleDamagedMaterial { get { return this._damagedMaterial; } }
+    public Material VehicleDestroyMaterial { get { return this._destroyMaterial; } }
 
     private static ResourceManager _instance;
     private readonly StringBuilder _stringBuilder = new StringBuilder();
+    private Material _invincibleMaterial = Resources.Load<Material>("Materials/Vehicle_Invincible");
+    private Material _damagedMaterial = Resources.Load<Material>("Materials/Vehicle_Damaged");
+    private Material _destroyMaterial = Resources.Load<Material>("Materials/Vehicle_Destroy");
 
     public Sprite GetBrandIcon(int icon_index)
     {
-        return new Sprite();
+        return Resources.Load<Sprite>("Icons/Brand_" + icon_index);
+    }
+
+    public Material GetSkidMarkMaterial(int index)
+    {
+        return Resources.Load<Material>("Materials/Skid_Mark_" + index);
+    }
+
+    public Sprite GetVehicleSkillIcon(int index)
+    {
+        return Resources.Load<Sprite>("Icons/Vehicle_Skill_" + index);
     }
 }

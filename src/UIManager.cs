@@ -33,6 +33,15 @@ public class UIManager : MonoBehaviour
         this._dialogue = this.GetComponentInChildren<GUIModalDialogue>(true);
     }
 
+    void Start()
+    {
+        EventManager.Instance.AddListener<EvntGameInitialLoading>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntLobbySelectBrand>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntLobbyRentResult>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.OnEvent);
+    }
+
     public void ShowModalPanel(string message, UnityAction onYes, UnityAction onNo)
     {
         if (this._dialogue != null)
@@ -74,13 +83,6 @@ public class UIManager : MonoBehaviour
     private static readonly LobbyCameraController.NodeType[] kMenuNodes = { LobbyCameraController.NodeType.Delivery,
         LobbyCameraController.NodeType.Garage, LobbyCameraController.NodeType.VehicleShop, LobbyCameraController.NodeType.Studio };
     private LobbyMenuType _currentLobbyMenuType = LobbyMenuType.None;
-
-    void Start()
-    {
-        EventManager.Instance.AddListener<EvntGameInitialLoading>(this.OnEvent);
-        EventManager.Instance.AddListener<EvntLobbySelectBrand>(this.OnEvent);
-        EventManager.Instance.AddListener<EvntLobbyRentResult>(this.OnEvent);
-    }
 
     /// <summary>
     /// Leaves the current lobby menu for another (the lobby's menu buttons): the camera moves to its node
@@ -172,4 +174,36 @@ public class UIManager : MonoBehaviour
         this.LoadBrandEntries();
     }
     #endregion
+
+#region In-Game GUI
+    private System.Collections.Generic.Dictionary<Common.InGameGUIType, Common.InGameGUIInfo> _ingameGUIs =
+        new System.Collections.Generic.Dictionary<Common.InGameGUIType, Common.InGameGUIInfo>();
+
+    public void RegisterIngameGUI(Common.InGameGUIType type, Common.InGameGUIInfo info)
+    {
+        this._ingameGUIs[type] = info;
+    }
+
+    /// <summary>
+    /// The in-game GUIs are readied when the run starts and come in when it is under way
+    /// </summary>
+    private void OnEvent(EvntGameStartProcess e)
+    {
+        foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
+        {
+            if (e.Phase == EvntGameStartProcess.PhaseType.Start)
+                info.Controller.OnStartGame();
+            else
+                info.Controller.Enter();
+        }
+    }
+
+    private void OnEvent(EvntGameReturnToLobbyProcess e)
+    {
+        if (e.Phase != EvntGameReturnToLobbyProcess.PhaseType.Start)
+            return;
+        foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
+            info.Controller.OnEndGame();
+    }
+#endregion
 }
