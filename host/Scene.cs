@@ -36,6 +36,7 @@ namespace Host
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
             LobbyScreens(uiManager);
+            Shop(uiManager);
             uiManager.AddComponent<UIManager>();
             GameObject baseCamp = Root("BaseCamp");
             LobbyObjects(baseCamp);
@@ -88,6 +89,36 @@ namespace Host
             selection.PaddingLT = new Vector2(10, 10);
             selection.PaddingRB = new Vector2(10, 10);
             selection.Offset = new Vector2(200, 120);
+        }
+
+        // The shop: background and panel start hidden; the tabs' and ad items' buttons are wired as the scene wires them.
+        static void Shop(GameObject parent)
+        {
+            GameObject shop = Node(parent, "Shop");
+            Node(shop, "Background", typeof(UnityEngine.UI.Image)).SetActive(false);
+            Node(shop, "Wait Screen").SetActive(false);
+            GameObject panel = Node(shop, "Panel", typeof(RectTransform));
+            Node(Node(panel, "Selection", typeof(RectTransform)), "Contents", typeof(RectTransform));
+            GameObject menu = Node(panel, "Menu"), ads = Node(panel, "Ad Item");
+            LobbyShop lobbyShop = shop.AddComponent<LobbyShop>();
+            lobbyShop.ActiveTabSprite = new Sprite();
+            lobbyShop.InactiveTabSprite = new Sprite();
+            string[] names = { "Star", "Like" };
+            UnityEngine.Events.UnityAction[] watchAd = { () => CoreManager.Instance.ShowIAPStarRewardAd(), () => CoreManager.Instance.ShowIAPLikeRewardAd() };
+            for (int i = 0; i < names.Length; i++)
+            {
+                int category = i + 1;
+                Node(menu, names[i], typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button))
+                    .GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => lobbyShop.OnClickCategoryTab(category));
+                GameObject ad = Node(ads, names[i], typeof(UnityEngine.UI.Button));
+                Node(ad, "Name", typeof(TMPro.TextMeshProUGUI));
+                ad.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(watchAd[i]);
+            }
+            panel.SetActive(false);
+            LobbyShopSelection selection = panel.AddComponent<LobbyShopSelection>();
+            selection.PaddingLT = new Vector2(10, 10);
+            selection.PaddingRB = new Vector2(10, 10);
+            selection.Offset = new Vector2(220, 300);
         }
 
         static GameObject Panel(GameObject parent, string name, Vector2 position)

@@ -172,4 +172,16 @@ public class UIManager : MonoBehaviour
         this.LoadBrandEntries();
     }
     #endregion
+
+    #region Shop
+    /// <summary>
+    /// Opens the shop at its star products
+    /// </summary>
+    public void ShowShopPanel()
+    {
+        LobbyShop shop = this.GetComponentInChildren<LobbyShop>(true);
+        if (shop != null)
+            shop.ShowPanel((int)ShopCategory.Star);
+    }
+    #endregion
 }
