@@ -15,7 +15,7 @@ namespace Game.Tests
 
         // A new process: the store connection (kept in IAPManager's statics) is made again, and the game's servers
         // are the stand-in's.
-        static CoreManager Boot(string folder)
+        internal static CoreManager Boot(string folder)
         {
             typeof(IAPManager).GetField("_storeController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             WWW.ServerHost = "127.0.0.1:" + Server.Port;
@@ -23,7 +23,7 @@ namespace Game.Tests
         }
 
         // Waits for a server's answer: the request runs in real time, beside the frames.
-        static void WaitFor(System.Func<bool> answered)
+        internal static void WaitFor(System.Func<bool> answered)
         {
             Game.RunUntil(() => { System.Threading.Thread.Sleep(5); return answered(); });
         }
@@ -209,7 +209,7 @@ namespace Game.Tests
         }
 
         // A store that takes the payment (test code only): the purchase comes back with the given receipt.
-        class PaidStore : IStoreController
+        internal class PaidStore : IStoreController
         {
             IStoreController _inner;
             IStoreListener _listener;
