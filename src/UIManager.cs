@@ -206,4 +206,16 @@ public class UIManager : MonoBehaviour
             info.Controller.OnEndGame();
     }
 #endregion
+
+    #region Shop
+    /// <summary>
+    /// Opens the shop at its star products
+    /// </summary>
+    public void ShowShopPanel()
+    {
+        LobbyShop shop = this.GetComponentInChildren<LobbyShop>(true);
+        if (shop != null)
+            shop.ShowPanel((int)ShopCategory.Star);
+    }
+    #endregion
 }
