@@ -43,6 +43,8 @@ namespace Host
             cameras.SetActive(true);
             ui.SetActive(true);
             managers.SetActive(true);
+            // The vehicle shop wakes once the managers it reads at Awake are up.
+            VehicleShop(uiManager, baseCamp);
         }
 
         static void ModalDialogue(GameObject parent)
@@ -101,6 +103,36 @@ namespace Host
             baseCamp.AddComponent<LobbyObjectManager>();
             GameObject model = Node(Node(baseCamp, "Garage"), "Vehicle Model", typeof(Animator), typeof(LobbyModel));
             Node(model, "Skill Effect", typeof(ParticleSystem), typeof(LobbyModelEffect));
+        }
+
+        // The vehicle shop: its menu under the UI manager, and the room's control panel, odds graph and scores.
+        static void VehicleShop(GameObject uiManager, GameObject baseCamp)
+        {
+            GameObject canvas = Node(Node(Rooms(baseCamp), "Vehicle Shop"), "Canvas");
+            GameObject panel = Node(canvas, "Control Panel");
+            Node(Node(panel, "Purchase Button"), "Text", typeof(TMPro.TextMeshProUGUI));
+            Node(panel, "Proceed Button").SetActive(false);
+            Node(panel, "Busy Message", typeof(TMPro.TextMeshProUGUI)).SetActive(false);
+            GameObject graph = Node(canvas, "Graph", typeof(RectTransform), typeof(Vectrosity.VectorObject2D));
+            ((RectTransform)graph.transform).sizeDelta = new Vector2(500, 20);
+            graph.GetComponent<Vectrosity.VectorObject2D>().vectorLine.points2.AddRange(new Vector2[6]);
+            GameObject texts = Node(canvas, "Texts");
+            GameObject shop = Node(uiManager, "Vehicle Shop");
+            GameObject variations = Node(Node(shop, "Menu"), "Variations");
+            foreach (string rarity in new[] { "Common", "Rare", "Epic", "Legendary", "Myth" })
+            {
+                Node(texts, rarity, typeof(TMPro.TextMeshProUGUI));
+                Node(variations, rarity, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).SetActive(false);
+            }
+            shop.transform.Find("Menu").gameObject.SetActive(false);
+            shop.AddComponent<LobbyVehicleShop>();
+        }
+
+        // The base camp's rooms (made by the first screen that needs them).
+        static GameObject Rooms(GameObject baseCamp)
+        {
+            Transform rooms = baseCamp.transform.Find("Rooms");
+            return rooms != null ? rooms.gameObject : Node(baseCamp, "Rooms");
         }
 
         static GameObject Root(string name)

@@ -172,4 +172,13 @@ public class UIManager : MonoBehaviour
         this.LoadBrandEntries();
     }
     #endregion
+
+    #region Lobby: star shop
+    /// <summary>
+    /// Offers the star shop (the lobby's shop screen is not in the build yet: nothing opens)
+    /// </summary>
+    public void ShowShopPanel()
+    {
+    }
+    #endregion
 }
