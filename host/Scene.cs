@@ -45,6 +45,7 @@ namespace Host
             managers.SetActive(true);
             // The vehicle shop wakes once the managers it reads at Awake are up.
             VehicleShop(uiManager, baseCamp);
+            Delivery(uiManager, baseCamp);
         }
 
         static void ModalDialogue(GameObject parent)
@@ -126,6 +127,34 @@ namespace Host
             }
             shop.transform.Find("Menu").gameObject.SetActive(false);
             shop.AddComponent<LobbyVehicleShop>();
+        }
+
+        // The delivery (moving mart): its menu under the UI manager with five reward slots, and the room's roll number.
+        static void Delivery(GameObject uiManager, GameObject baseCamp)
+        {
+            Node(Node(Rooms(baseCamp), "Delivery"), "Number", typeof(TMPro.TextMeshPro));
+            GameObject delivery = Node(uiManager, "Delivery");
+            GameObject panel = Node(delivery, "Panel");
+            GameObject slots = Node(panel, "Slot Information");
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject slot = Panel(slots, "Slot " + (i + 1), new Vector2(-240 + 120 * i, 0));
+                slot.AddComponent<UnityEngine.UI.Image>();
+                slot.AddComponent<CanvasGroup>();
+                GameObject number = Node(slot, "Number", typeof(UnityEngine.UI.Image));
+                Node(number, "Number", typeof(TMPro.TextMeshProUGUI));
+                Node(number, "Picked");
+                Node(slot, "Category", typeof(UnityEngine.UI.Image));
+                Node(slot, "Name", typeof(TMPro.TextMeshProUGUI));
+                Node(slot, "Detail");
+            }
+            Node(Node(Node(panel, "Buy Button"), "Price"), "Count", typeof(TMPro.TextMeshProUGUI));
+            Node(panel, "Proceed Button");
+            GameObject detail = Panel(panel, "Detailed Information", new Vector2(0, 150));
+            Node(detail, "Ability 1", typeof(TMPro.TextMeshProUGUI));
+            Node(detail, "Ability 2", typeof(TMPro.TextMeshProUGUI));
+            panel.SetActive(false);
+            delivery.AddComponent<LobbyDelivery>();
         }
 
         // The base camp's rooms (made by the first screen that needs them).

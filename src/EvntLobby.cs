@@ -46,6 +46,34 @@ public class EvntLobbyDeliveryProgress : GameEvent
     public int MaxProgress;
 }
 
+public class EvntLobbyDeliveryBox : GameEvent
+{
+    public enum EventType
+    {
+        Open,
+    }
+
+    public EventType Type;
+    public int BoxSlotIndex;
+}
+
+public class EvntLobbyDeliveryBoxRollIndex : GameEvent
+{
+    public int Index;
+}
+
+public class EvntBasecampDeliveryPhase : GameEvent
+{
+    public enum PhaseType
+    {
+        MovingMart_Ready,
+        Roll_Ready,
+        Restart_Ready,
+    }
+
+    public PhaseType Phase;
+}
+
 public class EvntLobbyPlatformActivate : GameEvent
 {
     public string PlatformKey;

@@ -45,4 +45,12 @@ public static class GameLogicUtility
     {
         return 100 + Mathf.RoundToInt(CoreManager.Instance.GetUserStatus(UserStatusType.Vehicle_HP_Max_Increment));
     }
+
+    /// <summary>
+    /// An ability's description: the status' name (localized) and its value
+    /// </summary>
+    public static string AssembleAbilityString(UserStatusType type, float value)
+    {
+        return I2.Loc.ScriptLocalization.Get("UserStatus/" + type) + " +" + value;
+    }
 }

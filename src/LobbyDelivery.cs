@@ -1105,9 +1105,9 @@ public class LobbyDelivery : LobbyMenu
         if (this._rewardsCache.Count >= this._pickedIndex)
         {
             DeliveryRewardInfo rinfo = this._rewardsCache[this._pickedIndex];
-            // Platinum and higher rarities play the "02" variation of the clap sound. Lower
+            // Legendary and higher rarities play the "02" variation of the clap sound. Lower
             // rarities play "01".
-            if (rinfo.Rarity >= DeliveryRarity.Platinum)
+            if (rinfo.Rarity >= Rarity.Legendary)
             {
                 MasterAudio.PlaySoundAndForget("MovingMart_Claps", 1.0f, null, 0.0f, "02");
             }

@@ -42,4 +42,20 @@ public static class MathUtility
         }
         return -1;
     }
+
+    /// <summary>
+    /// The anchoredPosition that puts to where from is (each anchored at its parent's pivot, unscaled)
+    /// </summary>
+    public static Vector2 ConvertAnchoredPosition(RectTransform from, RectTransform to)
+    {
+        return CanvasPosition(from) - CanvasPosition(to.parent);
+    }
+
+    private static Vector2 CanvasPosition(Transform t)
+    {
+        Vector2 position = Vector2.zero;
+        for (RectTransform r = t as RectTransform; r != null; r = r.parent as RectTransform)
+            position += r.anchoredPosition;
+        return position;
+    }
 }
