@@ -1,13 +1,13 @@
 [UnityEngine.AddComponentMenu("Mystery Squiggle/Lobby Object Manager")]
 public class LobbyObjectManager : BaseObject {
 
-    #region Vehicle Shop
     void Start()
     {
         EventManager.Instance.AddListener<EvntLobbyVehicleShopActivate>(this.OnEvent);
         EventManager.Instance.AddListener<EvntLobbyDeliveryPhase>(this.OnEvent);
     }
 
+    #region Vehicle Shop
     // The machine drops a box for the draw: opening a picked one tells the shop
     private void OnEvent(EvntLobbyVehicleShopActivate e)
     {
