@@ -42,7 +42,10 @@ namespace Host
             LobbyObjects(baseCamp);
             ServiceScreens(ui);
             InGameControls(ui);
+            VehicleShop(uiManager, baseCamp);
+            Delivery(uiManager, baseCamp);
 
+            // The managers wake first: the screens read them as they wake.
             cameras.SetActive(true);
             managers.SetActive(true);
             baseCamp.SetActive(true);
@@ -186,6 +189,64 @@ namespace Host
             Node(healthBar, "Decrement", typeof(UnityEngine.UI.Image));
             Node(healthBar, "Text", typeof(TMPro.TextMeshProUGUI));
             healthBar.AddComponent<InGameHealthBar>();
+        }
+
+        // The vehicle shop: its menu under the UI manager, and the room's control panel, odds graph and scores.
+        static void VehicleShop(GameObject uiManager, GameObject baseCamp)
+        {
+            GameObject canvas = Node(Node(Rooms(baseCamp), "Vehicle Shop"), "Canvas");
+            GameObject panel = Node(canvas, "Control Panel");
+            Node(Node(panel, "Purchase Button"), "Text", typeof(TMPro.TextMeshProUGUI));
+            Node(panel, "Proceed Button").SetActive(false);
+            Node(panel, "Busy Message", typeof(TMPro.TextMeshProUGUI)).SetActive(false);
+            GameObject graph = Node(canvas, "Graph", typeof(RectTransform), typeof(Vectrosity.VectorObject2D));
+            ((RectTransform)graph.transform).sizeDelta = new Vector2(500, 20);
+            graph.GetComponent<Vectrosity.VectorObject2D>().vectorLine.points2.AddRange(new Vector2[6]);
+            GameObject texts = Node(canvas, "Texts");
+            GameObject shop = Node(uiManager, "Vehicle Shop");
+            GameObject variations = Node(Node(shop, "Menu"), "Variations");
+            foreach (string rarity in new[] { "Common", "Rare", "Epic", "Legendary", "Myth" })
+            {
+                Node(texts, rarity, typeof(TMPro.TextMeshProUGUI));
+                Node(variations, rarity, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).SetActive(false);
+            }
+            shop.transform.Find("Menu").gameObject.SetActive(false);
+            shop.AddComponent<LobbyVehicleShop>();
+        }
+
+        // The delivery (moving mart): its menu under the UI manager with five reward slots, and the room's roll number.
+        static void Delivery(GameObject uiManager, GameObject baseCamp)
+        {
+            Node(Node(Rooms(baseCamp), "Delivery"), "Number", typeof(TMPro.TextMeshPro));
+            GameObject delivery = Node(uiManager, "Delivery");
+            GameObject panel = Node(delivery, "Panel");
+            GameObject slots = Node(panel, "Slot Information");
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject slot = Panel(slots, "Slot " + (i + 1), new Vector2(-240 + 120 * i, 0));
+                slot.AddComponent<UnityEngine.UI.Image>();
+                slot.AddComponent<CanvasGroup>();
+                GameObject number = Node(slot, "Number", typeof(UnityEngine.UI.Image));
+                Node(number, "Number", typeof(TMPro.TextMeshProUGUI));
+                Node(number, "Picked");
+                Node(slot, "Category", typeof(UnityEngine.UI.Image));
+                Node(slot, "Name", typeof(TMPro.TextMeshProUGUI));
+                Node(slot, "Detail");
+            }
+            Node(Node(Node(panel, "Buy Button"), "Price"), "Count", typeof(TMPro.TextMeshProUGUI));
+            Node(panel, "Proceed Button");
+            GameObject detail = Panel(panel, "Detailed Information", new Vector2(0, 150));
+            Node(detail, "Ability 1", typeof(TMPro.TextMeshProUGUI));
+            Node(detail, "Ability 2", typeof(TMPro.TextMeshProUGUI));
+            panel.SetActive(false);
+            delivery.AddComponent<LobbyDelivery>();
+        }
+
+        // The base camp's rooms (made by the first screen that needs them).
+        static GameObject Rooms(GameObject baseCamp)
+        {
+            Transform rooms = baseCamp.transform.Find("Rooms");
+            return rooms != null ? rooms.gameObject : Node(baseCamp, "Rooms");
         }
 
         static GameObject Root(string name)

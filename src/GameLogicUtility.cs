@@ -61,4 +61,12 @@ public static class GameLogicUtility
     {
         return Physics.OverlapSphere(position, radius, layer_mask).Length == 0;
     }
+
+    /// <summary>
+    /// An ability's description: the status' name (localized) and its value
+    /// </summary>
+    public static string AssembleAbilityString(UserStatusType type, float value)
+    {
+        return I2.Loc.ScriptLocalization.Get("UserStatus/" + type) + " +" + value;
+    }
 }

@@ -51,4 +51,20 @@ public static class MathUtility
         return new Vector3(euler.x > 180.0f ? euler.x - 360.0f : euler.x, euler.y > 180.0f ? euler.y - 360.0f : euler.y,
             euler.z > 180.0f ? euler.z - 360.0f : euler.z);
     }
+
+    /// <summary>
+    /// The anchoredPosition that puts to where from is (each anchored at its parent's pivot, unscaled)
+    /// </summary>
+    public static Vector2 ConvertAnchoredPosition(RectTransform from, RectTransform to)
+    {
+        return CanvasPosition(from) - CanvasPosition(to.parent);
+    }
+
+    private static Vector2 CanvasPosition(Transform t)
+    {
+        Vector2 position = Vector2.zero;
+        for (RectTransform r = t as RectTransform; r != null; r = r.parent as RectTransform)
+            position += r.anchoredPosition;
+        return position;
+    }
 }
