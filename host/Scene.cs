@@ -35,6 +35,7 @@ namespace Host
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
             LobbyScreens(uiManager);
+            Studio(uiManager);
             uiManager.AddComponent<UIManager>();
             GameObject baseCamp = Root("BaseCamp");
             LobbyObjects(baseCamp);
@@ -86,6 +87,63 @@ namespace Host
             selection.PaddingLT = new Vector2(10, 10);
             selection.PaddingRB = new Vector2(10, 10);
             selection.Offset = new Vector2(200, 120);
+        }
+
+        // The studio: the strip of sets or categories with its sort buttons, the equipment grid and the comparison panel.
+        static void Studio(GameObject parent)
+        {
+            GameObject studio = Node(parent, "Broadcasting");
+            GameObject panel = Node(studio, "Panel");
+            GameObject strip = Node(panel, "SEQ Set Selection", typeof(RectTransform));
+            Path(strip, "Selection/Contents", typeof(RectTransform));
+            Path(strip, "Sorting/Set Button", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+            Path(strip, "Sorting/Category Button", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+            strip.AddComponent<SEQSetSelection>().Offset = new Vector2(0, 80);
+            GameObject grid = Node(panel, "SEQ Selection", typeof(RectTransform));
+            Path(grid, "Selection/Contents", typeof(RectTransform));
+            Path(grid, "Navigation/Text", typeof(TMPro.TextMeshProUGUI));
+            Node(grid, "Set Abilities");
+            Path(grid, "Backgrounds/Selection", typeof(RectTransform));
+            SEQSelection selection = grid.AddComponent<SEQSelection>();
+            selection.ColsCount = 4;
+            selection.Offset = new Vector2(120, 120);
+            GameObject info = Node(panel, "SEQ Information");
+            Path(info, "Navigation/Text", typeof(TMPro.TextMeshProUGUI));
+            Path(info, "Body", typeof(Animator));
+            Node(info.transform.Find("Body").gameObject, "Arrow");
+            foreach (string side in new[] { "Current", "Selected" })
+            {
+                Path(info, "Body/" + side + "/Thumb/Icon", typeof(UnityEngine.UI.Image));
+                Path(info, "Body/" + side + "/Thumb/Rarity", typeof(UnityEngine.UI.Image));
+                Path(info, "Body/" + side + "/Thumb/Ability 1");
+                Path(info, "Body/" + side + "/Thumb/Ability 2");
+                Path(info, "Body/" + side + "/Rarity Badge", typeof(UnityEngine.UI.Image));
+                foreach (string text in new[] { "Name", "Ability 1", "Ability 2" })
+                    Path(info, "Body/" + side + "/" + text, typeof(TMPro.TextMeshProUGUI));
+            }
+            for (int i = 1; i <= 4; i++)
+                Path(info, "Result/Ability " + i, typeof(TMPro.TextMeshProUGUI));
+            Path(info, "Buttons/Purchase Button", typeof(UnityEngine.UI.Button));
+            Path(info, "Buttons/Purchase Button/Price", typeof(TMPro.TextMeshProUGUI));
+            Path(info, "Buttons/Equip Button", typeof(UnityEngine.UI.Button));
+            SEQInformation information = info.AddComponent<SEQInformation>();
+            LobbyBroadcasting broadcasting = studio.AddComponent<LobbyBroadcasting>();
+            info.transform.Find("Buttons/Purchase Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(information.BuySelectedSEQ);
+            info.transform.Find("Buttons/Equip Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(information.EquipSelectedSEQ);
+            strip.transform.Find("Sorting/Set Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.ChangeSortMode(0));
+            strip.transform.Find("Sorting/Category Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.ChangeSortMode(1));
+        }
+
+        // The node at that path under parent, making the missing ones on the way
+        static GameObject Path(GameObject parent, string path, params Type[] components)
+        {
+            string[] names = path.Split('/');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                Transform child = parent.transform.Find(names[i]);
+                parent = child != null ? child.gameObject : Node(parent, names[i]);
+            }
+            return Node(parent, names[names.Length - 1], components);
         }
 
         static GameObject Panel(GameObject parent, string name, Vector2 position)

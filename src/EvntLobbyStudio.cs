@@ -9,3 +9,22 @@ public class EvntLobbyStudioSelectSEQ : GameEvent
 	/// </summary>
 	public GameDataEditor.GDEStudioEquipmentData Data = null;
 }
+
+/// A tap on an equipment cell of the grid
+public class EvntInputSelectSEQ : GameEvent
+{
+	public int Index;
+	public GameDataEditor.GDEStudioEquipmentData Data;
+}
+
+/// A tap on an owned set of the strip
+public class EvntInputSelectSEQSet : GameEvent
+{
+	public int SetID;
+}
+
+/// A tap on a category of the strip
+public class EvntInputSelectSEQCategory : GameEvent
+{
+	public Common.StudioEquipmentType Type;
+}

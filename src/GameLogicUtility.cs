@@ -39,6 +39,14 @@ public static class GameLogicUtility
     }
 
     /// <summary>
+    /// Text of an ability: its signed value and the localized name of the status ("Common/us_" and the type)
+    /// </summary>
+    public static string AssembleAbilityString(UserStatusType type, float value)
+    {
+        return string.Format("{0}{1} {2}", value >= 0 ? "+" : "", value, I2.Loc.ScriptLocalization.Get("Common/us_" + type.ToString().ToLower()));
+    }
+
+    /// <summary>
     /// The player's maximum health for a run: the base and the user's HP increment
     /// </summary>
     public static int CalculateMaxHP()

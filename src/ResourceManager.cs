@@ -25,4 +25,29 @@ public class ResourceManager : MonoBehaviour
     {
         return new Sprite();
     }
+
+    public Sprite GetSEQIcon(Common.StudioEquipmentType type, int icon_index)
+    {
+        return new Sprite();
+    }
+
+    public Sprite GetSEQEntryRarityBar(Common.Rarity rarity)
+    {
+        return new Sprite();
+    }
+
+    public Sprite GetRarityBadge(Common.Rarity rarity)
+    {
+        return new Sprite();
+    }
+
+    public Sprite GetSEQSetIcon(int icon_index)
+    {
+        return new Sprite();
+    }
+
+    public Sprite GetSEQCategoryIcon(Common.StudioEquipmentType type)
+    {
+        return new Sprite();
+    }
 }
