@@ -47,11 +47,13 @@ namespace Game.Tests
             Assert.False(core.IsOwnedSEQ(StudioEquipmentType.Material, "seq_basic_material_02"));
             Assert.Equal(like, core.CurrentLike);
 
+            float viewers = core.GetUserAdditionalStatus(UserStatusType.Viewer_Initial_Count);
             core.UpdateLike(1000 - like);
             TapItem("seq_basic_material_02");
             Tap("SEQ Information/Buttons/Purchase Button");
             Assert.Equal(0, core.CurrentLike);
             Assert.Equal("seq_basic_material_02", core.GetActiveSingleSEQ(StudioEquipmentType.Material));
+            Assert.Equal(viewers + 100, core.GetUserAdditionalStatus(UserStatusType.Viewer_Initial_Count));
 
             TapItem("seq_basic_material_01");
             Tap("SEQ Information/Buttons/Equip Button");
