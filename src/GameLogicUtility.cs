@@ -39,6 +39,14 @@ public static class GameLogicUtility
     }
 
     /// <summary>
+    /// Text of an ability: its signed value and the localized name of the status ("Common/us_" and the type)
+    /// </summary>
+    public static string AssembleAbilityString(UserStatusType type, float value)
+    {
+        return string.Format("{0}{1} {2}", value >= 0 ? "+" : "", value, I2.Loc.ScriptLocalization.Get("Common/us_" + type.ToString().ToLower()));
+    }
+
+    /// <summary>
     /// The player's maximum health for a run: the base and the user's HP increment
     /// </summary>
     public static int CalculateMaxHP()
@@ -60,13 +68,5 @@ public static class GameLogicUtility
     public static bool IsEmptyArea(Vector3 position, float radius, int layer_mask)
     {
         return Physics.OverlapSphere(position, radius, layer_mask).Length == 0;
-    }
-
-    /// <summary>
-    /// An ability's description: the status' name (localized) and its value
-    /// </summary>
-    public static string AssembleAbilityString(UserStatusType type, float value)
-    {
-        return I2.Loc.ScriptLocalization.Get("UserStatus/" + type) + " +" + value;
     }
 }
