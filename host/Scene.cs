@@ -32,6 +32,7 @@ namespace Host
             Pose(lobbyCamera, "Vehicle Shop", new Vector3(0, 12, 30), new Vector3(20, 180, 0));
             Node(cameras, "Game Camera", typeof(Camera), typeof(UnityStandardAssets.ImageEffects.Antialiasing), typeof(OrthoFollowCamera));
             Node(cameras, "Game Camera - Photo");
+            Node(cameras, "Audio Listener", typeof(AudioListener), typeof(TransformFollower), typeof(PlayerAudioListener));
 
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
@@ -41,6 +42,7 @@ namespace Host
             LobbyObjects(baseCamp);
             ServiceScreens(ui);
             InGameControls(ui);
+            Canvas3D(uiManager);
 
             cameras.SetActive(true);
             managers.SetActive(true);
@@ -155,6 +157,16 @@ namespace Host
             Node(healthBar, "Decrement", typeof(UnityEngine.UI.Image));
             Node(healthBar, "Text", typeof(TMPro.TextMeshProUGUI));
             healthBar.AddComponent<InGameHealthBar>();
+        }
+
+        // The canvas of the labels over world positions, with the invincible mark (hidden until the car is invincible).
+        static void Canvas3D(GameObject uiManager)
+        {
+            GameObject canvas = Node(uiManager, "Canvas 3D", typeof(RectTransform), typeof(Canvas));
+            GameObject mark = Node(canvas, "Invincible Mark");
+            Node(Node(mark, "Gauge"), "Current", typeof(UnityEngine.UI.Image));
+            mark.AddComponent<InGameInvincibleMark>();
+            mark.SetActive(false);
         }
 
         static GameObject Root(string name)

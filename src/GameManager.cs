@@ -291,6 +291,8 @@ public class GameManager : MonoBehaviour
         e.Variation = variation;
         e.Max = this._maxHealth;
         EventManager.Instance.QueueEvent(e);
+        if (variation < 0)
+            this.FloatDamageText(type, -variation);
 
         if (health <= 0)
         {
@@ -308,11 +310,14 @@ public class GameManager : MonoBehaviour
 
     private void OnEvent(EvntPlayerSkillScore e)
     {
+        if (e.MoneyType == MoneyType.Like)
+            this.FloatLike(e.Position, e.Reward);
         this.AddMoney(e.MoneyType, MoneySourceType.Skill, e.Reward);
     }
 
     private void AddMoney(MoneyType type, MoneySourceType source, int amount)
     {
+        this.ShowIncomeEffect();
         if (type == MoneyType.Like)
         {
             this._likeCount += amount;
@@ -382,6 +387,7 @@ public class GameManager : MonoBehaviour
         this._feedbackTimes[type] = this._gameTime;
 
         this._viewerCount = Mathf.Min(this._viewerCount + data.like_reward * this._viewerIncrement, this._maxViewerCount);
+        this.FloatViewerIncrement(data.like_reward * this._viewerIncrement);
 
         ActionCategory category = (ActionCategory)((int)type / 100);
         ActionProgressInfo info;
@@ -417,6 +423,54 @@ public class GameManager : MonoBehaviour
         int count = mission.Level == 3 ? data.lv3_count : (mission.Level == 2 ? data.lv2_count : data.lv1_count);
         mission.Complete = mission.CurrentCount >= count;
         CoreManager.Instance.UpdateDailyMissionInfo(mission);
+    }
+#endregion
+
+#region HUD Effects
+    /// <summary>
+    /// The damage number flies up from above the vehicle and falls behind it
+    /// </summary>
+    private void FloatDamageText(HealthType type, int damage)
+    {
+        GameObject go = this._vehicle != null ? ObjectPoolManager.Instance.GetGameObject("Damage_Text_01") : null;
+        if (go == null)
+            return;
+        DamageText text = go.GetComponent<DamageText>();
+        go.transform.position = this.GetVehiclePosition() + Vector3.up * 3.0f;
+        text.DamageType = type;
+        text.Damage = damage;
+        text.Direction = -this._vehicle.transform.forward;
+        text.HorizontalSpeed = 3.0f;
+        text.VerticalSpeed = 10.0f;
+        text.OnUsed(this._parentEffects);
+    }
+
+    private void FloatViewerIncrement(float variation)
+    {
+        GameObject go = ObjectPoolManager.Instance.GetGameObject("Floating_Viewer_Increment_01");
+        if (go == null)
+            return;
+        InGameFloatingViewerIncrement label = go.GetComponent<InGameFloatingViewerIncrement>();
+        label.Variation = variation;
+        label.OnUsed(UIManager.Instance.TransformCanvas3D);
+    }
+
+    private void FloatLike(Vector3 position, int count)
+    {
+        GameObject go = ObjectPoolManager.Instance.GetGameObject("Floating_Like_01");
+        if (go == null)
+            return;
+        GUIFloatingLike label = go.GetComponent<GUIFloatingLike>();
+        label.Position = position;
+        label.Count = count;
+        label.OnUsed(UIManager.Instance.TransformCanvas3D);
+    }
+
+    private void ShowIncomeEffect()
+    {
+        GameObject go = ObjectPoolManager.Instance.GetGameObject("InGame_Income_Effect_01");
+        if (go != null)
+            go.GetComponent<InGameIncomeEffect>().OnUsed(UIManager.Instance.TransformCanvas3D);
     }
 #endregion
 

@@ -40,6 +40,7 @@ public class UIManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntLobbyRentResult>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntPlayerInvincible>(this.OnEvent);
     }
 
     public void ShowModalPanel(string message, UnityAction onYes, UnityAction onNo)
@@ -204,6 +205,48 @@ public class UIManager : MonoBehaviour
             return;
         foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
             info.Controller.OnEndGame();
+    }
+
+    /// <summary>
+    /// The canvas the floating labels and bars over world positions live under
+    /// </summary>
+    public RectTransform RttrCanvas3D { get { return this.transform.Find("Canvas 3D") as RectTransform; } }
+    public Transform TransformCanvas3D { get { return this.RttrCanvas3D; } }
+
+    private Dictionary<int, GameObject> _healthBars = new Dictionary<int, GameObject>();
+
+    /// <summary>
+    /// A pooled bar over the owner, kept by the owner's instance id
+    /// </summary>
+    public void CreateHealthBar(GameObject owner, Vector2 offset)
+    {
+        GameObject go = ObjectPoolManager.Instance.GetGameObject("Floating_Health_Bar_01");
+        if (go == null)
+            return;
+        GUIFloating bar = go.GetComponent<GUIFloating>();
+        bar.Position = owner.transform.position;
+        bar.Offset = offset;
+        bar.OnUsed(this.TransformCanvas3D);
+        this._healthBars[owner.GetInstanceID()] = go;
+    }
+
+    public void RemoveHealthBar(int instance_id)
+    {
+        GameObject go;
+        if (this._healthBars.TryGetValue(instance_id, out go) == false)
+            return;
+        this._healthBars.Remove(instance_id);
+        ObjectPoolManager.Instance.ReturnGameObject(go);
+    }
+
+    /// <summary>
+    /// The invincible mark is shown while the player's vehicle is invincible
+    /// </summary>
+    private void OnEvent(EvntPlayerInvincible e)
+    {
+        InGameInvincibleMark mark = this.GetComponentInChildren<InGameInvincibleMark>(true);
+        if (mark != null)
+            mark.gameObject.SetActive(e.Invincible);
     }
 #endregion
 }
