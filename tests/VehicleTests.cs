@@ -124,6 +124,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheAudioListenerFollowsTheSelectedVehicle()
+        {
+            PlayerVehicleController pvc = StartRun();
+            pvc.transform.position = new Vector3(5f, 0f, 7f);
+            Game.Frames(1);
+            Assert.Equal(pvc.transform.position, GameObject.Find("/Cameras/Audio Listener").transform.position);
+        }
+
+        [Fact]
         public void SteeringOneWayFor12SecondsSlowsTheCarButTurningBackRestartsTheCount()
         {
             PlayerVehicleController pvc = StartRun();
