@@ -32,6 +32,7 @@ namespace Host
             Pose(lobbyCamera, "Vehicle Shop", new Vector3(0, 12, 30), new Vector3(20, 180, 0));
             Node(cameras, "Game Camera", typeof(Camera), typeof(UnityStandardAssets.ImageEffects.Antialiasing), typeof(OrthoFollowCamera));
             Node(cameras, "Game Camera - Photo");
+            Node(cameras, "Audio Listener", typeof(AudioListener), typeof(TransformFollower), typeof(PlayerAudioListener));
 
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
@@ -45,6 +46,7 @@ namespace Host
             InGameControls(ui);
             VehicleShop(uiManager, baseCamp);
             Delivery(uiManager, baseCamp);
+            Canvas3D(uiManager);
 
             // The managers wake first: the screens read them as they wake.
             cameras.SetActive(true);
@@ -305,6 +307,16 @@ namespace Host
         {
             Transform rooms = baseCamp.transform.Find("Rooms");
             return rooms != null ? rooms.gameObject : Node(baseCamp, "Rooms");
+        }
+
+        // The canvas of the labels over world positions, with the invincible mark (hidden until the car is invincible).
+        static void Canvas3D(GameObject uiManager)
+        {
+            GameObject canvas = Node(uiManager, "Canvas 3D", typeof(RectTransform), typeof(Canvas));
+            GameObject mark = Node(canvas, "Invincible Mark");
+            Node(Node(mark, "Gauge"), "Current", typeof(UnityEngine.UI.Image));
+            mark.AddComponent<InGameInvincibleMark>();
+            mark.SetActive(false);
         }
 
         static GameObject Root(string name)
