@@ -99,3 +99,11 @@ public class EvntGameSelectVehicle : GameEvent
 {
     public UnityEngine.GameObject Vehicle;
 }
+
+public class EvntGameDestroyCityObject : GameEvent
+{
+    public CityObjectType Type;
+    public UnityEngine.Vector3 Position;
+    public UnityEngine.GameObject Killer;
+    public int LikeReward;
+}

@@ -16,3 +16,20 @@ public class EvntInternalAnimationEvent : GameEvent
 {
     public string EventName;
 }
+
+#region Citizens
+public class EvntInternalDead : GameEvent
+{
+}
+
+public class EvntInternalReqDisappear : GameEvent
+{
+}
+
+public class EvntInternalUpdateHealth : GameEvent
+{
+    public int Health;
+    public int MaxHealth;
+    public int Variation;
+}
+#endregion

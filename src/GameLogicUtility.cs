@@ -61,4 +61,32 @@ public static class GameLogicUtility
     {
         return Physics.OverlapSphere(position, radius, layer_mask).Length == 0;
     }
+
+#region Citizens
+    private const float kActivationDistance = 60.0f;
+
+    /// <summary>
+    /// The position is near enough to the player for its city objects to be deployed
+    /// </summary>
+    public static bool IsInsideActivationArea(Vector3 position)
+    {
+        return MathUtility.IsInsideCircle(position, GameManager.Instance.GetVehiclePosition(), kActivationDistance);
+    }
+
+    /// <summary>
+    /// Crash damage against a block: a tenth of the speed
+    /// </summary>
+    public static int CalculateBlockCrashDamage(float speed)
+    {
+        return Mathf.RoundToInt(speed * 0.1f);
+    }
+
+    /// <summary>
+    /// Crash damage between two bodies: the impulse (reduced mass times relative speed) over 100
+    /// </summary>
+    public static int CalculateVehicleCrashDamage(float mass_a, float mass_b, Vector3 relative_velocity)
+    {
+        return Mathf.RoundToInt(mass_a * mass_b / (mass_a + mass_b) * relative_velocity.magnitude * 0.01f);
+    }
+#endregion
 }

@@ -51,4 +51,26 @@ public static class MathUtility
         return new Vector3(euler.x > 180.0f ? euler.x - 360.0f : euler.x, euler.y > 180.0f ? euler.y - 360.0f : euler.y,
             euler.z > 180.0f ? euler.z - 360.0f : euler.z);
     }
+
+#region Areas
+    /// <summary>
+    /// The point lies within the radius of the center on the ground (x, z)
+    /// </summary>
+    public static bool IsInsideCircle(Vector3 point, Vector3 center, float radius)
+    {
+        float dx = point.x - center.x, dz = point.z - center.z;
+        return dx * dx + dz * dz <= radius * radius;
+    }
+
+    /// <summary>
+    /// The target lies within the radius of the origin and within angle degrees of its forward, on the ground
+    /// </summary>
+    public static bool IsInsideArc(Vector3 origin, Vector3 forward, Vector3 target, float radius, float angle)
+    {
+        Vector3 dir = target - origin;
+        dir.y = 0.0f;
+        forward.y = 0.0f;
+        return dir.sqrMagnitude <= radius * radius && Vector3.Angle(forward, dir) <= angle;
+    }
+#endregion
 }

@@ -170,7 +170,7 @@ public class PeacefulCitizen : Citizen
 
     public override Common.ECitizenType GetCitizenType()
     {
-        return Hostile ? Common.ECitizenType.PEACEFUL_HOSTILE : Common.ECitizenType.PEACEFUL_NORMAL;
+        return Hostile ? Common.ECitizenType.HostileCitizen : Common.ECitizenType.PeacefulCitizen;
     }
 
     protected override void ProcessHealth

@@ -206,4 +206,24 @@ public class UIManager : MonoBehaviour
             info.Controller.OnEndGame();
     }
 #endregion
+
+#region Citizens' Health Bars
+    public Transform TransformCanvas3D { get { return this.transform; } }
+    public RectTransform RttrCanvas3D { get { return this.transform as RectTransform; } }
+
+    private System.Collections.Generic.Dictionary<int, GameObject> _healthBars = new System.Collections.Generic.Dictionary<int, GameObject>();
+
+    /// <summary>
+    /// A health bar over the owner, at that offset on screen
+    /// </summary>
+    public void CreateHealthBar(GameObject owner, Vector2 offset)
+    {
+        this._healthBars[owner.GetInstanceID()] = owner;
+    }
+
+    public void RemoveHealthBar(int instance_id)
+    {
+        this._healthBars.Remove(instance_id);
+    }
+#endregion
 }

@@ -77,8 +77,11 @@ public class WorldManager : MonoBehaviour
             Coord d = coord - center;
             if (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange)
             {
-                ObjectPoolManager.Instance.ReturnGameObject(this._sectors[coord]);
+                GameObject sector = this._sectors[coord];
                 this._sectors.Remove(coord);
+                foreach (CitizenGroupController group in sector.GetComponentsInChildren<CitizenGroupController>())
+                    yield return this.StartCoroutine(group.CitizenDeactivationProcess());
+                ObjectPoolManager.Instance.ReturnGameObject(sector);
             }
         }
 
@@ -97,6 +100,8 @@ public class WorldManager : MonoBehaviour
                 sector.transform.SetParent(this.transform, false);
                 sector.transform.position = new Vector3(coord.x * Globals.TileWidth, 0.0f, coord.y * Globals.TileHeight);
                 sector.SetActive(true);
+                foreach (CitizenGroupController group in sector.GetComponentsInChildren<CitizenGroupController>())
+                    group.OnUsed(sector.transform);
                 this._sectors.Add(coord, sector);
                 yield return null;
             }
@@ -115,6 +120,16 @@ public class WorldManager : MonoBehaviour
         }
         this._sectors.Clear();
     }
+
+    /// <summary>
+    /// A new citizen's id, unique in the run
+    /// </summary>
+    public int IssueCitizenID()
+    {
+        return ++this._citizenID;
+    }
+
+    private int _citizenID;
 
     private GameObject TakeSector()
     {

@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CitizenTests
+    {
+        private static GameObject StartRun()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            Game.Frames(2);
+            return GameManager.Instance.PlayerVehicle;
+        }
+
+        private static List<T> Hear<T>() where T : GameEvent
+        {
+            var heard = new List<T>();
+            EventManager.Instance.AddListener<T>(e => heard.Add(e));
+            return heard;
+        }
+
+        private static void Send<T>(System.Action<T> fill) where T : GameEvent, new()
+        {
+            T e = EventManager.Instance.GetEvent<T>();
+            fill(e);
+            EventManager.Instance.TriggerEvent(e);
+        }
+
+        private static T Spawn<T>(string pool, Vector3 position, int health) where T : Citizen
+        {
+            GameObject go = ObjectPoolManager.Instance.GetGameObject(pool);
+            go.transform.position = position;
+            T citizen = go.GetComponent<T>();
+            citizen.MaxHealth = health;
+            citizen.CrimeScore = 100;
+            citizen.OnUsed(null);
+            return citizen;
+        }
+
+        private static HostileCitizen SpawnPolice(Vector3 position, Task root)
+        {
+            GameObject go = ObjectPoolManager.Instance.GetGameObject("Police_01");
+            go.layer = LayerMask.NameToLayer("Vehicle");
+            go.GetComponent<Rigidbody>().mass = 1000f;
+            go.GetComponent<BehaviorTree>().Root = root;
+            go.transform.position = position;
+            HostileCitizen police = go.GetComponent<HostileCitizen>();
+            police.MaxHealth = 100;
+            police.OnUsed(null);
+            return police;
+        }
+
+        private static bool Triggered(Citizen citizen, string trigger)
+        {
+            Animator animator = citizen.GetComponentInChildren<Animator>();
+            var triggers = (HashSet<string>)typeof(Animator).GetField("_triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
+            return triggers.Contains(trigger);
+        }
+
+        private static List<int> HealthOf(Citizen citizen)
+        {
+            var variations = new List<int>();
+            citizen.GetComponent<EventController>().AddListener<EvntInternalUpdateHealth>(e => variations.Add(e.Variation));
+            return variations;
+        }
+
+        [Fact]
+        public void ASectorGroupNearThePlayerDeploysItsCitizensAndReturnsThemWhenThePlayerLeaves()
+        {
+            GameObject player = StartRun();
+            CitizenGroupController group = GameObject.Find("/Managers/World Manager").GetComponentsInChildren<CitizenGroupController>()
+                .First(g => g.transform.position == Vector3.zero);
+            group.CitizenType = CitizenGroupController.ECitizenType.PC_Girl_01;
+            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = new Vector3(5, 0, 5), CanWalk = true, WalkRadius = 3 });
+            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = new Vector3(-5, 0, 5) });
+            Game.Frames(20);
+
+            List<PeacefulCitizen> citizens = group.Citizens.Select(c => c.GetComponent<PeacefulCitizen>()).ToList();
+            Assert.Equal(2, citizens.Count);
+            Assert.All(citizens, c => Assert.True(c.Alive && c.MaxHealth == 10 && c.gameObject.activeSelf));
+            Assert.NotEqual(citizens[0].Identifier, citizens[1].Identifier);
+            Assert.Equal(new Vector3(5, 0, 5), citizens[0].transform.position);
+
+            player.transform.position = new Vector3(3 * Globals.TileWidth, 0, 0);
+            Game.Frames(30);
+            Assert.All(citizens, c => Assert.False(c.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void APedestrianWandersAndAnAttackACrashOrAnExplosionKillsItOnceRaisingViewersAndCrime()
+        {
+            GameObject player = StartRun();
+            var dead = Hear<EvntCitizenDead>();
+            PeacefulCitizen walker = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
+            walker.CanWalk = true;
+            Game.Frames(400);
+            Assert.NotEqual(new Vector3(30, 0, 30), walker.transform.position);
+
+            int viewers = GameManager.Instance.CurrentViewerCount;
+            Send<EvntPlayerAttack>(e => { e.Target = walker.gameObject; e.Damage = 20; e.HitEffectName = ""; });
+            Send<EvntPlayerAttack>(e => { e.Target = walker.gameObject; e.Damage = 20; e.HitEffectName = ""; });
+            Assert.True(Triggered(walker, "Knockback Die"));
+            Game.Frames(30);
+            Assert.Single(dead);
+            Assert.False(walker.gameObject.activeSelf);
+            Assert.True(GameManager.Instance.CurrentViewerCount > viewers);
+            Assert.Equal(1, GameManager.Instance.CrimeLevel);
+
+            PeacefulCitizen hit = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
+            EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(hit.gameObject));
+            EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(hit.gameObject));
+            Game.Frames(30);
+            PeacefulCitizen blown = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
+            Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; });
+            Assert.True(Triggered(blown, "Fly Away Die"));
+            Game.Frames(30);
+            Assert.Equal(3, dead.Count);
+            Assert.False(hit.gameObject.activeSelf || blown.gameObject.activeSelf);
+            Assert.Equal(3, GameManager.Instance.CrimeLevel);
+        }
+
+        [Fact]
+        public void APoliceCarSeesChasesObstructsAndAttacksTakesDamageWithTextAndDisappearsFarOff()
+        {
+            GameObject player = StartRun();
+            var see = new CanSeePlayer { FieldOfViewDistance = new SharedFloat { Value = 20 }, FieldOfViewAngle = new SharedFloat { Value = 60 } };
+            var destination = new SharedVector3();
+            var obstruct = new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, ObstructFrontAngle = new SharedFloat(), Destination = destination };
+            var tree = new Selector { Children = {
+                new Sequence { Children = { see, new CanAttack(), new HCActionAttack() } },
+                new Sequence { Children = { obstruct, new Obstruct { Destination = destination } } },
+                new ChasePlayer() } };
+            Vector3 start = player.transform.position + player.transform.forward * 35f;
+            HostileCitizen police = SpawnPolice(start, tree);
+            police.transform.rotation = Quaternion.LookRotation(-player.transform.forward);
+            int health = GameManager.Instance.PlayerHealth;
+            Game.Frames(60);
+            Assert.True(GameManager.Instance.PlayerHealth < health);
+
+            List<int> variations = HealthOf(police);
+            int texts = UIManager.Instance.TransformCanvas3D.GetComponentsInChildren<InGameFloatingHealth>().Length;
+            player.GetComponent<Rigidbody>().mass = 1000f;
+            player.GetComponent<Rigidbody>().velocity = player.transform.forward * 20f;
+            EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(police.gameObject));
+            Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police.transform.position; e.Radius = 5; e.Damage = 30; });
+            Assert.Equal(2, variations.Count);
+            Assert.Equal(-30, variations[1]);
+            Assert.True(UIManager.Instance.TransformCanvas3D.GetComponentsInChildren<InGameFloatingHealth>().Length >= texts + 2);
+
+            var gone = Hear<EvntHostileCitizenDisappear>();
+            police.transform.position = player.transform.position + new Vector3(2000, 0, 0);
+            Game.Frames(2);
+            Assert.Single(gone);
+            Assert.False(police.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CrashDamageIsByBlockSpeedOrByMassAndRelativeVelocityAndAPartnerCountsOncePerSecond()
+        {
+            StartRun();
+            HostileCitizen police = SpawnPolice(new Vector3(0, 0, 80), new StopDriving());
+            List<int> variations = HealthOf(police);
+            EventController ec = police.GetComponent<EventController>();
+            System.Action<GameObject, float, Vector3> crash = (target, speed, rel) =>
+            {
+                EvntVehicleCrash e = ec.GetEvent<EvntVehicleCrash>();
+                e.Vehicle = police.gameObject; e.Target = target; e.Speed = speed; e.RelativeVelocity = rel;
+                ec.Raise(e);
+            };
+            var block = new GameObject("Block") { layer = LayerMask.NameToLayer("Block") };
+            var car = new GameObject("Car", typeof(Rigidbody)) { layer = LayerMask.NameToLayer("Vehicle") };
+            car.GetComponent<Rigidbody>().mass = 1000f;
+            var tree = new GameObject("Tree") { layer = LayerMask.NameToLayer("Building") };
+
+            crash(block, 100f, Vector3.zero);
+            crash(tree, 100f, Vector3.zero);
+            Assert.Equal(new[] { -10 }, variations);
+
+            crash(car, 0f, new Vector3(1, 0, 0));
+            crash(car, 0f, new Vector3(30, 0, 0));
+            Assert.Single(variations);
+            Game.Frames(40);
+            crash(car, 0f, new Vector3(30, 0, 0));
+            Assert.Equal(-150, variations[1]);
+        }
+
+        [Fact]
+        public void BehaviourTasksSucceedOrFailAsThePlayerStands()
+        {
+            GameObject player = StartRun();
+            Vector3 p = player.transform.position;
+            var go = new GameObject("AI", typeof(Rigidbody), typeof(Pathfinding.Seeker), typeof(AIVehicleController), typeof(BehaviorTree));
+            go.SetActive(false);
+            AIVehicleController ac = go.GetComponent<AIVehicleController>();
+            System.Func<Conditional, Vector3, bool> check = (task, position) =>
+            {
+                go.SetActive(false);
+                go.transform.position = position;
+                go.transform.rotation = Quaternion.LookRotation(p - position);
+                go.GetComponent<BehaviorTree>().Root = new Sequence { Children = { task, new StopDriving() } };
+                go.SetActive(true);
+                Game.Frames(1);
+                return ac.Stop;
+            };
+            var fov = new SharedFloat { Value = 10 };
+            Assert.True(check(new CanSeePlayer { FieldOfViewDistance = fov, FieldOfViewAngle = new SharedFloat { Value = 30 } }, p + new Vector3(5, 0, 0)));
+            Assert.False(check(new CanSeePlayer { FieldOfViewDistance = fov, FieldOfViewAngle = new SharedFloat { Value = 30 } }, p + new Vector3(50, 0, 0)));
+            Assert.True(check(new PlayerIsInsideArc { Radius = fov, Angle = new SharedFloat { Value = 30 } }, p + new Vector3(5, 0, 0)));
+            Assert.False(check(new PlayerIsInsideArc { Radius = fov, Angle = new SharedFloat { Value = 30 } }, p + new Vector3(50, 0, 0)));
+            Assert.False(check(new CanAttack(), p + new Vector3(5, 0, 0)));
+            var d = new SharedVector3();
+            Assert.True(check(new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, Destination = d }, p + player.transform.forward * 20f));
+            Assert.Equal(Vector3.Lerp(p + player.transform.forward * 20f, p, 0.3f), d.Value);
+            Assert.False(check(new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, Destination = d }, p + player.transform.right * 20f));
+            Assert.False(check(new CanObstruct { ObstructDistance = new SharedFloat { Value = 10 }, Destination = d }, p + player.transform.forward * 20f));
+
+            go.SetActive(false);
+            go.transform.position = p + new Vector3(50, 0, 0);
+            go.GetComponent<BehaviorTree>().Root = new SeekPlayer();
+            go.SetActive(true);
+            Game.Frames(2);
+            Assert.True((go.transform.position - p).magnitude < 50f);
+        }
+    }
+}
