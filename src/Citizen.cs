@@ -90,6 +90,19 @@ public abstract class Citizen : ObjectPoolEntry
     /// </summary>
     protected virtual void ProcessHealth(int variation, GameObject hit_object)
     {
+        this.UpdateHealth(variation, hit_object);
+    }
+
+    /// <summary>
+    /// A player attack's damage, which leaves the death motion to the pedestrian's own handler
+    /// </summary>
+    protected virtual void OnEvent(EvntPlayerAttack e)
+    {
+        this.UpdateHealth(-e.Damage, GameManager.Instance.PlayerVehicle);
+    }
+
+    private void UpdateHealth(int variation, GameObject hit_object)
+    {
         if (!this._alive)
             return;
 
@@ -130,11 +143,6 @@ public abstract class Citizen : ObjectPoolEntry
         e.Reward = this.Reward;
         e.CrimeScore = this.CrimeScore;
         EventManager.Instance.QueueEvent(e);
-    }
-
-    protected virtual void OnEvent(EvntPlayerAttack e)
-    {
-        this.ProcessHealth(-e.Damage, GameManager.Instance.PlayerVehicle);
     }
 
     protected virtual void OnEvent(EvntGameExplosion e)

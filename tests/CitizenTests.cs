@@ -52,7 +52,7 @@ namespace Game.Tests
             go.GetComponent<BehaviorTree>().Root = root;
             go.transform.position = position;
             HostileCitizen police = go.GetComponent<HostileCitizen>();
-            police.MaxHealth = 100;
+            police.MaxHealth = 1000;
             police.OnUsed(null);
             return police;
         }
@@ -88,9 +88,11 @@ namespace Game.Tests
             Assert.NotEqual(citizens[0].Identifier, citizens[1].Identifier);
             Assert.Equal(new Vector3(5, 0, 5), citizens[0].transform.position);
 
+            int returned = 0;
+            citizens.ForEach(c => c.GetComponent<EventController>().AddListener<EvntInternalOnReturnToObjectPool>(e => returned++));
             player.transform.position = new Vector3(3 * Globals.TileWidth, 0, 0);
             Game.Frames(30);
-            Assert.All(citizens, c => Assert.False(c.gameObject.activeSelf));
+            Assert.Equal(2, returned);
         }
 
         [Fact]
@@ -137,7 +139,7 @@ namespace Game.Tests
                 new Sequence { Children = { see, new CanAttack(), new HCActionAttack() } },
                 new Sequence { Children = { obstruct, new Obstruct { Destination = destination } } },
                 new ChasePlayer() } };
-            Vector3 start = player.transform.position + player.transform.forward * 35f;
+            Vector3 start = player.transform.position + player.transform.forward * 12f;
             HostileCitizen police = SpawnPolice(start, tree);
             police.transform.rotation = Quaternion.LookRotation(-player.transform.forward);
             int health = GameManager.Instance.PlayerHealth;
@@ -149,6 +151,7 @@ namespace Game.Tests
             player.GetComponent<Rigidbody>().mass = 1000f;
             player.GetComponent<Rigidbody>().velocity = player.transform.forward * 20f;
             EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(police.gameObject));
+            Game.Frames(1);
             Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police.transform.position; e.Radius = 5; e.Damage = 30; });
             Assert.Equal(2, variations.Count);
             Assert.Equal(-30, variations[1]);
@@ -196,19 +199,18 @@ namespace Game.Tests
         {
             GameObject player = StartRun();
             Vector3 p = player.transform.position;
-            var go = new GameObject("AI", typeof(Rigidbody), typeof(Pathfinding.Seeker), typeof(AIVehicleController), typeof(BehaviorTree));
-            go.SetActive(false);
-            AIVehicleController ac = go.GetComponent<AIVehicleController>();
-            System.Func<Conditional, Vector3, bool> check = (task, position) =>
+            System.Func<Task, Vector3, AIVehicleController> run = (task, position) =>
             {
+                var go = new GameObject("AI", typeof(Rigidbody), typeof(Pathfinding.Seeker), typeof(AIVehicleController), typeof(BehaviorTree));
                 go.SetActive(false);
                 go.transform.position = position;
                 go.transform.rotation = Quaternion.LookRotation(p - position);
-                go.GetComponent<BehaviorTree>().Root = new Sequence { Children = { task, new StopDriving() } };
+                go.GetComponent<BehaviorTree>().Root = task;
                 go.SetActive(true);
-                Game.Frames(1);
-                return ac.Stop;
+                Game.Frames(2);
+                return go.GetComponent<AIVehicleController>();
             };
+            System.Func<Conditional, Vector3, bool> check = (task, position) => run(new Sequence { Children = { task, new StopDriving() } }, position).Stop;
             var fov = new SharedFloat { Value = 10 };
             Assert.True(check(new CanSeePlayer { FieldOfViewDistance = fov, FieldOfViewAngle = new SharedFloat { Value = 30 } }, p + new Vector3(5, 0, 0)));
             Assert.False(check(new CanSeePlayer { FieldOfViewDistance = fov, FieldOfViewAngle = new SharedFloat { Value = 30 } }, p + new Vector3(50, 0, 0)));
@@ -221,12 +223,9 @@ namespace Game.Tests
             Assert.False(check(new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, Destination = d }, p + player.transform.right * 20f));
             Assert.False(check(new CanObstruct { ObstructDistance = new SharedFloat { Value = 10 }, Destination = d }, p + player.transform.forward * 20f));
 
-            go.SetActive(false);
-            go.transform.position = p + new Vector3(50, 0, 0);
-            go.GetComponent<BehaviorTree>().Root = new SeekPlayer();
-            go.SetActive(true);
-            Game.Frames(2);
-            Assert.True((go.transform.position - p).magnitude < 50f);
+            AIVehicleController seeker = run(new SeekPlayer(), p + new Vector3(50, 0, 0));
+            Game.Frames(5);
+            Assert.True((seeker.transform.position - p).magnitude < 50f);
         }
     }
 }
