@@ -67,7 +67,6 @@ public abstract class Citizen : ObjectPoolEntry
         this._reported = false;
         this._health = this.MaxHealth;
         this._tickDamages.Clear();
-        EventManager.Instance.AddListener<EvntPlayerAttack>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameExplosion>(this.OnEvent);
         EventManager.Instance.AddListener<EvntVehicleCrash>(this.OnCrash);
     }
@@ -77,7 +76,6 @@ public abstract class Citizen : ObjectPoolEntry
         base.OnReturnToObjectPool();
 
         this._tickDamages.Clear();
-        EventManager.Instance.RemoveListener<EvntPlayerAttack>(this.OnEvent);
         EventManager.Instance.RemoveListener<EvntGameExplosion>(this.OnEvent);
         EventManager.Instance.RemoveListener<EvntVehicleCrash>(this.OnCrash);
     }
@@ -123,7 +121,6 @@ public abstract class Citizen : ObjectPoolEntry
         if (!(this is PeacefulCitizen))
         {
             this.SendDeadEvent(hit_object);
-            GameManager.Instance.CreateEffect(this._transform.position, "Explosion_5_01");
             ObjectPoolManager.Instance.ReturnGameObject(this.gameObject);
         }
     }

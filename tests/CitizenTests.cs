@@ -33,6 +33,16 @@ namespace Game.Tests
             EventManager.Instance.TriggerEvent(e);
         }
 
+        private static void Attack(Citizen target, int damage)
+        {
+            EventController ec = target.GetComponent<EventController>();
+            EvntPlayerAttack e = ec.GetEvent<EvntPlayerAttack>();
+            e.Target = target.gameObject;
+            e.Damage = damage;
+            e.HitEffectName = "";
+            ec.Raise(e);
+        }
+
         private static T Spawn<T>(string pool, Vector3 position, int health) where T : Citizen
         {
             GameObject go = ObjectPoolManager.Instance.GetGameObject(pool);
@@ -106,8 +116,8 @@ namespace Game.Tests
             Assert.NotEqual(new Vector3(30, 0, 30), walker.transform.position);
 
             int viewers = GameManager.Instance.CurrentViewerCount;
-            Send<EvntPlayerAttack>(e => { e.Target = walker.gameObject; e.Damage = 20; e.HitEffectName = ""; });
-            Send<EvntPlayerAttack>(e => { e.Target = walker.gameObject; e.Damage = 20; e.HitEffectName = ""; });
+            Attack(walker, 20);
+            Attack(walker, 20);
             Assert.True(Triggered(walker, "Knockback Die"));
             Game.Frames(30);
             Assert.Single(dead);
@@ -192,6 +202,13 @@ namespace Game.Tests
             Game.Frames(40);
             crash(car, 0f, new Vector3(30, 0, 0));
             Assert.Equal(-150, variations[1]);
+
+            var dead = Hear<EvntCitizenDead>();
+            Attack(police, 5000);
+            Attack(police, 5000);
+            Game.Frames(1);
+            Assert.Equal(ECitizenType.Police, Assert.Single(dead).Type);
+            Assert.False(police.gameObject.activeSelf);
         }
 
         [Fact]
