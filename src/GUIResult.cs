@@ -189,7 +189,7 @@ public class GUIResult : MonoBehaviour
 	{
 		if(_wwwContainer == null) return;
 
-		PlatformInfo info = null;
+		PlatformInfo info;
 		if(CoreManager.Instance.GetCurrentPlatformInfo(out info) == false) return;
 
 		GameDataEditor.GDEPlatformData platform = CoreManager.Instance.GetCurrentPlatformData();
@@ -344,7 +344,7 @@ public class GUIResult : MonoBehaviour
 		if(_rankingResult == null) yield break;
 
 		// Get last Ranking from Preference
-		PlatformInfo info = null;
+		PlatformInfo info;
 		if(CoreManager.Instance.GetCurrentPlatformInfo(out info) == false) yield break;
 
 		int lastRanking    = info.CurrentRanking;

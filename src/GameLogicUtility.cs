@@ -1,5 +1,6 @@
 using UnityEngine;
 using Common;
+using GameDataEditor;
 
 /// <summary>
 /// The game's rules shared by several classes: the save path and the conversions from data codes to enums.
@@ -61,4 +62,38 @@ public static class GameLogicUtility
     {
         return Physics.OverlapSphere(position, radius, layer_mask).Length == 0;
     }
+
+    #region Rewards
+    /// <summary>
+    /// Icon of a platform reward: the vehicle's, platform's or studio equipment's own, or the like or star icon
+    /// </summary>
+    public static Sprite GetRewardItemIcon(int category, string dataKey)
+    {
+        switch ((RewardCategory)category)
+        {
+            case RewardCategory.Vehicle:
+                GDEVehicleData vehicle;
+                return CoreManager.Instance.GetVehicleData(dataKey, out vehicle) ? ResourceManager.Instance.GetVehicleIcon(vehicle.icon_index) : null;
+            case RewardCategory.Platform:
+                GDEPlatformData platform = CoreManager.Instance.GetPlatformData(dataKey);
+                return platform != null ? ResourceManager.Instance.GetPlatformIcon(platform.icon_index) : null;
+            case RewardCategory.Viewer:
+                return ResourceManager.Instance.LikeSprite;
+            case RewardCategory.Money:
+                return ResourceManager.Instance.StarSprite;
+            case RewardCategory.StudioEquipment:
+                GDEStudioEquipmentData seq = CoreManager.Instance.GetSEQData(dataKey);
+                return seq != null ? ResourceManager.Instance.GetSEQIcon(GameLogicUtility.ConvertToSEQType(seq.category), seq.icon_index) : null;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// An ability as shown: the status's name and its value (e.g. "Common/Vehicle_HP_Max_Increment +10")
+    /// </summary>
+    public static string AssembleAbilityString(UserStatusType type, float value)
+    {
+        return string.Format("{0} +{1}", I2.Loc.ScriptLocalization.Get("Common/" + type), value);
+    }
+    #endregion
 }

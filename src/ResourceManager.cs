@@ -42,4 +42,24 @@ public class ResourceManager : MonoBehaviour
     {
         return Resources.Load<Sprite>("Icons/Vehicle_Skill_" + index);
     }
+
+    #region Reward icons
+    public Sprite LikeSprite { get { return Resources.Load<Sprite>("Icons/Like"); } }
+    public Sprite StarSprite { get { return Resources.Load<Sprite>("Icons/Star"); } }
+
+    public Sprite GetVehicleIcon(int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/Vehicle_" + icon_index);
+    }
+
+    public Sprite GetPlatformIcon(int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/Platform_" + icon_index);
+    }
+
+    public Sprite GetSEQIcon(StudioEquipmentType type, int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/SEQ_" + type + "_" + icon_index);
+    }
+    #endregion
 }
