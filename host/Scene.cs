@@ -36,6 +36,7 @@ namespace Host
             GameObject uiManager = Node(ui, "UI Manager");
             ModalDialogue(uiManager);
             LobbyScreens(uiManager);
+            ResultScreen(uiManager);
             uiManager.AddComponent<UIManager>();
             GameObject baseCamp = Root("BaseCamp");
             LobbyObjects(baseCamp);
@@ -155,6 +156,61 @@ namespace Host
             Node(healthBar, "Decrement", typeof(UnityEngine.UI.Image));
             Node(healthBar, "Text", typeof(TMPro.TextMeshProUGUI));
             healthBar.AddComponent<InGameHealthBar>();
+        }
+
+        // The result screen (inactive until the run ends): its texts, the Next, Ad and Return buttons, the reward
+        // slots, the ranking and the notification. Its animation events are tapped as InGameResult.OnAnimationEvent.
+        static void ResultScreen(GameObject parent)
+        {
+            GameObject result = Node(parent, "Result", typeof(Animator));
+            foreach (string path in new[] { "Monitor/Offline", "Panel/Result/Body/Viewer/Count", "Panel/Result/Body/Money/Star/Count",
+                "Panel/Result/Body/Money/Like/Count", "Panel/Reward/Body/Viewer/Count", "Panel/Reward/Body/Progress/Slider/Count/Count",
+                "Panel/Reward/Body/Progress/Final Reward/Count", "Ranking/Ranking", "Ranking/Score", "Panel/Notification/Description" })
+                Path(result, path, typeof(TMPro.TextMeshProUGUI));
+            foreach (string name in new[] { "Action Category/Count", "Map/Count", "Viewer/Count", "New Record/Count", "Skill/Count",
+                "Commission/Title", "Commission/Count", "Action Category/Icons/Attention/Level",
+                "Action Category/Icons/Devastator/Level", "Action Category/Icons/Criminal/Level" })
+                Path(result, "Panel/Result/Body/Star Detail/" + name, typeof(TMPro.TextMeshProUGUI));
+            foreach (string name in new[] { "Basic/Count", "Bonus/Title", "Bonus/Count" })
+                Path(result, "Panel/Result/Body/Like Detail/" + name, typeof(TMPro.TextMeshProUGUI));
+            Path(result, "Panel/Result/Body/Star Detail", typeof(CanvasGroup));
+            Path(result, "Panel/Result/Body/Like Detail", typeof(CanvasGroup));
+            Path(result, "Panel/Result/Body/Viewer/New Record");
+            for (int i = 1; i <= 6; i++)
+                Path(result, "Monitor/Crime Meter/" + i + "/Highlight");
+            for (int i = 1; i <= 5; i++)
+            {
+                GameObject slot = Path(result, "Panel/Reward/Body/Rewards/Slot " + i);
+                foreach (string name in new[] { "Check", "Active", "Next", "Next Underline", "Achieved Effect" })
+                    Node(slot, name);
+                Node(slot, "Icon", typeof(UnityEngine.UI.Image));
+                Node(slot, "Count", typeof(TMPro.TextMeshProUGUI));
+                Node(slot, "Threshold", typeof(TMPro.TextMeshProUGUI));
+            }
+            Path(result, "Panel/Reward/Body/Progress/Final Reward/Icon", typeof(UnityEngine.UI.Image));
+            Path(result, "Panel/Reward/Body/Progress/Final Reward/Check");
+            Path(result, "Panel/Reward/Body/Progress/Final Reward/Achieved Back");
+            Path(result, "Panel/Reward/Body/Progress/Current", typeof(RectTransform)).GetComponent<RectTransform>().sizeDelta = new Vector2(600, 20);
+            Path(result, "Panel/Notification/Icon", typeof(UnityEngine.UI.Image));
+            Path(result, "Panel/Result/Ad Button", typeof(UnityEngine.UI.Button));
+            GameObject next = Path(result, "Panel/Result/Next Button", typeof(UnityEngine.UI.Button));
+            GameObject back = Path(result, "Panel/Reward/Return Button", typeof(UnityEngine.UI.Button));
+            result.SetActive(false);
+            InGameResult screen = result.AddComponent<InGameResult>();
+            screen.CrimeStarSprite = new[] { Resources.Load<Sprite>("Icons/Crime_Star_On"), Resources.Load<Sprite>("Icons/Crime_Star_Off") };
+            next.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(screen.OnClickResultNextButton);
+            back.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(screen.OnClickReturnToLobbyButton);
+        }
+
+        // The object at the "a/b/c" path under root, made with its missing parents; the last gets the components.
+        static GameObject Path(GameObject root, string path, params Type[] components)
+        {
+            Transform t = root.transform;
+            foreach (string name in path.Split('/'))
+                t = t.Find(name) ?? Node(t.gameObject, name).transform;
+            foreach (Type c in components)
+                t.gameObject.AddComponent(c);
+            return t.gameObject;
         }
 
         static GameObject Root(string name)

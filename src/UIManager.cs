@@ -40,6 +40,8 @@ public class UIManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntLobbyRentResult>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameOver>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.CloseResult);
     }
 
     public void ShowModalPanel(string message, UnityAction onYes, UnityAction onNo)
@@ -204,6 +206,29 @@ public class UIManager : MonoBehaviour
             return;
         foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
             info.Controller.OnEndGame();
+    }
+#endregion
+
+#region Result
+    private InGameResult _result;
+
+    /// <summary>
+    /// The run is over: the result screen comes in and credits the run
+    /// </summary>
+    private void OnEvent(EvntGameOver e)
+    {
+        if (this._result == null)
+            this._result = this.GetComponentInChildren<InGameResult>(true);
+        if (this._result == null)
+            return;
+        this._result.gameObject.SetActive(true);
+        this._result.StartProcess();
+    }
+
+    private void CloseResult(EvntGameReturnToLobbyProcess e)
+    {
+        if (e.Phase == EvntGameReturnToLobbyProcess.PhaseType.Start && this._result != null)
+            this._result.gameObject.SetActive(false);
     }
 #endregion
 }
