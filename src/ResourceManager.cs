@@ -43,28 +43,43 @@ public class ResourceManager : MonoBehaviour
         return Resources.Load<Sprite>("Icons/Vehicle_Skill_" + index);
     }
 
-    public Sprite GetSEQIcon(Common.StudioEquipmentType type, int icon_index)
-    {
-        return new Sprite();
-    }
-
     public Sprite GetSEQEntryRarityBar(Common.Rarity rarity)
     {
-        return new Sprite();
+        return Resources.Load<Sprite>("Icons/Rarity_Bar_" + rarity);
     }
 
     public Sprite GetRarityBadge(Common.Rarity rarity)
     {
-        return new Sprite();
+        return Resources.Load<Sprite>("Icons/Rarity_Badge_" + rarity);
     }
 
     public Sprite GetSEQSetIcon(int icon_index)
     {
-        return new Sprite();
+        return Resources.Load<Sprite>("Icons/SEQ_Set_" + icon_index);
     }
 
     public Sprite GetSEQCategoryIcon(Common.StudioEquipmentType type)
     {
-        return new Sprite();
+        return Resources.Load<Sprite>("Icons/SEQ_Category_" + type);
     }
+
+    #region Reward icons
+    public Sprite LikeSprite { get { return Resources.Load<Sprite>("Icons/Like"); } }
+    public Sprite StarSprite { get { return Resources.Load<Sprite>("Icons/Star"); } }
+
+    public Sprite GetVehicleIcon(int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/Vehicle_" + icon_index);
+    }
+
+    public Sprite GetPlatformIcon(int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/Platform_" + icon_index);
+    }
+
+    public Sprite GetSEQIcon(StudioEquipmentType type, int icon_index)
+    {
+        return Resources.Load<Sprite>("Icons/SEQ_" + type + "_" + icon_index);
+    }
+    #endregion
 }

@@ -41,6 +41,8 @@ public class UIManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntGameStartProcess>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.OnEvent);
         EventManager.Instance.AddListener<EvntPlayerInvincible>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameOver>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(this.CloseResult);
     }
 
     public void ShowModalPanel(string message, UnityAction onYes, UnityAction onNo)
@@ -261,4 +263,27 @@ public class UIManager : MonoBehaviour
             shop.ShowPanel((int)ShopCategory.Star);
     }
     #endregion
+
+#region Result
+    private InGameResult _result;
+
+    /// <summary>
+    /// The run is over: the result screen comes in and credits the run
+    /// </summary>
+    private void OnEvent(EvntGameOver e)
+    {
+        if (this._result == null)
+            this._result = this.GetComponentInChildren<InGameResult>(true);
+        if (this._result == null)
+            return;
+        this._result.gameObject.SetActive(true);
+        this._result.StartProcess();
+    }
+
+    private void CloseResult(EvntGameReturnToLobbyProcess e)
+    {
+        if (e.Phase == EvntGameReturnToLobbyProcess.PhaseType.Start && this._result != null)
+            this._result.gameObject.SetActive(false);
+    }
+#endregion
 }
