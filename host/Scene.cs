@@ -39,6 +39,7 @@ namespace Host
             LobbyScreens(uiManager);
             Shop(uiManager);
             Studio(uiManager);
+            Platforms(uiManager);
             uiManager.AddComponent<UIManager>();
             GameObject baseCamp = Root("BaseCamp");
             LobbyObjects(baseCamp);
@@ -171,6 +172,17 @@ namespace Host
             info.transform.Find("Buttons/Equip Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(information.EquipSelectedSEQ);
             strip.transform.Find("Sorting/Set Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.ChangeSortMode(0));
             strip.transform.Find("Sorting/Category Button").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.ChangeSortMode(1));
+        }
+
+        // The studio's platform window: its regions are laid out under "Regions"; the studio's Platform Button opens it, Close closes it.
+        static void Platforms(GameObject uiManager)
+        {
+            GameObject studio = uiManager.transform.Find("Broadcasting").gameObject;
+            GameObject window = Node(studio, "Platform Window");
+            Node(window, "Regions", typeof(RectTransform));
+            LobbyBroadcasting broadcasting = studio.GetComponent<LobbyBroadcasting>();
+            Path(studio, "Panel/Platform Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(true));
+            Node(window, "Close", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(false));
         }
 
         // The node at that path under parent, making the missing ones on the way

@@ -47,6 +47,20 @@ public static class GameLogicUtility
     }
 
     /// <summary>
+    /// Progress toward a region's unlock condition: the viewers (1), likes (2) or stars (3) gathered in the region condition_data names
+    /// </summary>
+    public static int CalculateRegionUnlockConditionCount(int condition_type, int condition_value, string condition_data)
+    {
+        switch (condition_type)
+        {
+            case 1: return CoreManager.Instance.CalculateRegionAccumulatedViewerCount(condition_data);
+            case 2: return CoreManager.Instance.CalculateRegionAccumulatedLikeCount(condition_data);
+            case 3: return CoreManager.Instance.CalculateRegionAccumulatedStarCount(condition_data);
+        }
+        return 0;
+    }
+
+    /// <summary>
     /// The player's maximum health for a run: the base and the user's HP increment
     /// </summary>
     public static int CalculateMaxHP()

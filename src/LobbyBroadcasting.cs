@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Common;
+using GameDataEditor;
 
 /// <summary>
 /// The studio's lobby menu: the strip of sets or categories (SEQSetSelection) loads the equipment grid
@@ -14,6 +16,9 @@ public class LobbyBroadcasting : LobbyMenu
     private SEQSetSelection _setSelection;
     private SEQSelection _seqSelection;
     private SEQInformation _information;
+    private GameObject _platformWindow;
+    private Transform _trRegions;
+    private string _selectedPlatformKey;
 
     void Awake()
     {
@@ -22,6 +27,9 @@ public class LobbyBroadcasting : LobbyMenu
         this._seqSelection = this.GetComponentInChildren<SEQSelection>(true);
         this._information = this.GetComponentInChildren<SEQInformation>(true);
         this._panel.SetActive(false);
+        this._platformWindow = this.transform.FindChild("Platform Window").gameObject;
+        this._trRegions = this._platformWindow.transform.FindChild("Regions");
+        this._platformWindow.SetActive(false);
     }
 
     void Start()
@@ -29,6 +37,7 @@ public class LobbyBroadcasting : LobbyMenu
         EventManager.Instance.AddListener<EvntInputSelectSEQSet>(this.OnEvent);
         EventManager.Instance.AddListener<EvntInputSelectSEQCategory>(this.OnEvent);
         EventManager.Instance.AddListener<EvntLobbyStudioSelectSEQ>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntInputSelectPlatform>(this.OnEvent);
     }
 
     public override LobbyMenuType GetMenuType()
@@ -87,5 +96,53 @@ public class LobbyBroadcasting : LobbyMenu
         StudioEquipmentType type = GameLogicUtility.ConvertToSEQType(e.Data.category);
         this._information.gameObject.SetActive(true);
         this._information.ShowPanel(CoreManager.Instance.GetSEQData(CoreManager.Instance.GetActiveSingleSEQ(type)), e.Data);
+    }
+
+    /// <summary>
+    /// The platform window's buttons: opened (its regions laid out from their pools the first time) or closed
+    /// </summary>
+    public void OpenPlatformWindow(bool open)
+    {
+        this._platformWindow.SetActive(open);
+        List<string> region_keys;
+        if (open && this._trRegions.childCount == 0 && GDEDataManager.GetAllDataKeysBySchema("Region", out region_keys))
+        {
+            foreach (string region_key in region_keys)
+            {
+                GameObject go = ObjectPoolManager.Instance.GetGameObject(region_key);
+                if (go == null)
+                    continue;
+                PlatformRegion region = go.GetComponent<PlatformRegion>();
+                region.RegionKey = region_key;
+                // The prefab's buildings carry their platform's key as their name
+                foreach (PlatformBuilding building in go.GetComponentsInChildren<PlatformBuilding>(true))
+                    building.DataKey = building.name;
+                region.OnUsed(this._trRegions);
+            }
+        }
+        this._selectedPlatformKey = CoreManager.Instance.CurrentPlatformKey;
+        EvntLobbyPlatformSelectionWindow e = EventManager.Instance.GetEvent<EvntLobbyPlatformSelectionWindow>();
+        e.Open = open;
+        EventManager.Instance.QueueEvent(e);
+        EvntLobbyPlatformInfoOpen info = EventManager.Instance.GetEvent<EvntLobbyPlatformInfoOpen>();
+        info.Open = open;
+        EventManager.Instance.QueueEvent(info);
+    }
+
+    // A tap selects the platform; a second tap on the selected one activates it when it is unlocked
+    private void OnEvent(EvntInputSelectPlatform e)
+    {
+        PlatformInfo info;
+        if (e.DataKey == this._selectedPlatformKey && CoreManager.Instance.GetPlatformInfo(e.DataKey, out info) && info.Unlocked)
+        {
+            EvntLobbyPlatformActivate activate = EventManager.Instance.GetEvent<EvntLobbyPlatformActivate>();
+            activate.PlatformKey = e.DataKey;
+            EventManager.Instance.QueueEvent(activate);
+            return;
+        }
+        this._selectedPlatformKey = e.DataKey;
+        EvntLobbyPlatformSelect select = EventManager.Instance.GetEvent<EvntLobbyPlatformSelect>();
+        select.PlatformKey = e.DataKey;
+        EventManager.Instance.QueueEvent(select);
     }
 }

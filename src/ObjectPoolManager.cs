@@ -159,7 +159,12 @@ public class ObjectPoolManager : MonoBehaviour
         GameObject go = new GameObject(pool.Info.Name);
         if (pool.Info.Children != null)
             foreach (KeyValuePair<string, string[]> child in pool.Info.Children)
-                new GameObject(child.Key, child.Value.Select(ComponentType).ToArray()).transform.SetParent(go.transform, false);
+            {
+                // A child named "a/b" goes under the child "a" listed before it
+                int slash = child.Key.LastIndexOf('/');
+                Transform parent = slash < 0 ? go.transform : go.transform.Find(child.Key.Substring(0, slash));
+                new GameObject(child.Key.Substring(slash + 1), child.Value.Select(ComponentType).ToArray()).transform.SetParent(parent, false);
+            }
         foreach (string type_name in pool.Info.Components)
             go.AddComponent(ComponentType(type_name));
         go.SetActive(false);
