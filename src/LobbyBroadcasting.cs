@@ -5,7 +5,8 @@ using GameDataEditor;
 
 /// <summary>
 /// The studio's lobby menu: the strip of sets or categories (SEQSetSelection) loads the equipment grid
-/// (SEQSelection), and a chosen item is compared with the equipped one (SEQInformation).
+/// (SEQSelection), and a chosen item is compared with the equipped one (SEQInformation). It also opens the
+/// platform window, whose regions (PlatformRegion) hold the platform buildings to select and activate.
 /// </summary>
 public class LobbyBroadcasting : LobbyMenu
 {
