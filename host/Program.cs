@@ -61,6 +61,10 @@ namespace Host
                     EngineLoop.SendMessage(Find(w[1]), "OnCollisionEnter", new Collision(Find(w[2])));
                     EngineLoop.RunFrame(kFrame);
                     break;
+                case "trigger":
+                    EngineLoop.SendMessage(Find(w[1]), "OnTriggerEnter", Find(w[2]).GetComponentInChildren<Collider>());
+                    EngineLoop.RunFrame(kFrame);
+                    break;
                 case "show":
                     Console.WriteLine(w[2] + " = " + Format(Resolve(Find(w[1]), w[2])));
                     break;
@@ -70,7 +74,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | collide <pathA> <pathB> | show <path> <Component.member[.member]> | tree [path] | quit");
+                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | collide <pathA> <pathB> | trigger <pathA> <pathB> | show <path> <Component.member[.member]> | tree [path] | quit");
                     break;
             }
             return true;

@@ -33,3 +33,13 @@ public class EvntInternalUpdateHealth : GameEvent
     public int Variation;
 }
 #endregion
+
+#region Traps
+/// <summary>
+/// A speed change for the vehicle that owns the EventController.
+/// </summary>
+public class EvntInternalModifyVehicleSpeed : GameEvent
+{
+    public Common.VehicleModInfo Info;
+}
+#endregion

@@ -55,6 +55,14 @@ public static class GameLogicUtility
     }
 
     /// <summary>
+    /// A damage roll between min and max, both included
+    /// </summary>
+    public static int CalculateDamage(int min_damage, int max_damage)
+    {
+        return Random.Range(min_damage, max_damage + 1);
+    }
+
+    /// <summary>
     /// Damage dealt over time (poison, flame)
     /// </summary>
     public static bool IsTickDamageType(HealthType type)

@@ -83,12 +83,15 @@ public class GameManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntPlayerPassTrap>(this.OnEvent);
         EventManager.Instance.AddListener<EvntCitizenDead>(this.OnEvent);
         EventManager.Instance.AddListener<EvntInputBasciWeapon>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameTickDamage>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntGameDestroyCityObject>(this.OnEvent);
     }
 
     void Update()
     {
         if (this.IsPlaying && !this._gameOver)
             this._gameTime += Time.deltaTime;
+        this.UpdateTickDamages();
     }
 
     void OnDestroy()
@@ -167,6 +170,7 @@ public class GameManager : MonoBehaviour
         this._feedbackTimes.Clear();
         this._attackLocations.Clear();
         this._basicWeaponActive = false;
+        this._tickDamages.Clear();
     }
 
     public bool GetActionProgress(ActionCategory category, out ActionProgressInfo info)
@@ -423,6 +427,64 @@ public class GameManager : MonoBehaviour
         int count = mission.Level == 3 ? data.lv3_count : (mission.Level == 2 ? data.lv2_count : data.lv1_count);
         mission.Complete = mission.CurrentCount >= count;
         CoreManager.Instance.UpdateDailyMissionInfo(mission);
+    }
+#endregion
+
+#region Tick Damage and City Objects
+    private List<TickDamageInfo> _tickDamages = new List<TickDamageInfo>();
+
+    private void OnEvent(EvntGameTickDamage e)
+    {
+        this._tickDamages.Add(e.Info);
+        this.GiveActionFeedback(e.Info.DamageType == HealthType.Damage_Flame ? ActionFeedbackType.Damage_Flame : ActionFeedbackType.Damage_Poision);
+    }
+
+    /// <summary>
+    /// The tick damages on the player, each every tick until its duration ends
+    /// </summary>
+    private void UpdateTickDamages()
+    {
+        for (int i = this._tickDamages.Count - 1; i >= 0; i--)
+        {
+            TickDamageInfo info = this._tickDamages[i];
+            info.TimeElapsed += Time.deltaTime;
+            info.TickTimeElapsed += Time.deltaTime;
+            if (info.TimeElapsed > info.Duration)
+            {
+                this._tickDamages.RemoveAt(i);
+                continue;
+            }
+            if (info.TickTimeElapsed > info.Tick)
+            {
+                info.TickTimeElapsed = 0.0f;
+                this.UpdateHealth(info.DamageType, -GameLogicUtility.CalculateDamage(info.MinDamage, info.MaxDamage));
+            }
+            this._tickDamages[i] = info;
+        }
+    }
+
+    /// <summary>
+    /// A destroyed city object pays its likes and gives its kind's destruction feedback
+    /// </summary>
+    private void OnEvent(EvntGameDestroyCityObject e)
+    {
+        this.FloatLike(e.Position, e.LikeReward);
+        this.AddMoney(MoneyType.Like, MoneySourceType.MapItem, e.LikeReward);
+        switch (e.Type)
+        {
+            case CityObjectType.Common_Wall:
+                this.GiveActionFeedback(ActionFeedbackType.Destruction_Fence);
+                break;
+            case CityObjectType.Common_Tree:
+                this.GiveActionFeedback(ActionFeedbackType.Destruction_Tree);
+                break;
+            case CityObjectType.Common_Explosive_Prop:
+                this.GiveActionFeedback(ActionFeedbackType.Destruction_Bomb);
+                break;
+            default:
+                this.GiveActionFeedback(ActionFeedbackType.Destruction_Env);
+                break;
+        }
     }
 #endregion
 

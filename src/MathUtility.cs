@@ -88,5 +88,22 @@ public static class MathUtility
         forward.y = 0.0f;
         return dir.sqrMagnitude <= radius * radius && Vector3.Angle(forward, dir) <= angle;
     }
+
+    /// <summary>
+    /// Squared ground-and-height distance from the point to the player's vehicle
+    /// </summary>
+    public static float SqrDistanceFromPlayer(Vector3 point)
+    {
+        return (GameManager.Instance.GetVehiclePosition() - point).sqrMagnitude;
+    }
+
+    /// <summary>
+    /// Where the player will be that many seconds ahead at its velocity, the way scaled by ratio
+    /// </summary>
+    public static Vector3 CalculateForwardLocationOfPlayer(int seconds, float ratio)
+    {
+        Rigidbody rb = GameManager.Instance.PlayerVehicle.GetComponent<Rigidbody>();
+        return GameManager.Instance.GetVehiclePosition() + rb.velocity * (seconds * ratio);
+    }
 #endregion
 }

@@ -20,7 +20,7 @@ public class ResourceManager : MonoBehaviour
     public StringBuilder StringBuilder { get { return this._stringBuilder; } }
     public Material VehicleInvincibleMaterial { get { return this._invincibleMaterial; } }
     public Material VehicleDamagedMaterial { get { return this._damagedMaterial; } }
-    public Material VehicleDestroyMaterial { get { return this._destroyMaterial; } }
+    public Material VehicleDestroyedMaterial { get { return this._destroyMaterial; } }
 
     private static ResourceManager _instance;
     private readonly StringBuilder _stringBuilder = new StringBuilder();

@@ -69,6 +69,9 @@ public abstract class VehicleController : MonoBehaviour
         this._originalMaterials = new Material[this._renderers.Length][];
         for (int i = 0; i < this._renderers.Length; ++i)
             this._originalMaterials[i] = this._renderers[i].materials;
+        EventController ec = this.GetComponent<EventController>();
+        if (ec != null)
+            ec.AddListener<EvntInternalModifyVehicleSpeed>(e => this.AddSpeedModifier(e.Info));
     }
 
     void OnEnable()
@@ -164,7 +167,7 @@ public abstract class VehicleController : MonoBehaviour
 
 #region Speed Modifiers
     /// <summary>
-    /// A speed change: a value added to the top speed or a ratio it is multiplied by, until its time runs out
+    /// A speed change: a top speed of that value or a ratio the top speed is multiplied by, until its time runs out
     /// </summary>
     public void AddSpeedModifier(Common.VehicleModInfo mod)
     {
@@ -189,7 +192,7 @@ public abstract class VehicleController : MonoBehaviour
         foreach (Common.VehicleModInfo mod in this._speedModifiers)
         {
             if (mod.SpeedType == Common.VehicleModInfo.ModificationType.Value)
-                speed += mod.SpeedValue;
+                speed = mod.SpeedValue;
             else if (mod.SpeedType == Common.VehicleModInfo.ModificationType.Ratio)
                 speed *= mod.SpeedValue;
         }
@@ -244,7 +247,7 @@ public abstract class VehicleController : MonoBehaviour
 
     protected void ChangeToDestroyMaterial()
     {
-        this.SetMaterial(ResourceManager.Instance.VehicleDestroyMaterial);
+        this.SetMaterial(ResourceManager.Instance.VehicleDestroyedMaterial);
     }
 
     protected virtual void ResetToOriginalMeterials()

@@ -79,7 +79,7 @@ public class WorldManager : MonoBehaviour
             {
                 GameObject sector = this._sectors[coord];
                 this._sectors.Remove(coord);
-                foreach (CitizenGroupController group in sector.GetComponentsInChildren<CitizenGroupController>())
+                foreach (CitizenGroupController group in sector.GetComponent<WorldSector>().CitizenGroupControllers)
                     yield return this.StartCoroutine(group.CitizenDeactivationProcess());
                 ObjectPoolManager.Instance.ReturnGameObject(sector);
             }
@@ -97,10 +97,11 @@ public class WorldManager : MonoBehaviour
                 if (sector == null)
                     yield break;
 
-                sector.transform.SetParent(this.transform, false);
                 sector.transform.position = new Vector3(coord.x * Globals.TileWidth, 0.0f, coord.y * Globals.TileHeight);
-                sector.SetActive(true);
-                foreach (CitizenGroupController group in sector.GetComponentsInChildren<CitizenGroupController>())
+                WorldSector ws = sector.GetComponent<WorldSector>();
+                ws.Coord = coord;
+                ws.OnUsed(this.transform);
+                foreach (CitizenGroupController group in ws.CitizenGroupControllers)
                     group.OnUsed(sector.transform);
                 this._sectors.Add(coord, sector);
                 yield return null;

@@ -25,6 +25,9 @@ namespace GameDataEditor
 		private static string float_5Key = "float_5";
 		private static string float_6Key = "float_6";
 		private static string float_7Key = "float_7";
+		private static string float_8Key = "float_8";
+		private static string float_9Key = "float_9";
+		private static string float_10Key = "float_10";
 		private static string string_1Key = "string_1";
 		private static string string_2Key = "string_2";
 		private int _int_1;
@@ -36,6 +39,9 @@ namespace GameDataEditor
 		private float _float_5;
 		private float _float_6;
 		private float _float_7;
+		private float _float_8;
+		private float _float_9;
+		private float _float_10;
 		private string _string_1;
 		private string _string_2;
 
@@ -93,6 +99,24 @@ namespace GameDataEditor
 			set { if(_float_7 != value) { _float_7 = value; GDEDataManager.SetFloat( _key, float_7Key, _float_7 ); } }
 		}
 
+		public float float_8
+		{
+			get { return _float_8; }
+			set { if(_float_8 != value) { _float_8 = value; GDEDataManager.SetFloat( _key, float_8Key, _float_8 ); } }
+		}
+
+		public float float_9
+		{
+			get { return _float_9; }
+			set { if(_float_9 != value) { _float_9 = value; GDEDataManager.SetFloat( _key, float_9Key, _float_9 ); } }
+		}
+
+		public float float_10
+		{
+			get { return _float_10; }
+			set { if(_float_10 != value) { _float_10 = value; GDEDataManager.SetFloat( _key, float_10Key, _float_10 ); } }
+		}
+
 		public string string_1
 		{
 			get { return _string_1; }
@@ -118,6 +142,9 @@ namespace GameDataEditor
 			saveDict.Merge( true, float_5.ToGDEDict( float_5Key ) );
 			saveDict.Merge( true, float_6.ToGDEDict( float_6Key ) );
 			saveDict.Merge( true, float_7.ToGDEDict( float_7Key ) );
+			saveDict.Merge( true, float_8.ToGDEDict( float_8Key ) );
+			saveDict.Merge( true, float_9.ToGDEDict( float_9Key ) );
+			saveDict.Merge( true, float_10.ToGDEDict( float_10Key ) );
 			saveDict.Merge( true, string_1.ToGDEDict( string_1Key ) );
 			saveDict.Merge( true, string_2.ToGDEDict( string_2Key ) );
 			return saveDict;
@@ -140,6 +167,9 @@ namespace GameDataEditor
 			dict.TryGetFloat( float_5Key, out _float_5 );
 			dict.TryGetFloat( float_6Key, out _float_6 );
 			dict.TryGetFloat( float_7Key, out _float_7 );
+			dict.TryGetFloat( float_8Key, out _float_8 );
+			dict.TryGetFloat( float_9Key, out _float_9 );
+			dict.TryGetFloat( float_10Key, out _float_10 );
 			dict.TryGetString( string_1Key, out _string_1 );
 			dict.TryGetString( string_2Key, out _string_2 );
 			LoadFromSavedData( dataKey);
@@ -157,6 +187,9 @@ namespace GameDataEditor
 			_float_5 = GDEDataManager.GetFloat(_key, float_5Key, _float_5);
 			_float_6 = GDEDataManager.GetFloat(_key, float_6Key, _float_6);
 			_float_7 = GDEDataManager.GetFloat(_key, float_7Key, _float_7);
+			_float_8 = GDEDataManager.GetFloat(_key, float_8Key, _float_8);
+			_float_9 = GDEDataManager.GetFloat(_key, float_9Key, _float_9);
+			_float_10 = GDEDataManager.GetFloat(_key, float_10Key, _float_10);
 			_string_1 = GDEDataManager.GetString(_key, string_1Key, _string_1);
 			_string_2 = GDEDataManager.GetString(_key, string_2Key, _string_2);
 		}

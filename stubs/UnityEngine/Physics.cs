@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's physics: rigidbodies and colliders as data holders; queries find nothing.
+// Stand-in for UnityEngine's physics: rigidbodies and colliders as data holders; a box overlap finds the colliders placed in it, other queries find nothing.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -111,7 +112,17 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
 
-        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation) { return 0; }
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation)
+        {
+            int count = 0;
+            foreach (var c in GameObject.AllActive().SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled))
+            {
+                Vector3 p = Quaternion.Inverse(orientation) * (c.transform.position - center);
+                if (count < results.Length && Mathf.Abs(p.x) <= halfExtents.x && Mathf.Abs(p.y) <= halfExtents.y && Mathf.Abs(p.z) <= halfExtents.z)
+                    results[count++] = c;
+            }
+            return count;
+        }
 
         public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
