@@ -1,0 +1,221 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TrapTests
+    {
+        private static GameObject StartRun()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            Game.Frames(2);
+            GameObject player = GameManager.Instance.PlayerVehicle;
+            player.layer = LayerMask.NameToLayer("Player");
+            return player;
+        }
+
+        private static List<T> Hear<T>() where T : GameEvent
+        {
+            var heard = new List<T>();
+            EventManager.Instance.AddListener<T>(e => heard.Add(e));
+            return heard;
+        }
+
+        private static T Spawn<T>(string pool, Vector3 position) where T : ObjectPoolEntry
+        {
+            GameObject go = ObjectPoolManager.Instance.GetGameObject(pool);
+            if (go == null)
+            {
+                for (var load = ObjectPoolManager.Instance.LoadGroup(3); load.MoveNext();) { }
+                go = ObjectPoolManager.Instance.GetGameObject(pool);
+            }
+            go.transform.position = position;
+            return go.GetComponent<T>();
+        }
+
+        private static HostileCitizen SpawnPolice(Vector3 position)
+        {
+            HostileCitizen police = Spawn<HostileCitizen>("Police_01", position);
+            police.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+            police.gameObject.AddComponent<Collider>();
+            police.MaxHealth = 1000;
+            police.OnUsed(null);
+            return police;
+        }
+
+        private static List<int> TrapDamageOn(GameObject go)
+        {
+            var damages = new List<int>();
+            go.GetComponent<EventController>().AddListener<EvntGameTrapDamage>(e => damages.Add(e.Damage));
+            return damages;
+        }
+
+        private static void Trigger(Component trap, GameObject body)
+        {
+            EngineLoop.SendMessage(trap.gameObject, "OnTriggerEnter", body.GetComponentInChildren<Collider>());
+            Game.Frames(1);
+        }
+
+        [Fact]
+        public void ASpikeHitsThePlayerFor10AndSlowsItAVehicleFor20AndTheSameBodyOncePerSecond()
+        {
+            GameObject player = StartRun();
+            HostileCitizen police = SpawnPolice(new Vector3(50, 0, 50));
+            List<int> policeDamage = TrapDamageOn(police.gameObject);
+            TrapSpikeController spike = Spawn<TrapSpikeController>("Trap_Spike_01", Vector3.zero);
+            spike.OnUsed(null);
+            int health = GameManager.Instance.PlayerHealth;
+
+            Trigger(spike, player);
+            Trigger(spike, police.gameObject);
+            Assert.Equal(health - 10, GameManager.Instance.PlayerHealth);
+            Assert.Equal(new[] { 20 }, policeDamage);
+            var mods = (System.Collections.IList)typeof(VehicleController).GetField("_speedModifiers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player.GetComponent<VehicleController>());
+            Assert.Equal(0.5f, ((VehicleModInfo)mods[0]).SpeedValue);
+
+            Game.Frames(15);
+            Trigger(spike, player);
+            Assert.Equal(health - 10, GameManager.Instance.PlayerHealth);
+            Game.Frames(30);
+            Trigger(spike, player);
+            Assert.Equal(health - 20, GameManager.Instance.PlayerHealth);
+        }
+
+        [Fact]
+        public void ASpiderMineWakesNearThePlayerChasesAndExplodesOnContactBackToThePool()
+        {
+            GameObject player = StartRun();
+            var explosions = Hear<EvntGameExplosion>();
+            TrapSpiderMine mine = Spawn<TrapSpiderMine>("Trap_SpiderMine_01", player.transform.position + new Vector3(10, 0, 0));
+            mine.OnUsed(null);
+            Vector3 start = mine.transform.position;
+            Game.Frames(60);
+            Assert.True(Vector3.Distance(mine.transform.position, player.transform.position) < Vector3.Distance(start, player.transform.position));
+
+            int health = GameManager.Instance.PlayerHealth;
+            Trigger(mine, player);
+            Assert.Single(explosions);
+            Assert.InRange(explosions[0].Damage, 20, 30);
+            Assert.Equal(health - explosions[0].Damage, GameManager.Instance.PlayerHealth);
+            Assert.False(mine.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AFlameBurnsThePlayerAndLivingCitizensOnlyInItsBlaze()
+        {
+            GameObject player = StartRun();
+            HostileCitizen police = SpawnPolice(new Vector3(50, 0, 50));
+            JYFlameController flame = Spawn<JYFlameController>("Trap_Flame_01", Vector3.zero);
+            flame.OnUsed(null);
+            int health = GameManager.Instance.PlayerHealth;
+            Trigger(flame, player);
+            Game.Frames(30);
+            Assert.Equal(health, GameManager.Instance.PlayerHealth);
+
+            Game.Frames(40);
+            var policeHealth = new List<int>();
+            police.GetComponent<EventController>().AddListener<EvntInternalUpdateHealth>(e => policeHealth.Add(e.Variation));
+            Trigger(flame, player);
+            Trigger(flame, police.gameObject);
+            Game.Frames(100);
+            Assert.InRange(health - GameManager.Instance.PlayerHealth, 15, 25);
+            Assert.InRange(policeHealth.Count, 5, 6);
+        }
+
+        [Fact]
+        public void ACompressorDamagesWhatIsUnderItOnItsAnimationEventOncePer3Seconds()
+        {
+            GameObject player = StartRun();
+            HostileCitizen police = SpawnPolice(new Vector3(32, 0, 30));
+            List<int> policeDamage = TrapDamageOn(police.gameObject);
+            JYCompressorController press = Spawn<JYCompressorController>("JY_Compressor_01", new Vector3(30, 0, 30));
+            press.OnUsed(null);
+            EventController ec = press.GetComponent<EventController>();
+
+            ec.OnAnimationEvent("StartDamage");
+            Game.Frames(1);
+            ec.OnAnimationEvent("StartDamage");
+            Assert.Equal(new[] { 150 }, policeDamage);
+            Game.Frames(100);
+            ec.OnAnimationEvent("StartDamage");
+            Assert.Equal(new[] { 150, 150 }, policeDamage);
+        }
+
+        [Fact]
+        public void AWallInWallModeTakesDamageWithAHealthBarAndFallsBelowZeroPayingItsLike()
+        {
+            GameObject player = StartRun();
+            var destroyed = Hear<EvntGameDestroyCityObject>();
+            WallController wall = Spawn<WallController>("Wall_01", new Vector3(5, 0, 5));
+            wall.WallMode = true;
+            wall.MaxHealth = 10;
+            wall.OnUsed(null);
+            EventController ec = wall.GetComponent<EventController>();
+            EvntPlayerAttack attack = ec.GetEvent<EvntPlayerAttack>();
+            attack.Target = wall.gameObject;
+            attack.Damage = 10;
+            ec.Raise(attack);
+            Game.Frames(1);
+            Assert.True(wall.gameObject.activeSelf);
+            Assert.NotNull(GameObject.Find("Floating_Health_Bar_01"));
+
+            int likes = GameManager.Instance.CurrentLikeCount;
+            ec.Raise(attack);
+            Game.Frames(1);
+            Assert.False(wall.gameObject.activeSelf);
+            Assert.Equal(CityObjectType.Common_Wall, destroyed.Single().Type);
+            Assert.Equal(likes + 1, GameManager.Instance.CurrentLikeCount);
+        }
+
+        [Fact]
+        public void AFenceGroupDeploysItsPiecesNearThePlayerThatFallAndBreakWhenHit()
+        {
+            GameObject player = StartRun();
+            var destroyed = Hear<EvntGameDestroyCityObject>();
+            FenceGroupController group = Spawn<FenceGroupController>("Fence_Group_01", new Vector3(10, 0, 10));
+            group.PrefabName = "Wall_01";
+            group.DeployInformations.Add(new FenceGroupController.DeployInfo { Position = new Vector3(1, 0, 0), Rotation = Quaternion.identity });
+            group.ActivateTestPoints.Add(new FenceGroupController.ActivateInfo(0, Vector3.zero));
+            group.OnUsed(null);
+            Game.Frames(40);
+            WallController piece = group.Entries.Single().GetComponent<WallController>();
+            Assert.Equal(new Vector3(11, 0, 10), piece.transform.position);
+
+            EngineLoop.SendMessage(piece.gameObject, "OnCollisionEnter", new Collision(player));
+            Game.Frames(10);
+            Assert.True(piece.gameObject.activeSelf);
+            Game.Frames(30);
+            Assert.False(piece.gameObject.activeSelf);
+            Assert.Single(destroyed);
+        }
+
+        [Fact]
+        public void AnExplosiveBuildingBlowsTwiceAndItsBlastSetsOffAJunkyardCarThatPaysItsLikes()
+        {
+            GameObject player = StartRun();
+            var blasts = new List<int>();
+            EventManager.Instance.AddListener<EvntGameExplosion>(e => blasts.Add(e.Damage));
+            var destroyed = Hear<EvntGameDestroyCityObject>();
+            ExplosiveBuildingController building = Spawn<ExplosiveBuildingController>("Building_Explosive_01", player.transform.position + new Vector3(5, 0, 0));
+            building.BuildingDataKey = "Building_Explosive_01";
+            building.OnUsed(null);
+            JYCarController car = Spawn<JYCarController>("JY_Car_01", player.transform.position + new Vector3(10, 0, 0));
+            car.OnUsed(null);
+            int health = GameManager.Instance.PlayerHealth;
+            int likes = GameManager.Instance.CurrentLikeCount;
+
+            Trigger(building, player);
+            Assert.Equal(health - 30, GameManager.Instance.PlayerHealth);
+            Game.Frames(95);
+            Assert.Equal(new[] { 30, 60 }, blasts);
+            Assert.Equal(CityObjectType.Junkyard_BrokenCar, destroyed.Single().Type);
+            Assert.False(car.gameObject.activeSelf);
+            Assert.Equal(likes + 3, GameManager.Instance.CurrentLikeCount);
+        }
+    }
+}
