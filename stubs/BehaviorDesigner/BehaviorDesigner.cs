@@ -36,7 +36,7 @@ namespace BehaviorDesigner.Runtime
 
 namespace BehaviorDesigner.Runtime.Tasks
 {
-    public enum TaskStatus { Inactive, Failure, Success, Running }
+    public enum TaskStatus { Failure, Success, Running }
 
     public abstract class Task
     {

@@ -30,8 +30,6 @@ namespace GameServers
             return server;
         }
 
-        public void Stop() { _listener.Close(); }
-
         // The name registered for a uuid, or null.
         public string UserName(string uuid)
         {

@@ -40,8 +40,6 @@ namespace GooglePlayGames
 
         public ILocalUser localUser { get { return _local.localUser; } }
 
-        public void SignOut() { _local.SignOut(); }
-
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
             _local.AddProgress(achievementID, 100.0 * steps / StepsToUnlock, callback);
@@ -58,10 +56,6 @@ namespace GooglePlayGames
         {
             _local.ReportScore(score, board, callback);
         }
-
-        public void ShowAchievementsUI() { }
-
-        public void ShowLeaderboardUI() { }
     }
 }
 

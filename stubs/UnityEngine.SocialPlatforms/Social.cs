@@ -32,9 +32,6 @@ namespace UnityEngine
             Active.ReportScore(score, board, callback);
         }
 
-        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-
-        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
     }
 }
 
@@ -50,9 +47,6 @@ namespace UnityEngine.SocialPlatforms
 
         void ReportScore(long score, string board, Action<bool> callback);
 
-        void ShowAchievementsUI();
-
-        void ShowLeaderboardUI();
     }
 
     public interface ILocalUser
@@ -79,8 +73,6 @@ namespace UnityEngine.SocialPlatforms
             authenticated = true;
             if (callback != null) callback(true);
         }
-
-        internal void SignOut() { authenticated = false; }
     }
 
     internal class Achievement : IAchievement
@@ -103,8 +95,6 @@ namespace UnityEngine.SocialPlatforms
         private readonly Dictionary<string, long> _bestScores = new Dictionary<string, long>();
 
         public ILocalUser localUser { get { return _user; } }
-
-        internal void SignOut() { _user.SignOut(); }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
@@ -146,10 +136,6 @@ namespace UnityEngine.SocialPlatforms
             }
             if (callback != null) callback(ok);
         }
-
-        public void ShowAchievementsUI() { }
-
-        public void ShowLeaderboardUI() { }
 
         private Achievement Find(string id, bool create)
         {
