@@ -31,7 +31,6 @@ namespace UnityEngine
         {
             Active.ReportScore(score, board, callback);
         }
-
     }
 }
 
@@ -46,7 +45,6 @@ namespace UnityEngine.SocialPlatforms
         void LoadAchievements(Action<IAchievement[]> callback);
 
         void ReportScore(long score, string board, Action<bool> callback);
-
     }
 
     public interface ILocalUser

@@ -17,7 +17,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] components) : this(name, true)
         {
@@ -47,8 +46,6 @@ namespace UnityEngine
             if (!wasActive && activeInHierarchy) ActivateTree();
             else if (wasActive && !activeInHierarchy) DeactivateTree();
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         // Awake on components that weren't awake yet and OnEnable on the enabled ones, through the active hierarchy.
         internal void ActivateTree()
@@ -160,7 +157,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; private set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         internal void Attach(GameObject owner) { gameObject = owner; name = owner.name; }
 
@@ -168,10 +164,7 @@ namespace UnityEngine
         internal virtual void OnDeactivated() { }
         internal virtual void OnDestroying() { }
 
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }

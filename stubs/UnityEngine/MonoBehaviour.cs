@@ -102,17 +102,9 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine) { foreach (var co in _coroutines.Where(c => c.Root == routine).ToList()) co.Stop(); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var co in _coroutines.Where(c => c.MethodName == methodName).ToList()) co.Stop(); }
         public void StopAllCoroutines() { foreach (var co in _coroutines.ToList()) co.Stop(); }
-
-        public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Message(methodName);
-        }
     }
 
     public class YieldInstruction { }

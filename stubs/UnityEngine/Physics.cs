@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     // Forces change the stored velocity at once (a force or acceleration as over one fixed step); nothing moves it.
     public class Rigidbody : Component

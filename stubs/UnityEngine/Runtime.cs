@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, LeftArrow = 276, RightArrow = 275, UpArrow = 273, DownArrow = 274 }
+    public enum KeyCode { Escape = 27, LeftArrow = 276, RightArrow = 275, UpArrow = 273 }
 
     public static class Input
     {
@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static void EndFrame() { _down.Clear(); }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+    public enum RuntimePlatform { OSXPlayer = 1, LinuxPlayer = 13, IPhonePlayer = 8 }
 
     public static class Application
     {
@@ -42,9 +42,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
@@ -61,11 +58,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly List<string> _layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
-        public int value;
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
         // Layers past Unity's built-in ones are assigned in the order the game first names them.
         public static int NameToLayer(string name)
@@ -85,7 +77,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
-        public float orthographicSize = 5f;
         public float fieldOfView = 60f;
 
         internal const float ScreenWidth = 1280f, ScreenHeight = 720f;

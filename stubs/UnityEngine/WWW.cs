@@ -34,7 +34,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public bool isDone { get { return _request.IsCompleted; } }
 
-        public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
             if (ServerHost != null)
