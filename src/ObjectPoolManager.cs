@@ -27,7 +27,7 @@ public class ObjectPoolManager : MonoBehaviour
 
     /// <summary>
     /// A row of the pool table: the pool's name, its group, how many objects it starts with, whether its objects
-    /// belong to a run, and the game components each object carries
+    /// belong to a run, the game components each object carries, and optionally its layer's name
     /// </summary>
     private class PoolInfo
     {
@@ -37,6 +37,7 @@ public class ObjectPoolManager : MonoBehaviour
         public bool InGame;
         public string[] Components;
         public Dictionary<string, string[]> Children;
+        public string Layer;
     }
 
     private class Pool
@@ -157,6 +158,8 @@ public class ObjectPoolManager : MonoBehaviour
     private GameObject CreateObject(Pool pool)
     {
         GameObject go = new GameObject(pool.Info.Name);
+        if (pool.Info.Layer != null)
+            go.layer = LayerMask.NameToLayer(pool.Info.Layer);
         if (pool.Info.Children != null)
             foreach (KeyValuePair<string, string[]> child in pool.Info.Children)
             {

@@ -57,7 +57,6 @@ namespace Game.Tests
         private static HostileCitizen SpawnPolice(Vector3 position, Task root)
         {
             GameObject go = ObjectPoolManager.Instance.GetGameObject("Police_01");
-            go.layer = LayerMask.NameToLayer("Vehicle");
             go.GetComponent<Rigidbody>().mass = 1000f;
             go.GetComponent<BehaviorTree>().Root = root;
             go.transform.position = position;

@@ -14,9 +14,7 @@ namespace Game.Tests
             core.PlayGame();
             Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
             Game.Frames(2);
-            GameObject player = GameManager.Instance.PlayerVehicle;
-            player.layer = LayerMask.NameToLayer("Player");
-            return player;
+            return GameManager.Instance.PlayerVehicle;
         }
 
         private static List<T> Hear<T>() where T : GameEvent
@@ -41,8 +39,6 @@ namespace Game.Tests
         private static HostileCitizen SpawnPolice(Vector3 position)
         {
             HostileCitizen police = Spawn<HostileCitizen>("Police_01", position);
-            police.gameObject.layer = LayerMask.NameToLayer("Vehicle");
-            police.gameObject.AddComponent<Collider>();
             police.MaxHealth = 1000;
             police.OnUsed(null);
             return police;
