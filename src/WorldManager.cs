@@ -81,6 +81,11 @@ public class WorldManager : MonoBehaviour
                 this._sectors.Remove(coord);
                 foreach (CitizenGroupController group in sector.GetComponent<WorldSector>().CitizenGroupControllers)
                     yield return this.StartCoroutine(group.CitizenDeactivationProcess());
+                foreach (FenceGroupController group in sector.GetComponent<WorldSector>().FenceGroups)
+                {
+                    yield return this.StartCoroutine(group.DeactivateFence());
+                    group.OnReturnToObjectPool();
+                }
                 ObjectPoolManager.Instance.ReturnGameObject(sector);
             }
         }
@@ -103,6 +108,8 @@ public class WorldManager : MonoBehaviour
                 ws.OnUsed(this.transform);
                 foreach (CitizenGroupController group in ws.CitizenGroupControllers)
                     group.OnUsed(sector.transform);
+                foreach (FenceGroupController group in ws.FenceGroups)
+                    this.LoadFenceGroup(group);
                 this._sectors.Add(coord, sector);
                 yield return null;
             }
@@ -116,6 +123,8 @@ public class WorldManager : MonoBehaviour
     {
         foreach (GameObject sector in this._sectors.Values.ToList())
         {
+            foreach (FenceGroupController group in sector.GetComponent<WorldSector>().FenceGroups)
+                group.OnReturnToObjectPool();
             ObjectPoolManager.Instance.ReturnGameObject(sector);
             yield return null;
         }
@@ -131,6 +140,20 @@ public class WorldManager : MonoBehaviour
     }
 
     private int _citizenID;
+
+    /// <summary>
+    /// A sector's group deploys the CustomData row of its name: int_1 pieces of the pool string_1, float_1 apart
+    /// along its x axis, once the player comes near its origin
+    /// </summary>
+    private void LoadFenceGroup(FenceGroupController group)
+    {
+        GDECustomData data = new GDECustomData(group.name);
+        group.PrefabName = data.string_1;
+        group.ActivateTestPoints = new List<FenceGroupController.ActivateInfo> { new FenceGroupController.ActivateInfo(0, Vector3.zero) };
+        for (int i = 0; i < data.int_1; i++)
+            group.DeployInformations.Add(new FenceGroupController.DeployInfo { Position = new Vector3(i * data.float_1, 0.0f, 0.0f), Rotation = group.transform.rotation });
+        group.OnUsed(group.transform.parent);
+    }
 
     private GameObject TakeSector()
     {
