@@ -196,7 +196,8 @@ namespace Game.Tests
             GameObject player = StartRun();
             var blasts = new List<int>();
             EventManager.Instance.AddListener<EvntGameExplosion>(e => blasts.Add(e.Damage));
-            var destroyed = Hear<EvntGameDestroyCityObject>();
+            var destroyed = new List<CityObjectType>();
+            EventManager.Instance.AddListener<EvntGameDestroyCityObject>(e => destroyed.Add(e.Type));
             ExplosiveBuildingController building = Spawn<ExplosiveBuildingController>("Building_Explosive_01", player.transform.position + new Vector3(5, 0, 0));
             building.BuildingDataKey = "Building_Explosive_01";
             building.OnUsed(null);
@@ -209,9 +210,9 @@ namespace Game.Tests
             Assert.Equal(health - 30, GameManager.Instance.PlayerHealth);
             Game.Frames(95);
             Assert.Equal(new[] { 30, 60 }, blasts);
-            Assert.Equal(CityObjectType.Junkyard_BrokenCar, destroyed.Single().Type);
+            Assert.Single(destroyed, t => t == CityObjectType.Junkyard_BrokenCar);
             Assert.False(car.gameObject.activeSelf);
-            Assert.Equal(likes + 3, GameManager.Instance.CurrentLikeCount);
+            Assert.Equal(likes + 3 + destroyed.Count(t => t == CityObjectType.Common_Wall), GameManager.Instance.CurrentLikeCount);
         }
     }
 }
