@@ -80,9 +80,20 @@ namespace Host
             return true;
         }
 
+        // A path as GameObject.Find takes it; a part "name[i]" picks the i-th child of that name (e.g. one of the sectors).
         static GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
+            int cut = path.IndexOf('[');
+            GameObject go = GameObject.Find(cut < 0 ? path : path.Substring(0, path.LastIndexOf('/', cut)));
+            if (cut >= 0 && go != null)
+                foreach (string part in path.Substring(path.LastIndexOf('/', cut) + 1).Split('/'))
+                {
+                    string[] name = part.TrimEnd(']').Split('[');
+                    var children = go.transform.Cast<Transform>().Where(t => t.gameObject.name == name[0]).ToList();
+                    int index = name.Length > 1 ? int.Parse(name[1]) : 0;
+                    go = index < children.Count ? children[index].gameObject : null;
+                    if (go == null) break;
+                }
             if (go == null) throw new ArgumentException("no active object at " + path);
             return go;
         }
