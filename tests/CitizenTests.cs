@@ -10,29 +10,6 @@ namespace Game.Tests
 {
     public class CitizenTests
     {
-        private static GameObject StartRun()
-        {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
-            core.PlayGame();
-            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            Game.Frames(2);
-            return GameManager.Instance.PlayerVehicle;
-        }
-
-        private static List<T> Hear<T>() where T : GameEvent
-        {
-            var heard = new List<T>();
-            EventManager.Instance.AddListener<T>(e => heard.Add(e));
-            return heard;
-        }
-
-        private static void Send<T>(System.Action<T> fill) where T : GameEvent, new()
-        {
-            T e = EventManager.Instance.GetEvent<T>();
-            fill(e);
-            EventManager.Instance.TriggerEvent(e);
-        }
-
         private static void Attack(Citizen target, int damage)
         {
             EventController ec = target.GetComponent<EventController>();
@@ -83,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void ASectorGroupNearThePlayerDeploysItsCitizensAndReturnsThemWhenThePlayerLeaves()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             CitizenGroupController group = GameObject.Find("/Managers/World Manager").GetComponentsInChildren<CitizenGroupController>()
                 .First(g => g.transform.position == Vector3.zero);
             group.CitizenType = CitizenGroupController.ECitizenType.PC_Girl_01;
@@ -107,8 +84,8 @@ namespace Game.Tests
         [Fact]
         public void APedestrianWandersAndAnAttackACrashOrAnExplosionKillsItOnceRaisingViewersAndCrime()
         {
-            GameObject player = StartRun();
-            var dead = Hear<EvntCitizenDead>();
+            GameObject player = Game.StartRun().gameObject;
+            var dead = Game.Hear<EvntCitizenDead>();
             PeacefulCitizen walker = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
             walker.CanWalk = true;
             Game.Frames(400);
@@ -129,7 +106,7 @@ namespace Game.Tests
             EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(hit.gameObject));
             Game.Frames(30);
             PeacefulCitizen blown = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
-            Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; });
+            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; });
             Assert.True(Triggered(blown, "Fly Away Die"));
             Game.Frames(30);
             Assert.Equal(3, dead.Count);
@@ -140,7 +117,7 @@ namespace Game.Tests
         [Fact]
         public void APoliceCarSeesChasesObstructsAndAttacksTakesDamageWithTextAndDisappearsFarOff()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             var see = new CanSeePlayer { FieldOfViewDistance = new SharedFloat { Value = 20 }, FieldOfViewAngle = new SharedFloat { Value = 60 } };
             var destination = new SharedVector3();
             var obstruct = new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, ObstructFrontAngle = new SharedFloat(), Destination = destination };
@@ -161,12 +138,12 @@ namespace Game.Tests
             player.GetComponent<Rigidbody>().velocity = player.transform.forward * 20f;
             EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(police.gameObject));
             Game.Frames(1);
-            Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police.transform.position; e.Radius = 5; e.Damage = 30; });
+            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police.transform.position; e.Radius = 5; e.Damage = 30; });
             Assert.Equal(2, variations.Count);
             Assert.Equal(-30, variations[1]);
             Assert.True(UIManager.Instance.TransformCanvas3D.GetComponentsInChildren<InGameFloatingHealth>().Length >= texts + 2);
 
-            var gone = Hear<EvntHostileCitizenDisappear>();
+            var gone = Game.Hear<EvntHostileCitizenDisappear>();
             police.transform.position = player.transform.position + new Vector3(2000, 0, 0);
             Game.Frames(2);
             Assert.Single(gone);
@@ -176,7 +153,7 @@ namespace Game.Tests
         [Fact]
         public void CrashDamageIsByBlockSpeedOrByMassAndRelativeVelocityAndAPartnerCountsOncePerSecond()
         {
-            StartRun();
+            Game.StartRun();
             HostileCitizen police = SpawnPolice(new Vector3(0, 0, 80), new StopDriving());
             List<int> variations = HealthOf(police);
             EventController ec = police.GetComponent<EventController>();
@@ -202,7 +179,7 @@ namespace Game.Tests
             crash(car, 0f, new Vector3(30, 0, 0));
             Assert.Equal(-150, variations[1]);
 
-            var dead = Hear<EvntCitizenDead>();
+            var dead = Game.Hear<EvntCitizenDead>();
             Attack(police, 5000);
             Attack(police, 5000);
             Game.Frames(1);
@@ -213,7 +190,7 @@ namespace Game.Tests
         [Fact]
         public void BehaviourTasksSucceedOrFailAsThePlayerStands()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             Vector3 p = player.transform.position;
             System.Func<Task, Vector3, AIVehicleController> run = (task, position) =>
             {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Common;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -27,6 +29,32 @@ namespace Game.Tests
             Frames(5);
             RunUntil(() => CoreManager.Instance.Phase == Common.GamePhaseType.Lobby);
             return CoreManager.Instance;
+        }
+
+        // Boots on a new folder and plays a run: the player's car, once the run is under way.
+        public static PlayerVehicleController StartRun()
+        {
+            CoreManager core = Boot(NewDataFolder());
+            core.PlayGame();
+            RunUntil(() => core.Phase == Common.GamePhaseType.InGame);
+            Frames(2);
+            return (PlayerVehicleController)GameManager.Instance.VehicleController;
+        }
+
+        // Every event of that type delivered from now on.
+        public static List<T> Hear<T>() where T : GameEvent
+        {
+            var heard = new List<T>();
+            EventManager.Instance.AddListener<T>(e => heard.Add(e));
+            return heard;
+        }
+
+        // Delivers that event at once, filled in by fill.
+        public static void Send<T>(Action<T> fill) where T : GameEvent, new()
+        {
+            T e = EventManager.Instance.GetEvent<T>();
+            fill(e);
+            EventManager.Instance.TriggerEvent(e);
         }
 
         public static void Frames(int count)

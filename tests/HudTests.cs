@@ -7,14 +7,6 @@ namespace Game.Tests
 {
     public class HudTests
     {
-        private static void StartRun()
-        {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
-            core.PlayGame();
-            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            Game.Frames(2);
-        }
-
         private static T Shown<T>(Transform parent) where T : Component
         {
             return parent.GetComponentsInChildren<T>().FirstOrDefault();
@@ -28,7 +20,7 @@ namespace Game.Tests
         [Fact]
         public void DamageLowersTheHealthBarWithItsLagAndFloatsTheDamageText()
         {
-            StartRun();
+            Game.StartRun();
             Transform bar = GameObject.Find("/UI/InGame Canvas/Health Bar").transform;
             EvntHCAttackDamage e = EventManager.Instance.GetEvent<EvntHCAttackDamage>();
             e.Damage = 30;
@@ -48,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void ANearMissFloatsTheViewerIncrementAndIncomeShowsItsEffectAndLikeCount()
         {
-            StartRun();
+            Game.StartRun();
             Transform canvas = UIManager.Instance.TransformCanvas3D;
             EventManager.Instance.TriggerEvent(EventManager.Instance.GetEvent<EvntVehicleNearMiss>());
             Game.Frames(1);
@@ -68,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void TheInvincibleMarkShowsWhileTheCarIsInvincibleAndItsGaugeDrains()
         {
-            StartRun();
+            Game.StartRun();
             EvntPlayerInvincible e = EventManager.Instance.GetEvent<EvntPlayerInvincible>();
             e.Invincible = true;
             EventManager.Instance.TriggerEvent(e);

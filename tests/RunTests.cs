@@ -6,25 +6,11 @@ namespace Game.Tests
 {
     public class RunTests
     {
-        private static CoreManager StartRun()
-        {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
-            core.PlayGame();
-            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            return core;
-        }
-
-        private static void Send<T>(System.Action<T> fill) where T : GameEvent, new()
-        {
-            T e = EventManager.Instance.GetEvent<T>();
-            fill(e);
-            EventManager.Instance.TriggerEvent(e);
-        }
-
         [Fact]
         public void PlayGameBuildsSectorsAndTheRunEndRedeemsThemAndRemovesTheAreaGroups()
         {
-            CoreManager core = StartRun();
+            Game.StartRun();
+            CoreManager core = CoreManager.Instance;
             Transform world = GameObject.Find("/Managers/World Manager").transform;
             Assert.Equal(9, world.childCount);
             Assert.Equal(new Coord(0, 0), GameManager.Instance.GetPlayerCoord());
@@ -34,7 +20,7 @@ namespace Game.Tests
             Assert.Equal(9, world.childCount);
             Assert.Contains(world.GetComponentsInChildren<Transform>(true), t => t.position.x == 2 * Globals.TileWidth);
 
-            Send<EvntGameTrapDamage>(e => e.Damage = 1000);
+            Game.Send<EvntGameTrapDamage>(e => e.Damage = 1000);
             Game.Frames(2);
             Assert.Equal(GamePhaseType.Result, core.Phase);
             Game.Frames(60);
@@ -48,29 +34,30 @@ namespace Game.Tests
         [Fact]
         public void DamageHealAndZeroHealthEndTheRunAndFeedbackAndMoneyCount()
         {
-            CoreManager core = StartRun();
+            Game.StartRun();
+            CoreManager core = CoreManager.Instance;
             GameManager gm = GameManager.Instance;
             int max = gm.PlayerHealth;
 
-            Send<EvntHCAttackDamage>(e => e.Damage = 30);
+            Game.Send<EvntHCAttackDamage>(e => e.Damage = 30);
             Assert.Equal(max - 30, gm.PlayerHealth);
-            Send<EvntGameLifeStealObtain>(e => e.LifeAmount = 50);
+            Game.Send<EvntGameLifeStealObtain>(e => e.LifeAmount = 50);
             Assert.Equal(max, gm.PlayerHealth);
 
             int viewers = gm.CurrentViewerCount;
             int gain = Mathf.FloorToInt(40 * core.CalculatePlatformViewerIncrement());
-            Send<EvntVehicleCrash>(e => { });
+            Game.Send<EvntVehicleCrash>(e => { });
             Assert.Equal(viewers + gain, gm.CurrentViewerCount);
-            Send<EvntVehicleCrash>(e => { });
+            Game.Send<EvntVehicleCrash>(e => { });
             Assert.Equal(viewers + gain, gm.CurrentViewerCount);
 
-            Send<EvntGameObtainMoneyParticle>(e => { e.Type = MoneyType.Star; e.Amount = 3; });
-            Send<EvntGameObtainMoneyParticle>(e => { e.Type = MoneyType.Like; e.Amount = 70; });
+            Game.Send<EvntGameObtainMoneyParticle>(e => { e.Type = MoneyType.Star; e.Amount = 3; });
+            Game.Send<EvntGameObtainMoneyParticle>(e => { e.Type = MoneyType.Like; e.Amount = 70; });
             Assert.Equal(3, gm.StarIncomeMapItem);
             Assert.Equal(3, gm.CurrentStarCount);
             Assert.Equal(70, gm.CurrentLikeCount);
 
-            Send<EvntHCAttackDamage>(e => e.Damage = max + 5);
+            Game.Send<EvntHCAttackDamage>(e => e.Damage = max + 5);
             Assert.Equal(0, gm.PlayerHealth);
             Assert.True(gm.GameOver);
             Game.Frames(2);
@@ -80,10 +67,10 @@ namespace Game.Tests
         [Fact]
         public void ViewersStopAtThePlatformMaximum()
         {
-            StartRun();
+            Game.StartRun();
             for (int i = 0; i < 30; i++)
             {
-                Send<EvntVehicleNearMiss>(e => { });
+                Game.Send<EvntVehicleNearMiss>(e => { });
                 Game.Frames(40);
             }
             Assert.Equal(CoreManager.Instance.CalculatePlatformMaxViewerCount(), GameManager.Instance.CurrentViewerCount);
@@ -92,11 +79,11 @@ namespace Game.Tests
         [Fact]
         public void CrimeLevelStepsAndActionProgressLevelsUp()
         {
-            StartRun();
+            Game.StartRun();
             GameManager gm = GameManager.Instance;
-            Send<EvntCitizenDead>(e => { e.Type = ECitizenType.Police; e.CrimeScore = 150; });
+            Game.Send<EvntCitizenDead>(e => { e.Type = ECitizenType.Police; e.CrimeScore = 150; });
             Assert.Equal(1, gm.CrimeLevel);
-            Send<EvntCitizenDead>(e => { e.Type = ECitizenType.HostileCitizen; e.CrimeScore = 10000; });
+            Game.Send<EvntCitizenDead>(e => { e.Type = ECitizenType.HostileCitizen; e.CrimeScore = 10000; });
             Assert.Equal(6, gm.CrimeLevel);
 
             ActionProgressInfo info;
@@ -109,17 +96,18 @@ namespace Game.Tests
         [Fact]
         public void ARunThatMeetsTheDailyMissionCompletesItAndTheLobbyPaysAndChangesIt()
         {
-            CoreManager core = StartRun();
+            Game.StartRun();
+            CoreManager core = CoreManager.Instance;
             Assert.False(core.RequestDailyMissionReward());
             DailyMissionInfo mission = core.GetDailyMissionInfo();
             int count = core.GetDailyMissionData(mission.Category, mission.SubCategory).lv1_count;
             for (int i = 0; i < count; i++)
             {
-                Send<EvntVehicleNearMiss>(e => { });
+                Game.Send<EvntVehicleNearMiss>(e => { });
                 Game.Frames(40);
             }
             Assert.True(core.GetDailyMissionInfo().Complete);
-            Send<EvntHCAttackDamage>(e => e.Damage = 1000);
+            Game.Send<EvntHCAttackDamage>(e => e.Damage = 1000);
             Game.Frames(60);
             core.ReturnToLobby();
             Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);

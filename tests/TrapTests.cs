@@ -8,22 +8,6 @@ namespace Game.Tests
 {
     public class TrapTests
     {
-        private static GameObject StartRun()
-        {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
-            core.PlayGame();
-            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            Game.Frames(2);
-            return GameManager.Instance.PlayerVehicle;
-        }
-
-        private static List<T> Hear<T>() where T : GameEvent
-        {
-            var heard = new List<T>();
-            EventManager.Instance.AddListener<T>(e => heard.Add(e));
-            return heard;
-        }
-
         private static T Spawn<T>(string pool, Vector3 position) where T : ObjectPoolEntry
         {
             GameObject go = ObjectPoolManager.Instance.GetGameObject(pool);
@@ -60,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void ASpikeHitsThePlayerFor10AndSlowsItAVehicleFor20AndTheSameBodyOncePerSecond()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             HostileCitizen police = SpawnPolice(new Vector3(50, 0, 50));
             List<int> policeDamage = TrapDamageOn(police.gameObject);
             TrapSpikeController spike = Spawn<TrapSpikeController>("Trap_Spike_01", Vector3.zero);
@@ -85,8 +69,8 @@ namespace Game.Tests
         [Fact]
         public void ASpiderMineWakesNearThePlayerChasesAndExplodesOnContactBackToThePool()
         {
-            GameObject player = StartRun();
-            var explosions = Hear<EvntGameExplosion>();
+            GameObject player = Game.StartRun().gameObject;
+            var explosions = Game.Hear<EvntGameExplosion>();
             TrapSpiderMine mine = Spawn<TrapSpiderMine>("Trap_SpiderMine_01", player.transform.position + new Vector3(10, 0, 0));
             mine.OnUsed(null);
             Vector3 start = mine.transform.position;
@@ -104,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void AFlameBurnsThePlayerAndLivingCitizensOnlyInItsBlaze()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             HostileCitizen police = SpawnPolice(new Vector3(50, 0, 50));
             JYFlameController flame = Spawn<JYFlameController>("Trap_Flame_01", Vector3.zero);
             flame.OnUsed(null);
@@ -126,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void ACompressorDamagesWhatIsUnderItOnItsAnimationEventOncePer3Seconds()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             HostileCitizen police = SpawnPolice(new Vector3(32, 0, 30));
             List<int> policeDamage = TrapDamageOn(police.gameObject);
             JYCompressorController press = Spawn<JYCompressorController>("JY_Compressor_01", new Vector3(30, 0, 30));
@@ -145,8 +129,8 @@ namespace Game.Tests
         [Fact]
         public void AWallInWallModeTakesDamageWithAHealthBarAndFallsBelowZeroPayingItsLike()
         {
-            GameObject player = StartRun();
-            var destroyed = Hear<EvntGameDestroyCityObject>();
+            GameObject player = Game.StartRun().gameObject;
+            var destroyed = Game.Hear<EvntGameDestroyCityObject>();
             WallController wall = Spawn<WallController>("Wall_01", new Vector3(5, 0, 5));
             wall.WallMode = true;
             wall.MaxHealth = 10;
@@ -171,8 +155,8 @@ namespace Game.Tests
         [Fact]
         public void AFenceGroupDeploysItsPiecesNearThePlayerThatFallAndBreakWhenHit()
         {
-            GameObject player = StartRun();
-            var destroyed = Hear<EvntGameDestroyCityObject>();
+            GameObject player = Game.StartRun().gameObject;
+            var destroyed = Game.Hear<EvntGameDestroyCityObject>();
             FenceGroupController group = Spawn<FenceGroupController>("Fence_Group_01", new Vector3(10, 0, 10));
             group.PrefabName = "Wall_01";
             group.DeployInformations.Add(new FenceGroupController.DeployInfo { Position = new Vector3(1, 0, 0), Rotation = Quaternion.identity });
@@ -193,7 +177,7 @@ namespace Game.Tests
         [Fact]
         public void AnExplosiveBuildingBlowsTwiceAndItsBlastSetsOffAJunkyardCarThatPaysItsLikes()
         {
-            GameObject player = StartRun();
+            GameObject player = Game.StartRun().gameObject;
             var blasts = new List<int>();
             EventManager.Instance.AddListener<EvntGameExplosion>(e => blasts.Add(e.Damage));
             var destroyed = new List<CityObjectType>();

@@ -8,22 +8,6 @@ namespace Game.Tests
 {
     public class VehicleTests
     {
-        private static PlayerVehicleController StartRun()
-        {
-            CoreManager core = Game.Boot(Game.NewDataFolder());
-            core.PlayGame();
-            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
-            Game.Frames(2);
-            return (PlayerVehicleController)GameManager.Instance.VehicleController;
-        }
-
-        private static List<T> Hear<T>() where T : GameEvent
-        {
-            var heard = new List<T>();
-            EventManager.Instance.AddListener<T>(e => heard.Add(e));
-            return heard;
-        }
-
         private static void Collide(VehicleController vehicle, string target)
         {
             EngineLoop.SendMessage(vehicle.gameObject, "OnCollisionEnter", new Collision(new GameObject(target)));
@@ -44,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void PlayGameDrivesTheVehicleTheArrowKeysSteerAndTheWeaponBoosts()
         {
-            PlayerVehicleController pvc = StartRun();
+            PlayerVehicleController pvc = Game.StartRun();
             Assert.True(GameManager.Instance.IsPlaying);
             Assert.True(pvc.Speed > 0f);
 
@@ -55,8 +39,8 @@ namespace Game.Tests
             Game.Frames(3);
             Assert.Equal(0f, Field<VehicleController.Wheel>(pvc, "_frontWheel").ColliderLeft.steerAngle);
 
-            var activated = Hear<EvntPlayerActivateBasicWeapon>();
-            var deactivated = Hear<EvntPlayerDeactivateBasicWeapon>();
+            var activated = Game.Hear<EvntPlayerActivateBasicWeapon>();
+            var deactivated = Game.Hear<EvntPlayerDeactivateBasicWeapon>();
             Game.Frames(60);
             float cruise = pvc.Speed;
             typeof(BasicWeaponButton).GetMethod("ActivateWeapon", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -71,9 +55,9 @@ namespace Game.Tests
         [Fact]
         public void ACrashIsSentAndZeroHealthDestroysTheCarOnceAndEndsTheRun()
         {
-            PlayerVehicleController pvc = StartRun();
-            var crashes = Hear<EvntVehicleCrash>();
-            var health = Hear<EvntPlayerUpdateHealth>();
+            PlayerVehicleController pvc = Game.StartRun();
+            var crashes = Game.Hear<EvntVehicleCrash>();
+            var health = Game.Hear<EvntPlayerUpdateHealth>();
             Collide(pvc, "Block");
             Game.Frames(2);
             Assert.Single(crashes);
@@ -89,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void TheHealthBarShowsTheMaximumAndDamageDropsItAtOnceWithTheLagBarFollowing()
         {
-            StartRun();
+            Game.StartRun();
             Transform bar = GameObject.Find("/UI/InGame Canvas/Health Bar").transform;
             int max = GameManager.Instance.PlayerHealth;
             Assert.Equal(max + " / " + max, bar.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -107,8 +91,8 @@ namespace Game.Tests
         [Fact]
         public void CrashesAndHitsMakeTheCarInvincibleByTheThresholdsAboveAndBelow30Health()
         {
-            PlayerVehicleController pvc = StartRun();
-            var invincible = Hear<EvntPlayerInvincible>();
+            PlayerVehicleController pvc = Game.StartRun();
+            var invincible = Game.Hear<EvntPlayerInvincible>();
             Collide(pvc, "A");
             Collide(pvc, "B");
             Game.Frames(4);
@@ -126,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void TheAudioListenerFollowsTheSelectedVehicle()
         {
-            PlayerVehicleController pvc = StartRun();
+            PlayerVehicleController pvc = Game.StartRun();
             pvc.transform.position = new Vector3(5f, 0f, 7f);
             Game.Frames(1);
             Assert.Equal(pvc.transform.position, GameObject.Find("/Cameras/Audio Listener").transform.position);
@@ -135,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void SteeringOneWayFor12SecondsSlowsTheCarButTurningBackRestartsTheCount()
         {
-            PlayerVehicleController pvc = StartRun();
+            PlayerVehicleController pvc = Game.StartRun();
             var mods = Field<List<VehicleModInfo>>(pvc, "_speedModifiers");
             Input.PressKey(KeyCode.LeftArrow);
             Game.Frames(300);
