@@ -18,6 +18,7 @@ public class WorldManager : MonoBehaviour
     private List<string> _sectorPools = new List<string>();
     private Dictionary<Coord, GameObject> _sectors = new Dictionary<Coord, GameObject>();
     private Coord _playerCoord;
+    private int _citizenID;
 
     void Awake()
     {
@@ -138,8 +139,6 @@ public class WorldManager : MonoBehaviour
     {
         return ++this._citizenID;
     }
-
-    private int _citizenID;
 
     /// <summary>
     /// A sector's group deploys the CustomData row of its name: int_1 pieces of the pool string_1, float_1 apart
