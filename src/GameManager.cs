@@ -358,6 +358,7 @@ public class GameManager : MonoBehaviour
     private void OnEvent(EvntCitizenDead e)
     {
         this._crimeScore += e.CrimeScore;
+        this.SplatterReward(e.Location, e.Reward);
         switch (e.Type)
         {
             case ECitizenType.Police:
@@ -526,6 +527,20 @@ public class GameManager : MonoBehaviour
         label.Position = position;
         label.Count = count;
         label.OnUsed(UIManager.Instance.TransformCanvas3D);
+    }
+
+    /// <summary>
+    /// A dead citizen's reward splatters out and flies to the vehicle, which obtains it as a money particle
+    /// </summary>
+    private void SplatterReward(Vector3 position, int reward)
+    {
+        GameObject go = reward > 0 ? ObjectPoolManager.Instance.GetGameObject("Reward_Splatter_01") : null;
+        if (go == null)
+            return;
+        RewardSplatter splatter = go.GetComponent<RewardSplatter>();
+        go.transform.position = position;
+        splatter.Reward = reward;
+        splatter.OnUsed(this._parentEffects);
     }
 
     private void ShowIncomeEffect()

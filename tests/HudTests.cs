@@ -58,6 +58,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADeadCitizensRewardSplattersAndFliesToTheCarWhichObtainsItsLikes()
+        {
+            Game.StartRun();
+            var obtained = Game.Hear<EvntGameObtainMoneyParticle>();
+            int likes = GameManager.Instance.CurrentLikeCount;
+            Game.Send<EvntCitizenDead>(e => { e.Type = ECitizenType.PeacefulCitizen; e.Location = new Vector3(10f, 0f, 10f); e.Reward = 5; });
+            RewardSplatter splatter = Shown<RewardSplatter>(GameManager.Instance.ParentEffects);
+            Game.RunUntil(() => obtained.Count > 0, 150);
+            Game.Frames(1);
+            Assert.Equal(MoneyType.Like, obtained[0].Type);
+            Assert.Equal(likes + 5, GameManager.Instance.CurrentLikeCount);
+            Assert.False(splatter.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TheInvincibleMarkShowsWhileTheCarIsInvincibleAndItsGaugeDrains()
         {
             Game.StartRun();
