@@ -57,6 +57,10 @@ namespace Host
                     Tap(Find(w[1]), w.Count > 2 ? w[2] : null, w.Skip(3).ToList());
                     EngineLoop.RunFrame(kFrame);
                     break;
+                case "type":
+                    Find(w[1]).GetComponent<TMPro.TMP_InputField>().text = w.Count > 2 ? w[2] : "";
+                    EngineLoop.RunFrame(kFrame);
+                    break;
                 case "collide":
                     EngineLoop.SendMessage(Find(w[1]), "OnCollisionEnter", new Collision(Find(w[2])));
                     EngineLoop.RunFrame(kFrame);
@@ -74,7 +78,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | collide <pathA> <pathB> | trigger <pathA> <pathB> | show <path> <Component.member[.member]> | tree [path] | quit");
+                    Console.WriteLine("commands: frames [n] | key <KeyCode> | tap <path> [Component.Method [args]] | type <path> [text] | collide <pathA> <pathB> | trigger <pathA> <pathB> | show <path> <Component.member[.member]> | tree [path] | quit");
                     break;
             }
             return true;

@@ -83,14 +83,22 @@ namespace Host
             Node(mission, "Notification").SetActive(false);
             Node(mission, "Back Light").SetActive(false);
             GameObject buttons = Panel(panel, "Menu Panel", new Vector2(220, 65));
-            Node(Node(Node(buttons, "Broadcasting"), "New"), "Count", typeof(TMPro.TextMeshProUGUI));
-            Node(Node(buttons, "Vehicle Shop"), "Free");
+            Node(Node(Node(buttons, "Broadcasting", typeof(UnityEngine.UI.Button)), "New"), "Count", typeof(TMPro.TextMeshProUGUI));
+            Node(Node(buttons, "Vehicle Shop", typeof(UnityEngine.UI.Button)), "Free");
             GameObject delivery = Node(buttons, "Delivery", typeof(Animator));
-            Node(delivery, "Button", typeof(UnityEngine.UI.Image));
+            Node(delivery, "Button", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
             Node(delivery, "Progress", typeof(TMPro.TextMeshProUGUI));
             Node(delivery, "New");
-            Panel(panel, "Back Panel", new Vector2(150, 165));
+            Panel(panel, "Back Panel", new Vector2(150, 165)).AddComponent<UnityEngine.UI.Button>();
             menu.AddComponent<LobbyMainMenu>();
+            // The menu buttons change the lobby's menu; Back returns to the garage.
+            string[] paths = { "Menu Panel/Vehicle Shop", "Menu Panel/Broadcasting", "Menu Panel/Delivery/Button", "Back Panel" };
+            Common.LobbyMenuType[] menus = { Common.LobbyMenuType.VehicleShop, Common.LobbyMenuType.Studio, Common.LobbyMenuType.Delivery, Common.LobbyMenuType.Garage };
+            for (int i = 0; i < paths.Length; i++)
+            {
+                Common.LobbyMenuType type = menus[i];
+                panel.transform.Find(paths[i]).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UIManager.Instance.ChangeLobbyMenu(type));
+            }
 
             GameObject brands = Node(parent, "Brand Selection", typeof(RectTransform));
             Node(Node(brands, "Selection", typeof(RectTransform)), "Contents", typeof(RectTransform));
@@ -201,7 +209,7 @@ namespace Host
             Node(model, "Skill Effect", typeof(ParticleSystem), typeof(LobbyModelEffect));
         }
 
-        // The loading screen, the intro and the options panel (its buttons call LobbyOption's methods).
+        // The loading screen, the intro, the user name prompt and the options panel (its buttons call LobbyOption's methods).
         static void ServiceScreens(GameObject ui)
         {
             GameObject loading = Node(ui, "Loading Screen");
@@ -217,6 +225,12 @@ namespace Host
             GameObject next = Node(intro, "Button", typeof(UnityEngine.UI.Button));
             next.SetActive(false);
             next.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(intro.AddComponent<GUIIntro>().OnClickNext);
+
+            // The user name prompt (hidden until the first start's intro ends): the typed name and its OK.
+            GameObject userName = Node(ui.transform.Find("UI Manager").gameObject, "User Name");
+            Node(userName, "Input Field", typeof(TMPro.TMP_InputField));
+            Node(userName, "OK", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UIManager.Instance.OnClickRegisterUserName());
+            userName.SetActive(false);
 
             GameObject option = Node(ui, "Lobby Option");
             GameObject options = Node(option, "Options");

@@ -198,6 +198,12 @@ public class CoreManager : MonoBehaviour
             switch (this._phase)
             {
                 default: break;
+                case GamePhaseType.Lobby:
+                    if (UIManager.Instance.IsOpendDialogue())
+                        UIManager.Instance.CloseDialogue();
+                    else if (UIManager.Instance.HideLobbyPanel() == false)
+                        flag = true;
+                    break;
                 case GamePhaseType.Result:
                     if (UIManager.Instance.IsOpendDialogue())
                         UIManager.Instance.CloseDialogue();

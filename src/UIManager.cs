@@ -135,6 +135,24 @@ public class UIManager : MonoBehaviour
         EventManager.Instance.QueueEvent(e);
     }
 
+    /// <summary>
+    /// The lobby's back key: closes the options' sub-panel or panel, else the shop; false when neither is open
+    /// </summary>
+    public bool HideLobbyPanel()
+    {
+        LobbyOption option = FindObjectOfType<LobbyOption>();
+        if (option != null && option.IsOpenPanel())
+        {
+            option.HidePanelAutomatically();
+            return true;
+        }
+        LobbyShop shop = this.GetComponentInChildren<LobbyShop>(true);
+        if (shop == null || shop.IsOpenPanel() == false)
+            return false;
+        shop.HidePanel();
+        return true;
+    }
+
     private void LoadBrandEntries()
     {
         LobbyBrandSelection selection = this.GetComponentInChildren<LobbyBrandSelection>(true);
@@ -142,13 +160,58 @@ public class UIManager : MonoBehaviour
             selection.LoadBrandEntries();
     }
 
-    // The lobby is entered at the garage, with the brand list
+    // The lobby is entered at the garage, with the brand list, once the loading screen is gone; a first start runs
+    // the intro and asks for the user name, a later one sends a saved name that is not registered yet again
     private void OnEvent(EvntGameInitialLoading e)
     {
         if (e.Phase != EvntGameInitialLoading.PhaseType.End)
             return;
+        LoadingScreen loading = FindObjectOfType<LoadingScreen>();
+        if (loading != null)
+            loading.gameObject.SetActive(false);
         this.ChangeLobbyMenu(LobbyMenuType.Garage);
         this.LoadBrandEntries();
+
+        GUIIntro intro = FindObjectOfType<GUIIntro>();
+        if (CoreManager.Instance.IsDoneUserBehaviour(UserBehaviourCheckType.RegisterUserName) == false)
+            this.StartCoroutine(this.IntroProcess(intro));
+        else
+        {
+            if (intro != null)
+                intro.gameObject.SetActive(false);
+            if (CoreManager.Instance.RegisteredUserName == false)
+                CoreManager.Instance.ReregisterUserName();
+        }
+    }
+
+    private IEnumerator IntroProcess(GUIIntro intro)
+    {
+        if (intro != null)
+        {
+            yield return this.StartCoroutine(intro.IntroProcess());
+            intro.gameObject.SetActive(false);
+        }
+        Transform panel = this.transform.Find("User Name");
+        if (panel != null)
+            panel.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The name prompt's OK: registers the typed name (an empty one is refused and the prompt stays); the name is
+    /// saved, and marked registered when the servers answer
+    /// </summary>
+    public void OnClickRegisterUserName()
+    {
+        Transform panel = this.transform.Find("User Name");
+        CoreManager.Instance.RegisterInitialUserName(panel.GetComponentInChildren<TMPro.TMP_InputField>().text, text =>
+        {
+            CoreManager.Instance.MarkRegisteredUserName();
+            CoreManager.Instance.SaveData();
+        });
+        if (CoreManager.Instance.IsDoneUserBehaviour(UserBehaviourCheckType.RegisterUserName) == false)
+            return;
+        CoreManager.Instance.SaveData();
+        panel.gameObject.SetActive(false);
     }
 
     // The brand's vehicle (the one named, else its first owned, else its first) becomes the chosen one
@@ -188,10 +251,13 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The in-game GUIs are readied when the run starts and come in when it is under way
+    /// The in-game GUIs are readied when the run starts and come in when it is under way; the main menu hides
     /// </summary>
     private void OnEvent(EvntGameStartProcess e)
     {
+        LobbyMainMenu menu = this.GetComponentInChildren<LobbyMainMenu>(true);
+        if (e.Phase == EvntGameStartProcess.PhaseType.Start && menu != null)
+            menu.HideChildPanels();
         foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)
         {
             if (e.Phase == EvntGameStartProcess.PhaseType.Start)
@@ -201,8 +267,15 @@ public class UIManager : MonoBehaviour
         }
     }
 
+    // Back in the lobby the main menu shows again at the garage
     private void OnEvent(EvntGameReturnToLobbyProcess e)
     {
+        LobbyMainMenu menu = this.GetComponentInChildren<LobbyMainMenu>(true);
+        if (e.Phase == EvntGameReturnToLobbyProcess.PhaseType.Done && menu != null)
+        {
+            menu.ShowPanel();
+            this.ChangeLobbyMenu(LobbyMenuType.Garage);
+        }
         if (e.Phase != EvntGameReturnToLobbyProcess.PhaseType.Start)
             return;
         foreach (Common.InGameGUIInfo info in this._ingameGUIs.Values)

@@ -74,34 +74,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoadingScreenFollowsThePoolsProgressDuringTheFirstStart()
+        public void LoadingScreenFollowsThePoolsProgressDuringTheFirstStartAndIsGoneInTheLobby()
         {
             EngineLoop.Reset();
             Application.persistentDataPath = Game.NewDataFolder();
             Host.Scene.Build();
+            GameObject loading = GameObject.Find("/UI/Loading Screen");
+            var progress = loading.transform.Find("Progress/Text").GetComponent<TMPro.TextMeshProUGUI>();
             var shown = new List<string>();
-            for (int i = 0; i < 600 && CoreManager.Instance.Phase != GamePhaseType.Lobby; i++)
+            for (int i = 0; i < 600 && loading.activeSelf; i++)
             {
                 Game.Frames(1);
-                string text = Text("/UI/Loading Screen/Progress/Text");
+                string text = progress.text;
                 if (!string.IsNullOrEmpty(text) && (shown.Count == 0 || shown[shown.Count - 1] != text)) shown.Add(text);
             }
 
+            Assert.Equal(GamePhaseType.Lobby, CoreManager.Instance.Phase);
             Assert.True(shown.Count > 2);
             for (int i = 1; i < shown.Count; i++)
                 Assert.True(int.Parse(shown[i].TrimEnd('%')) > int.Parse(shown[i - 1].TrimEnd('%')));
             Assert.Equal("100%", shown[shown.Count - 1]);
-            Assert.Equal(400f, GameObject.Find("/UI/Loading Screen/Progress/Gauge").GetComponent<RectTransform>().sizeDelta.x);
+            Assert.Equal(400f, loading.transform.Find("Progress/Gauge").GetComponent<RectTransform>().sizeDelta.x);
         }
 
+        static GameObject NamePrompt { get { return GameObject.Find("/UI/UI Manager").transform.Find("User Name").gameObject; } }
+
         [Fact]
-        public void IntroPagesThroughItsScenesOnNext()
+        public void AFirstStartRunsTheIntroThenTheNamePromptRegistersTheTypedName()
         {
-            Boot(Game.NewDataFolder());
+            CoreManager core = Boot(Game.NewDataFolder());
             GameObject intro = GameObject.Find("/UI/Intro");
             Transform scenes = intro.transform.Find("Scenes");
             GameObject next = intro.transform.Find("Button").gameObject;
-            Coroutine process = intro.GetComponent<GUIIntro>().StartCoroutine(intro.GetComponent<GUIIntro>().IntroProcess());
+            GameObject prompt = NamePrompt;
 
             for (int page = 1; page <= 3; page++)
             {
@@ -111,29 +116,45 @@ namespace Game.Tests
                 Assert.True(next.activeSelf);
                 for (int i = 1; i <= 3; i++)
                     Assert.Equal(i == page, scenes.Find(i.ToString()).gameObject.activeSelf);
+                Assert.False(prompt.activeSelf);
                 next.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.False(next.activeSelf);
-                Game.Frames(2);
+                Game.Frames(3);
             }
-            Game.Frames(40);
-            Assert.False(next.activeSelf);
+            Assert.False(intro.activeSelf);
+            Assert.True(prompt.activeSelf);
+
+            var ok = prompt.transform.Find("OK").GetComponent<UnityEngine.UI.Button>();
+            ok.onClick.Invoke();
+            Assert.True(prompt.activeSelf);
+            Assert.Equal(string.Empty, core.UserName);
+            Assert.False(core.IsDoneUserBehaviour(UserBehaviourCheckType.RegisterUserName));
+            prompt.transform.Find("Input Field").GetComponent<TMPro.TMP_InputField>().text = "Tester";
+            ok.onClick.Invoke();
+            Assert.False(prompt.activeSelf);
+            WaitFor(() => core.RegisteredUserName);
+            Assert.Equal("Tester", Server.UserName(core.UUID));
         }
 
         [Fact]
-        public void RegisterInitialUserNameRegistersWithTheServerAndAnEmptyNameChangesNothing()
+        public void ANameGivenOfflineIsKeptAndSentAgainOnTheNextStartWhichShowsNoIntroNorPrompt()
         {
-            CoreManager core = Boot(Game.NewDataFolder());
-            core.RegisterInitialUserName("", null);
-            Assert.Equal(string.Empty, core.UserName);
-            Assert.False(core.IsDoneUserBehaviour(UserBehaviourCheckType.RegisterUserName));
+            string folder = Game.NewDataFolder();
+            CoreManager core = Boot(folder);
+            WWW.ServerHost = null;
+            GUIIntro intro = GameObject.Find("/UI/Intro").GetComponent<GUIIntro>();
+            Game.RunUntil(() => { intro.OnClickNext(); return NamePrompt.activeSelf; });
+            NamePrompt.transform.Find("Input Field").GetComponent<TMPro.TMP_InputField>().text = "Tester";
+            NamePrompt.transform.Find("OK").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(core.RegisteredUserName);
 
-            string reply = null;
-            core.RegisterInitialUserName("Tester", text => reply = text);
-            WaitFor(() => reply != null);
-
+            core = Boot(folder);
+            Game.Frames(60);
+            Assert.Null(GameObject.Find("/UI/Intro"));
+            Assert.False(NamePrompt.activeSelf);
             Assert.Equal("Tester", core.UserName);
+            WaitFor(() => core.RegisteredUserName);
             Assert.Equal("Tester", Server.UserName(core.UUID));
-            Assert.True(core.IsDoneUserBehaviour(UserBehaviourCheckType.RegisterUserName));
         }
 
         [Fact]

@@ -24,8 +24,16 @@ namespace Game.Tests
             Game.Frames(2);
         }
 
+        // Taps a main menu button (its panel slid in), which enters that menu.
+        static void TapMenu(string button, LobbyMenuType entered)
+        {
+            GameObject.Find("/UI/UI Manager/Main Menu/Panel/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(30);
+            Assert.Equal(entered, UIManager.Instance.CurrentLobbyMenuType);
+        }
+
         [Fact]
-        public void MenuChangesMoveTheCameraAndTheMainMenuReactsOnReturnToTheGarage()
+        public void MenuButtonsMoveTheCameraAndTheMainMenuReactsOnReturnToTheGarage()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
             Transform camera = GameObject.Find("/Cameras/Lobby Camera").transform;
@@ -36,21 +44,20 @@ namespace Game.Tests
             Assert.Equal(new Vector2(-20, 65), menuPanel.anchoredPosition);
             Assert.True(menu.Find("Panel/Menu Panel/Vehicle Shop/Free").gameObject.activeSelf);
 
-            var poses = new[] { (LobbyMenuType.VehicleShop, new Vector3(0, 12, 30)), (LobbyMenuType.Studio, new Vector3(30, 12, -20)),
-                (LobbyMenuType.Delivery, new Vector3(-30, 12, -20)) };
-            foreach (var (type, pose) in poses)
+            var poses = new[] { ("Vehicle Shop", LobbyMenuType.VehicleShop, new Vector3(0, 12, 30)), ("Broadcasting", LobbyMenuType.Studio, new Vector3(30, 12, -20)),
+                ("Delivery/Button", LobbyMenuType.Delivery, new Vector3(-30, 12, -20)) };
+            foreach (var (button, type, pose) in poses)
             {
-                UIManager.Instance.ChangeLobbyMenu(type);
-                Game.Frames(30);
-                Assert.Equal(type, UIManager.Instance.CurrentLobbyMenuType);
+                if (type != LobbyMenuType.VehicleShop)
+                    TapMenu("Back Panel", LobbyMenuType.Garage);
+                TapMenu("Menu Panel/" + button, type);
                 Assert.Equal(pose, camera.position);
                 Assert.True(menu.Find("Rarity Table").gameObject.activeSelf);
                 Assert.Equal(new Vector2(220, 65), menuPanel.anchoredPosition);
             }
 
             core.MarkDoneUserBehaviour(UserBehaviourCheckType.VehicleShop_FreeDraw);
-            UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Garage);
-            Game.Frames(30);
+            TapMenu("Back Panel", LobbyMenuType.Garage);
             Assert.Equal(new Vector3(0, 12, -20), camera.position);
             Assert.False(menu.Find("Rarity Table").gameObject.activeSelf);
             Assert.Equal(new Vector2(-20, 65), menuPanel.anchoredPosition);

@@ -98,6 +98,8 @@ namespace Game.Tests
         {
             Game.StartRun();
             CoreManager core = CoreManager.Instance;
+            Transform menu = GameObject.Find("/UI/UI Manager/Main Menu").transform;
+            Assert.False(menu.Find("Panel").gameObject.activeSelf);
             Assert.False(core.RequestDailyMissionReward());
             DailyMissionInfo mission = core.GetDailyMissionInfo();
             int count = core.GetDailyMissionData(mission.Category, mission.SubCategory).lv1_count;
@@ -111,6 +113,10 @@ namespace Game.Tests
             Game.Frames(60);
             core.ReturnToLobby();
             Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
+            Game.Frames(5);
+            Assert.True(menu.Find("Panel").gameObject.activeSelf);
+            Assert.Equal(LobbyMenuType.Garage, UIManager.Instance.CurrentLobbyMenuType);
+            Assert.True(menu.Find("Panel/Money Panel/Daily Mission/Notification").gameObject.activeSelf);
 
             int star = core.CurrentStar;
             Assert.True(core.RequestDailyMissionReward());

@@ -65,13 +65,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeDoesNothingInTheLobbyPausesARunThenAsksToExitAndOkSavesAndQuits()
+        public void EscapeClosesTheLobbysPanelsThenAsksToExitPausesARunThenAsksToExitAndOkSavesAndQuits()
         {
             string folder = Game.NewDataFolder();
             CoreManager core = Game.Boot(folder);
-            Input.PressKey(KeyCode.Escape);
-            Game.Frames(1);
+            LobbyOption option = GameObject.Find("/UI/Lobby Option").GetComponent<LobbyOption>();
+            option.ShowPanel();
+            option.ShowLanguagePanel();
+            UIManager.Instance.ShowShopPanel();
+            foreach (System.Func<bool> open in new System.Func<bool>[] { () => GameObject.Find("/UI/Lobby Option/Language") != null, option.IsOpenPanel,
+                GameObject.Find("/UI/UI Manager/Shop").GetComponent<LobbyShop>().IsOpenPanel })
+            {
+                Assert.True(open());
+                Input.PressKey(KeyCode.Escape);
+                Game.Frames(1);
+            }
+            Assert.False(option.IsOpenPanel());
+            Assert.False(GameObject.Find("/UI/UI Manager/Shop").GetComponent<LobbyShop>().IsOpenPanel());
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(i % 2 == 1, UIManager.Instance.IsOpendDialogue());
+                Input.PressKey(KeyCode.Escape);
+                Game.Frames(1);
+            }
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/YesNo Panel/NO").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.False(UIManager.Instance.IsOpendDialogue());
+            Assert.Equal(GamePhaseType.Lobby, core.Phase);
 
             core.PlayGame();
             Game.RunUntil(() => core.Phase == GamePhaseType.InGame);

@@ -36,6 +36,8 @@ namespace UnityEngine
                 DestroyNow(pending.Key);
             }
             _behaviours.RemoveAll(b => b._destroyed);
+            // While a coroutine waits on a request, a frame takes its real time, as the engine's do, so the answer can come.
+            if (_behaviours.Any(b => b._coroutines.Any(co => co.WaitsOnRequest))) System.Threading.Thread.Sleep((int)(deltaTime * 1000));
         }
 
         public static void RunFrames(int count, float deltaTime = 1f / 30f)

@@ -138,6 +138,8 @@ namespace UnityEngine
 
         internal void Stop() { Done = true; _owner._coroutines.Remove(this); }
 
+        internal bool WaitsOnRequest { get { return _waitingFor is WWW w && !w.isDone; } }
+
         // Whether it may go on at this point of the frame (endOfFrame: the frame's last phase).
         internal bool Ready(bool endOfFrame)
         {
