@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Common;
 using UnityEngine;
@@ -88,6 +89,27 @@ namespace Game.Tests
             TapBrand("brand_classic");
             Assert.Equal("vhc_Classic_01", core.CurrentVehicleData.Key);
             Assert.False(core.IsOwnedVehicle("vhc_Classic_01"));
+        }
+
+        [Fact]
+        public void TheGarageShowsTheCurrentVehiclesModelInPlaceOfThePreviousAndItsSkillEffectUntilTheAnimationEnds()
+        {
+            Game.Boot(Game.NewDataFolder());
+            Game.Frames(2);
+            Transform model = GameObject.Find("/BaseCamp/Garage/Vehicle Model").transform;
+            LobbyModelEffect effect = model.GetComponentInChildren<LobbyModelEffect>();
+            Animator animator = model.GetComponent<Animator>();
+            var triggers = (HashSet<string>)typeof(Animator).GetField("_triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
+            Assert.Equal(new[] { "Skill Effect", "Lobby_vhc_DesertVan_01" }, model.Cast<Transform>().Select(t => t.name));
+            Assert.Contains("Skill", triggers);
+            Assert.True(effect.Activated);
+
+            new VehicleModelBehaviour().OnStateExit(animator, new AnimatorStateInfo(), 0);
+            Assert.False(effect.Activated);
+
+            TapBrand("brand_space");
+            Assert.Equal(new[] { "Skill Effect", "Lobby_vhc_SpaceRunner_01" }, model.Cast<Transform>().Select(t => t.name));
+            Assert.True(effect.Activated);
         }
 
         [Fact]
