@@ -135,6 +135,23 @@ public class UIManager : MonoBehaviour
         EventManager.Instance.QueueEvent(e);
     }
 
+    /// <summary>
+    /// Rents the vehicle of that rental slot (CoreManager.RequestRentalVehicle); with fewer likes than its rental
+    /// price, the not-enough dialogue (whose OK opens the shop at its like products) and nothing rented
+    /// </summary>
+    public void RequestRentalVehicle(int slot_index)
+    {
+        GDEVehicleData data;
+        if (CoreManager.Instance.GetVehicleData(CoreManager.Instance.GetRentalShopVehicleKey(slot_index), out data)
+            && CoreManager.Instance.CurrentLike < data.retal_price)
+        {
+            string message = I2.Loc.ScriptLocalization.Get("Lobby/modal_not_enough_like").Replace("\\n", "\n");
+            this.ShowModalPanel(message, () => this.GetComponentInChildren<LobbyShop>(true).ShowPanel((int)ShopCategory.Like), () => { });
+            return;
+        }
+        CoreManager.Instance.RequestRentalVehicle(slot_index);
+    }
+
     private void LoadBrandEntries()
     {
         LobbyBrandSelection selection = this.GetComponentInChildren<LobbyBrandSelection>(true);

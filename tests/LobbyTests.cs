@@ -175,6 +175,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RentingWithFewerLikesThanThePriceShowsTheNotEnoughDialogueAndRentsNothing()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            GameDataEditor.GDEVehicleData data;
+            core.GetVehicleData(core.GetRentalShopVehicleKey(0), out data);
+            core.UpdateLike(data.retal_price - 1 - core.CurrentLike);
+
+            UIManager.Instance.RequestRentalVehicle(0);
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            Assert.Equal("Lobby/modal_not_enough_like", GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/Question").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(data.retal_price - 1, core.CurrentLike);
+            Assert.Equal(-1, core.RentedSlotIndex);
+            UIManager.Instance.CloseDialogue();
+
+            core.UpdateLike(1);
+            UIManager.Instance.RequestRentalVehicle(0);
+            Assert.Equal(0, core.CurrentLike);
+            Assert.Equal(0, core.RentedSlotIndex);
+        }
+
+        [Fact]
         public void AnEntryBackInThePoolStopsListeningAndListensOnceWhenHandedOutAgain()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
