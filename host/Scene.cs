@@ -82,6 +82,8 @@ namespace Host
             GameObject mission = Node(money, "Daily Mission");
             Node(mission, "Notification").SetActive(false);
             Node(mission, "Back Light").SetActive(false);
+            Node(mission, "Reward Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.GetComponent<LobbyMainMenu>().RequestDailyMissionReward());
+            Node(mission, "Change Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.GetComponent<LobbyMainMenu>().ChangeDailyMission());
             GameObject buttons = Panel(panel, "Menu Panel", new Vector2(220, 65));
             Node(Node(Node(buttons, "Broadcasting"), "New"), "Count", typeof(TMPro.TextMeshProUGUI));
             Node(Node(buttons, "Vehicle Shop"), "Free");

@@ -242,6 +242,24 @@ public class LobbyMainMenu : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The daily mission's reward button: a complete mission's reward is credited and a new mission picked.
+	/// </summary>
+	public void RequestDailyMissionReward()
+	{
+		CoreManager.Instance.RequestDailyMissionReward();
+		UpdateDailyMission();
+	}
+
+	/// <summary>
+	/// The daily mission's change button: a new mission is picked.
+	/// </summary>
+	public void ChangeDailyMission()
+	{
+		CoreManager.Instance.RequestChangeDailyMission();
+		UpdateDailyMission();
+	}
+
 	void InitializeMoneyPanel()
 	{
 		var transMoneyPanel = this.transform.FindChild("Panel/Money Panel");

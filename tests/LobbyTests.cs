@@ -196,6 +196,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDailyMissionsRewardButtonCreditsACompletedMissionOnlyAndTheChangeButtonPicksAnother()
+        {
+            Game.StartRun();
+            CoreManager core = CoreManager.Instance;
+            for (int i = 0; i < 12; i++)
+            {
+                Game.Send<EvntVehicleCrash>(e => { });
+                Game.Frames(20);
+            }
+            Game.Send<EvntGameTrapDamage>(e => e.Damage = 1000);
+            Game.RunUntil(() => core.Phase == GamePhaseType.Result);
+            core.ReturnToLobby();
+            Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
+            UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Garage);
+            Game.Frames(2);
+            Transform mission = GameObject.Find("/UI/UI Manager/Main Menu/Panel/Money Panel/Daily Mission").transform;
+            Assert.True(mission.Find("Notification").gameObject.activeSelf);
+
+            var created = Game.Hear<EvntLobbyDailyMissionCreated>();
+            int star = core.CurrentStar;
+            mission.Find("Reward Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
+            Assert.Equal(star + 5, core.CurrentStar);
+            Assert.False(core.GetDailyMissionInfo().Complete);
+            Assert.Single(created);
+            Assert.False(mission.Find("Notification").gameObject.activeSelf || mission.Find("Back Light").gameObject.activeSelf);
+
+            mission.Find("Reward Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
+            Assert.Equal(star + 5, core.CurrentStar);
+            Assert.Single(created);
+            mission.Find("Change Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
+            Assert.Equal(2, created.Count);
+        }
+
+        [Fact]
         public void AnEntryBackInThePoolStopsListeningAndListensOnceWhenHandedOutAgain()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
