@@ -186,6 +186,11 @@ namespace Host
             LobbyBroadcasting broadcasting = studio.GetComponent<LobbyBroadcasting>();
             Path(studio, "Panel/Platform Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(true));
             Node(window, "Close", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(false));
+            // A region's info (a tap on the region opens it): its platforms' buildings and the player's ranking rows
+            GameObject info = Node(window, "Region Info");
+            Node(info, "Buildings", typeof(RectTransform));
+            Node(info, "Ranking", typeof(RectTransform));
+            Node(info, "Close", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(broadcasting.CloseRegionInfo);
         }
 
         static GameObject Panel(GameObject parent, string name, Vector2 position)

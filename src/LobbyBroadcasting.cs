@@ -6,7 +6,8 @@ using GameDataEditor;
 /// <summary>
 /// The studio's lobby menu: the strip of sets or categories (SEQSetSelection) loads the equipment grid
 /// (SEQSelection), and a chosen item is compared with the equipped one (SEQInformation). It also opens the
-/// platform window, whose regions (PlatformRegion) hold the platform buildings to select and activate.
+/// platform window, whose regions (PlatformRegion) hold the platform buildings to select and activate; a tap on a
+/// region opens its info (a building for each of its platforms, the player's own ranking on each unlocked one).
 /// </summary>
 public class LobbyBroadcasting : LobbyMenu
 {
@@ -20,6 +21,8 @@ public class LobbyBroadcasting : LobbyMenu
     private GameObject _platformWindow;
     private Transform _trRegions;
     private string _selectedPlatformKey;
+    private GameObject _regionInfo;
+    private List<GameObject> _regionInfoEntries = new List<GameObject>();
 
     void Awake()
     {
@@ -31,6 +34,8 @@ public class LobbyBroadcasting : LobbyMenu
         this._platformWindow = this.transform.FindChild("Platform Window").gameObject;
         this._trRegions = this._platformWindow.transform.FindChild("Regions");
         this._platformWindow.SetActive(false);
+        this._regionInfo = this._platformWindow.transform.FindChild("Region Info").gameObject;
+        this._regionInfo.SetActive(false);
     }
 
     void Start()
@@ -39,6 +44,7 @@ public class LobbyBroadcasting : LobbyMenu
         EventManager.Instance.AddListener<EvntInputSelectSEQCategory>(this.OnEvent);
         EventManager.Instance.AddListener<EvntLobbyStudioSelectSEQ>(this.OnEvent);
         EventManager.Instance.AddListener<EvntInputSelectPlatform>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntInputSelectRegionInfo>(this.OnEvent);
     }
 
     public override LobbyMenuType GetMenuType()
@@ -125,9 +131,7 @@ public class LobbyBroadcasting : LobbyMenu
         EvntLobbyPlatformSelectionWindow e = EventManager.Instance.GetEvent<EvntLobbyPlatformSelectionWindow>();
         e.Open = open;
         EventManager.Instance.QueueEvent(e);
-        EvntLobbyPlatformInfoOpen info = EventManager.Instance.GetEvent<EvntLobbyPlatformInfoOpen>();
-        info.Open = open;
-        EventManager.Instance.QueueEvent(info);
+        this.SendPlatformInfoOpen(open);
     }
 
     // A tap selects the platform; a second tap on the selected one activates it when it is unlocked
@@ -145,5 +149,63 @@ public class LobbyBroadcasting : LobbyMenu
         EvntLobbyPlatformSelect select = EventManager.Instance.GetEvent<EvntLobbyPlatformSelect>();
         select.PlatformKey = e.DataKey;
         EventManager.Instance.QueueEvent(select);
+    }
+
+    // A tap on a region opens its info: a building for each of its platforms and, for each one unlocked, the
+    // player's own ranking there (the saved ranking counts from 1, the entry's from 0)
+    private void OnEvent(EvntInputSelectRegionInfo e)
+    {
+        GDERegionData data = CoreManager.Instance.GetRegionData(e.RegionKey);
+        if (data == null)
+            return;
+        this.ReturnRegionInfoEntries();
+        foreach (string platform_key in new[] { data.platform_id_1, data.platform_id_2, data.platform_id_3, data.platform_id_4, data.platform_id_5 })
+        {
+            PlatformInfo info;
+            if (string.IsNullOrEmpty(platform_key) || platform_key.Equals("none") || CoreManager.Instance.GetPlatformInfo(platform_key, out info) == false)
+                continue;
+            GameObject go = ObjectPoolManager.Instance.GetGameObject("Platform_Info_Building");
+            if (go != null)
+            {
+                go.GetComponent<PlatformInfoBuilding>().OnUsed(this._regionInfo.transform.FindChild("Buildings"));
+                this._regionInfoEntries.Add(go);
+            }
+            go = info.Unlocked ? ObjectPoolManager.Instance.GetGameObject("Platform_Ranking_Entry") : null;
+            if (go == null)
+                continue;
+            PlatformRankingEntry entry = go.GetComponent<PlatformRankingEntry>();
+            entry.Mine = true;
+            entry.UserID = CoreManager.Instance.UserName;
+            entry.Ranking = info.CurrentRanking - 1;
+            entry.Score = info.ViewerRecord;
+            entry.OnUsed(this._regionInfo.transform.FindChild("Ranking"));
+            this._regionInfoEntries.Add(go);
+        }
+        this._regionInfo.SetActive(true);
+        this.SendPlatformInfoOpen(true);
+    }
+
+    /// <summary>
+    /// The region info's Close button: its buildings and ranking entries go back to their pools
+    /// </summary>
+    public void CloseRegionInfo()
+    {
+        this.ReturnRegionInfoEntries();
+        this._regionInfo.SetActive(false);
+        this.SendPlatformInfoOpen(false);
+    }
+
+    private void ReturnRegionInfoEntries()
+    {
+        foreach (GameObject go in this._regionInfoEntries)
+            ObjectPoolManager.Instance.ReturnGameObject(go);
+        this._regionInfoEntries.Clear();
+    }
+
+    private void SendPlatformInfoOpen(bool open)
+    {
+        EvntLobbyPlatformInfoOpen e = EventManager.Instance.GetEvent<EvntLobbyPlatformInfoOpen>();
+        e.Open = open;
+        EventManager.Instance.QueueEvent(e);
     }
 }

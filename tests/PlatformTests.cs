@@ -77,6 +77,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARegionsInfoShowsItsPlatformsBuildingsAndThePlayersRankingOnEachUnlockedOneUntilClosed()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Game.Frames(30);
+            core.ProcessPlatformProgress(1234);
+            core.UpdateCurrentPlatformRanking(7);
+            UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Studio);
+            Tap("Panel/Platform Button");
+            var opened = new System.Collections.Generic.List<bool>();
+            EventManager.Instance.AddListener<EvntLobbyPlatformInfoOpen>(e => opened.Add(e.Open));
+            Regions.Find("rgn_desert_01").GetComponent<PlatformRegion>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+            Game.Frames(3);
+
+            Transform info = GameObject.Find("/UI/UI Manager/Broadcasting/Platform Window/Region Info").transform;
+            Assert.Equal(3, info.Find("Buildings").GetComponentsInChildren<PlatformInfoBuilding>().Length);
+            PlatformRankingEntry entry = info.Find("Ranking").GetComponentsInChildren<PlatformRankingEntry>().Single();
+            Assert.True(entry.Mine);
+            Assert.Equal("#7 <size=-2><color=#000000>" + core.UserName + "</color></size>", entry.transform.Find("Ranking").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("<sprite=12>1,234", entry.transform.Find("Viewer Count").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Tap("Platform Window/Region Info/Close");
+            Assert.Equal(0, info.Find("Buildings").childCount + info.Find("Ranking").childCount);
+            Assert.False(entry.gameObject.activeSelf);
+            Assert.Equal(new[] { true, false }, opened);
+        }
+
+        [Fact]
         public void TheUnlockConditionCountSumsTheNamedRegionsPlatformsByType()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
