@@ -82,6 +82,8 @@ namespace Host
             GameObject mission = Node(money, "Daily Mission");
             Node(mission, "Notification").SetActive(false);
             Node(mission, "Back Light").SetActive(false);
+            Node(mission, "Reward Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.GetComponent<LobbyMainMenu>().RequestDailyMissionReward());
+            Node(mission, "Change Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => menu.GetComponent<LobbyMainMenu>().ChangeDailyMission());
             GameObject buttons = Panel(panel, "Menu Panel", new Vector2(220, 65));
             Node(Node(Node(buttons, "Broadcasting", typeof(UnityEngine.UI.Button)), "New"), "Count", typeof(TMPro.TextMeshProUGUI));
             Node(Node(buttons, "Vehicle Shop", typeof(UnityEngine.UI.Button)), "Free");
@@ -192,6 +194,11 @@ namespace Host
             LobbyBroadcasting broadcasting = studio.GetComponent<LobbyBroadcasting>();
             Path(studio, "Panel/Platform Button", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(true));
             Node(window, "Close", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => broadcasting.OpenPlatformWindow(false));
+            // A region's info (a tap on the region opens it): its platforms' buildings and the player's ranking rows
+            GameObject info = Node(window, "Region Info");
+            Node(info, "Buildings", typeof(RectTransform));
+            Node(info, "Ranking", typeof(RectTransform));
+            Node(info, "Close", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(broadcasting.CloseRegionInfo);
         }
 
         static GameObject Panel(GameObject parent, string name, Vector2 position)

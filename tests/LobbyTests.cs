@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Common;
 using UnityEngine;
@@ -98,6 +99,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheGarageShowsTheCurrentVehiclesModelInPlaceOfThePreviousAndItsSkillEffectUntilTheAnimationEnds()
+        {
+            Game.Boot(Game.NewDataFolder());
+            Game.Frames(2);
+            Transform model = GameObject.Find("/BaseCamp/Garage/Vehicle Model").transform;
+            LobbyModelEffect effect = model.GetComponentInChildren<LobbyModelEffect>();
+            Animator animator = model.GetComponent<Animator>();
+            var triggers = (HashSet<string>)typeof(Animator).GetField("_triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
+            Assert.Equal(new[] { "Skill Effect", "Lobby_vhc_DesertVan_01" }, model.Cast<Transform>().Select(t => t.name));
+            Assert.Contains("Skill", triggers);
+            Assert.True(effect.Activated);
+
+            new VehicleModelBehaviour().OnStateExit(animator, new AnimatorStateInfo(), 0);
+            Assert.False(effect.Activated);
+
+            TapBrand("brand_space");
+            Assert.Equal(new[] { "Skill Effect", "Lobby_vhc_SpaceRunner_01" }, model.Cast<Transform>().Select(t => t.name));
+            Assert.True(effect.Activated);
+        }
+
+        [Fact]
         public void BrandWithANamedVehicleChoosesThatOne()
         {
             CoreManager core = Game.Boot(Game.NewDataFolder());
@@ -157,6 +179,27 @@ namespace Game.Tests
             core.PlayGame();
             Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
             Assert.Equal(-1, core.RentedSlotIndex);
+        }
+
+        [Fact]
+        public void RentingWithFewerLikesThanThePriceShowsTheNotEnoughDialogueAndRentsNothing()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            GameDataEditor.GDEVehicleData data;
+            core.GetVehicleData(core.GetRentalShopVehicleKey(0), out data);
+            core.UpdateLike(data.retal_price - 1 - core.CurrentLike);
+
+            UIManager.Instance.RequestRentalVehicle(0);
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            Assert.Equal("Lobby/modal_not_enough_like", GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/Question").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(data.retal_price - 1, core.CurrentLike);
+            Assert.Equal(-1, core.RentedSlotIndex);
+            UIManager.Instance.CloseDialogue();
+
+            core.UpdateLike(1);
+            UIManager.Instance.RequestRentalVehicle(0);
+            Assert.Equal(0, core.CurrentLike);
+            Assert.Equal(0, core.RentedSlotIndex);
         }
 
         [Fact]

@@ -116,14 +116,25 @@ namespace Game.Tests
             Game.Frames(5);
             Assert.True(menu.Find("Panel").gameObject.activeSelf);
             Assert.Equal(LobbyMenuType.Garage, UIManager.Instance.CurrentLobbyMenuType);
-            Assert.True(menu.Find("Panel/Money Panel/Daily Mission/Notification").gameObject.activeSelf);
+            Transform marks = menu.Find("Panel/Money Panel/Daily Mission");
+            Assert.True(marks.Find("Notification").gameObject.activeSelf);
 
+            var created = Game.Hear<EvntLobbyDailyMissionCreated>();
             int star = core.CurrentStar;
-            Assert.True(core.RequestDailyMissionReward());
+            marks.Find("Reward Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
             Assert.Equal(star + 5, core.CurrentStar);
             Assert.False(core.GetDailyMissionInfo().Complete);
-            Assert.False(core.RequestDailyMissionReward());
-            Assert.True(core.RequestChangeDailyMission());
+            Assert.Single(created);
+            Assert.False(marks.Find("Notification").gameObject.activeSelf || marks.Find("Back Light").gameObject.activeSelf);
+
+            marks.Find("Reward Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
+            Assert.Equal(star + 5, core.CurrentStar);
+            Assert.Single(created);
+            marks.Find("Change Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Game.Frames(1);
+            Assert.Equal(2, created.Count);
             Assert.Equal(0, core.DailyMissionTryCount);
         }
     }
