@@ -49,6 +49,7 @@ namespace Host
             VehicleShop(uiManager, baseCamp);
             Delivery(uiManager, baseCamp);
             Canvas3D(uiManager);
+            PausePanel(uiManager);
 
             // The managers wake first: the screens read them as they wake.
             cameras.SetActive(true);
@@ -318,6 +319,15 @@ namespace Host
             Node(Node(mark, "Gauge"), "Current", typeof(UnityEngine.UI.Image));
             mark.AddComponent<InGameInvincibleMark>();
             mark.SetActive(false);
+        }
+
+        // The pause panel (hidden until a run is paused), its Resume button sets the run going.
+        static void PausePanel(GameObject uiManager)
+        {
+            GameObject pause = Node(uiManager, "Pause");
+            UIManager manager = uiManager.GetComponent<UIManager>();
+            Node(pause, "Resume", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(manager.ResumeGame);
+            pause.SetActive(false);
         }
 
         // The result screen (inactive until the run ends): its texts, the Next, Ad and Return buttons, the reward

@@ -60,6 +60,7 @@ public class GameManager : MonoBehaviour
     private StringBuilder _stringBuilder = new StringBuilder();
     private int _basicWeaponCount;
     private bool _basicWeaponActive;
+    private bool _invincible;
 
     private const int kBasicWeaponCount = 3;
     private const float kBasicWeaponDuration = 3.0f;
@@ -85,6 +86,7 @@ public class GameManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntInputBasciWeapon>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameTickDamage>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameDestroyCityObject>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntPlayerInvincible>(this.OnEvent);
     }
 
     void Update()
@@ -171,6 +173,7 @@ public class GameManager : MonoBehaviour
         this._attackLocations.Clear();
         this._basicWeaponActive = false;
         this._tickDamages.Clear();
+        this._invincible = false;
     }
 
     public bool GetActionProgress(ActionCategory category, out ActionProgressInfo info)
@@ -277,12 +280,20 @@ public class GameManager : MonoBehaviour
         this.UpdateHealth(HealthType.Heal_Skill, e.LifeAmount);
     }
 
+    private void OnEvent(EvntPlayerInvincible e)
+    {
+        this._invincible = e.Invincible;
+    }
+
     /// <summary>
     /// Health changed within 0..max; at zero the run is over
     /// </summary>
     private void UpdateHealth(HealthType type, int variation)
     {
         if (!this._playing || this._gameOver)
+            return;
+        // The invincible vehicle takes no damage
+        if (variation < 0 && this._invincible)
             return;
 
         int health = Mathf.Clamp(this._health + variation, 0, this._maxHealth);

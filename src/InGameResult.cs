@@ -568,7 +568,7 @@ public class InGameResult : MonoBehaviour {
             _txtResultCommissionTitle.SetText(sb.ToString());
         }
         if (_txtResultCommissionCount != null && sb != null) {
-            int commission = Mathf.FloorToInt(_originalStarCount * (commissionPercent * 0.01f));
+            int commission = _starCommission;
             sb.Length = 0;
             sb.AppendFormat("-{0:N0}", commission);
             _txtResultCommissionCount.color = new Color(1.0f, 0.102f, 0.0f, 1.0f);
@@ -654,8 +654,7 @@ public class InGameResult : MonoBehaviour {
     }
 
     private IEnumerator ResultStarCountProcess() {
-        float commissionPercent = CoreManager.Instance.CalculatePlatformCommission();
-        int commission = Mathf.FloorToInt(_originalStarCount * (commissionPercent * 0.01f));
+        int commission = _starCommission;
         int finalStarCount = Mathf.Max(0, _originalStarCount - commission);
         int current = 0;
         while (current < finalStarCount) {

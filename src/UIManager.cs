@@ -69,11 +69,28 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the run's clock
+    /// Stops the run's clock and shows the pause panel
     /// </summary>
     public void PauseGame()
     {
         Time.timeScale = 0.0f;
+        this.ShowPausePanel(true);
+    }
+
+    /// <summary>
+    /// The pause panel's Resume: the run's clock goes on and the panel hides
+    /// </summary>
+    public void ResumeGame()
+    {
+        Time.timeScale = 1.0f;
+        this.ShowPausePanel(false);
+    }
+
+    private void ShowPausePanel(bool show)
+    {
+        Transform panel = this.transform.Find("Pause");
+        if (panel != null)
+            panel.gameObject.SetActive(show);
     }
 
     #region Lobby

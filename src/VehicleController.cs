@@ -167,7 +167,8 @@ public abstract class VehicleController : MonoBehaviour
 
 #region Speed Modifiers
     /// <summary>
-    /// A speed change: a top speed of that value or a ratio the top speed is multiplied by, until its time runs out
+    /// A speed change: a top speed of that value or a ratio the top speed is multiplied by, and values added to it
+    /// (FFSValue while the wheels are straight, SFSValue while they steer), until its time runs out
     /// </summary>
     public void AddSpeedModifier(Common.VehicleModInfo mod)
     {
@@ -189,14 +190,16 @@ public abstract class VehicleController : MonoBehaviour
     private float GetTopSpeed()
     {
         float speed = this._vehicleData.max_speed;
+        float added = 0.0f;
         foreach (Common.VehicleModInfo mod in this._speedModifiers)
         {
             if (mod.SpeedType == Common.VehicleModInfo.ModificationType.Value)
                 speed = mod.SpeedValue;
             else if (mod.SpeedType == Common.VehicleModInfo.ModificationType.Ratio)
                 speed *= mod.SpeedValue;
+            added += this._steering == 0.0f ? mod.FFSValue : mod.SFSValue;
         }
-        return speed;
+        return speed + added;
     }
 #endregion
 

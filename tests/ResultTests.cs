@@ -140,6 +140,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheResultShowsTheCommissionCredited()
+        {
+            WWW.ServerHost = null;
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            int star = core.CurrentStar;
+            Run(core, 0, 0, 0, true);
+            EnterResult();
+            // The new record's 10 stars at the desert platform's 30 %
+            Assert.Equal(0, GameManager.Instance.CurrentStarCount);
+            Assert.Equal(30f, core.CalculatePlatformCommission());
+            Assert.Equal("7", Text("Panel/Result/Body/Money/Star/Count"));
+            Assert.Equal("-3", Text("Panel/Result/Body/Star Detail/Commission/Count"));
+            Assert.Equal(star + 7, core.CurrentStar);
+        }
+
+        [Fact]
         public void ThresholdRewardIsPaidOnceAcrossTwoRuns()
         {
             WWW.ServerHost = null;

@@ -65,6 +65,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EscapePausesWithItsPanelASecondAsksToExitAndResumeSetsTheRunGoing()
+        {
+            PlayerVehicleController pvc = Game.StartRun();
+            GameManager gm = GameManager.Instance;
+            GameObject pause = GameObject.Find("/UI/UI Manager").transform.Find("Pause").gameObject;
+            Input.PressKey(KeyCode.Escape);
+            Game.Frames(1);
+            Assert.False(gm.IsPlaying);
+            Assert.True(pause.activeSelf);
+            float time = gm.GameTime;
+
+            Input.PressKey(KeyCode.Escape);
+            Game.Frames(1);
+            Assert.True(UIManager.Instance.IsOpendDialogue());
+            GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/YesNo Panel/NO").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(pause.activeSelf);
+            Game.Frames(30);
+            Assert.Equal(time, gm.GameTime);
+
+            pause.transform.Find("Resume").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.False(pause.activeSelf);
+            Input.PressKey(KeyCode.LeftArrow);
+            Game.Frames(30);
+            Assert.True(gm.GameTime > time);
+            Assert.True(pvc.GetComponentInChildren<WheelCollider>().steerAngle < 0f);
+        }
+
+        [Fact]
         public void ViewersStopAtThePlatformMaximum()
         {
             Game.StartRun();

@@ -108,6 +108,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheInvincibleCarTakesNoDamageButHealsAndIsHurtAgainWhenItEnds()
+        {
+            PlayerVehicleController pvc = Game.StartRun();
+            GameManager gm = GameManager.Instance;
+            Collide(pvc, "A");
+            Collide(pvc, "B");
+            Game.Frames(4);
+            Damage(30);
+            Game.Frames(4);
+            Damage(1);
+            Game.Frames(2);
+            int health = gm.PlayerHealth;
+            Damage(20);
+            Game.Send<EvntGameTrapDamage>(e => e.Damage = 10);
+            Assert.Equal(health, gm.PlayerHealth);
+            Game.Send<EvntPlayerHeal>(e => e.Amount = 5);
+            Assert.Equal(health + 5, gm.PlayerHealth);
+
+            Game.Frames(160);
+            Damage(20);
+            Assert.Equal(health - 15, gm.PlayerHealth);
+        }
+
+        [Fact]
+        public void TheCarCruisesAtNearMissSpeedWithItsEngineSound()
+        {
+            PlayerVehicleController pvc = Game.StartRun();
+            Game.Frames(60);
+            Assert.True(pvc.Speed >= 60f);
+            Assert.True((bool)typeof(PlayerVehicleController).GetField("_playedEngineSound", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pvc));
+        }
+
+        [Fact]
         public void TheAudioListenerFollowsTheSelectedVehicle()
         {
             PlayerVehicleController pvc = Game.StartRun();
@@ -128,6 +161,19 @@ namespace Game.Tests
             Assert.Empty(mods);
             Game.Frames(100);
             Assert.Equal(-10f, mods[0].FFSValue);
+        }
+
+        [Fact]
+        public void TwelveSecondsOfHeldSteeringLowerTheSpeedBy10For3Seconds()
+        {
+            PlayerVehicleController pvc = Game.StartRun();
+            Input.PressKey(KeyCode.LeftArrow);
+            Game.Frames(355);
+            float speed = pvc.Speed;
+            Game.Frames(30);
+            Assert.Equal(speed - 10f, pvc.Speed, 1);
+            Game.Frames(90);
+            Assert.Equal(speed, pvc.Speed, 1);
         }
     }
 }
