@@ -38,7 +38,6 @@ public class AIVehicleController : VehicleController
             {
                 this._transform.rotation = Quaternion.RotateTowards(this._transform.rotation, Quaternion.LookRotation(direction), this.TurnSpeed * Time.fixedDeltaTime);
                 velocity = this._transform.forward * this.MaxSpeed;
-                this._transform.position += velocity * Time.fixedDeltaTime;
             }
         }
         if (this._rigidbody != null)

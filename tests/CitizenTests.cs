@@ -191,6 +191,7 @@ namespace Game.Tests
         public void BehaviourTasksSucceedOrFailAsThePlayerStands()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             Vector3 p = player.transform.position;
             System.Func<Task, Vector3, AIVehicleController> run = (task, position) =>
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,28 @@ namespace Game.Tests
 
             core.ReturnToLobby();
             Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
+        }
+
+        [Fact]
+        public void TheCarMovesByItsVelocityFallsOntoTheGroundAndTheSectorsFollowItToTheNextTile()
+        {
+            Transform car = Game.StartRun().transform;
+            Transform world = GameObject.Find("/Managers/World Manager").transform;
+            float z = car.position.z;
+            Game.Frames(30);
+            Assert.InRange(car.position.z - z, 20f, 35f);
+
+            car.position += Vector3.up * 5f;
+            Game.Frames(10);
+            Assert.InRange(car.position.y, 1f, 4.9f);
+            Game.Frames(30);
+            Assert.Equal(0f, car.position.y);
+
+            Game.RunUntil(() => GameManager.Instance.GetPlayerCoord().Equals(new Coord(0, 1)));
+            Game.Frames(60);
+            Assert.Equal(9, world.childCount);
+            Assert.Contains(world.Cast<Transform>(), t => t.position.z == 2 * Globals.TileHeight);
+            Assert.DoesNotContain(world.Cast<Transform>(), t => t.position.z == -Globals.TileHeight);
         }
 
         [Fact]

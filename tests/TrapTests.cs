@@ -70,6 +70,7 @@ namespace Game.Tests
         public void ASpiderMineWakesNearThePlayerChasesAndExplodesOnContactBackToThePool()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             var explosions = Game.Hear<EvntGameExplosion>();
             TrapSpiderMine mine = Spawn<TrapSpiderMine>("Trap_SpiderMine_01", player.transform.position + new Vector3(10, 0, 0));
             mine.OnUsed(null);
@@ -89,6 +90,7 @@ namespace Game.Tests
         public void AFlameBurnsThePlayerAndLivingCitizensOnlyInItsBlaze()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             HostileCitizen police = SpawnPolice(new Vector3(50, 0, 50));
             JYFlameController flame = Spawn<JYFlameController>("Trap_Flame_01", Vector3.zero);
             flame.OnUsed(null);
@@ -111,6 +113,7 @@ namespace Game.Tests
         public void ACompressorDamagesWhatIsUnderItOnItsAnimationEventOncePer3Seconds()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             HostileCitizen police = SpawnPolice(new Vector3(32, 0, 30));
             List<int> policeDamage = TrapDamageOn(police.gameObject);
             JYCompressorController press = Spawn<JYCompressorController>("JY_Compressor_01", new Vector3(30, 0, 30));

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's player loop: runs the frames (Start, FixedUpdate, Update, coroutines, LateUpdate,
-// end of frame, destruction) for the host and the tests.
+// Stand-in for the Unity engine's player loop: runs the frames (Start, FixedUpdate and the bodies' step, Update,
+// coroutines, LateUpdate, end of frame, destruction) for the host and the tests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +24,10 @@ namespace UnityEngine
             var live = Live();
             foreach (var b in live.Where(b => !b._started)) { if (b._live) { b._started = true; b.Message("Start"); } }
             for (_fixedAccumulator += deltaTime; _fixedAccumulator >= Time.fixedDeltaTime; _fixedAccumulator -= Time.fixedDeltaTime)
+            {
                 foreach (var b in Live()) if (b._started) b.Message("FixedUpdate");
+                Rigidbody.Simulate(Time.fixedDeltaTime);
+            }
             foreach (var b in Live()) if (b._started) b.Message("Update");
             StepCoroutines(false);
             foreach (var b in Live()) if (b._started) b.Message("LateUpdate");

@@ -6,9 +6,14 @@ namespace UnityEngine
 {
     public enum ForceMode { Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
-    // Forces change the stored velocity at once (a force or acceleration as over one fixed step); nothing moves it.
+    // Forces change the stored velocity at once (a force or acceleration as over one fixed step). Each fixed step
+    // moves a non-kinematic body by its velocity, and gravity pulls one above the ground plane y = 0 down onto it;
+    // a body leaves the simulation at rest when its object is switched off.
     public class Rigidbody : Component
     {
+        const float kGravity = 9.81f;
+        static readonly List<Rigidbody> _simulated = new List<Rigidbody>();
+
         public float mass = 1f;
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -41,6 +46,24 @@ namespace UnityEngine
             float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
             Vector3 direction = distance > 0f ? away / distance : Vector3.up;
             AddForce(direction * explosionForce * falloff, mode);
+        }
+
+        internal override void OnActivated() { if (!_simulated.Contains(this)) _simulated.Add(this); }
+        internal override void OnDeactivated() { _simulated.Remove(this); velocity = angularVelocity = Vector3.zero; }
+        internal override void OnDestroying() { _simulated.Remove(this); }
+
+        // One fixed step of every body on an active object (the engine loop runs it after FixedUpdate).
+        internal static void Simulate(float dt)
+        {
+            foreach (var body in _simulated.ToList())
+            {
+                Vector3 p = body.transform.position;
+                if (body.isKinematic || (body.velocity == Vector3.zero && p.y <= 0f)) continue;
+                if (p.y > 0f) body.velocity += Vector3.down * kGravity * dt;
+                Vector3 next = p + body.velocity * dt;
+                if (p.y >= 0f && next.y < 0f) { next.y = 0f; body.velocity.y = 0f; }
+                body.transform.position = next;
+            }
         }
     }
 
