@@ -104,6 +104,14 @@ public class ObjectPoolManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The names of the pools that group loads, as the pool table lists them
+    /// </summary>
+    public IEnumerable<string> GetGroupPoolNames(int group)
+    {
+        return this._table.Where(p => p.Group == group).Select(p => p.Name);
+    }
+
+    /// <summary>
     /// An object of that pool, taken out of it (null for an unknown pool); the caller places it and calls OnUsed
     /// </summary>
     public GameObject GetGameObject(string pool_name)

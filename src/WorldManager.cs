@@ -16,6 +16,7 @@ public class WorldManager : MonoBehaviour
 
     private static WorldManager _instance;
     private List<string> _sectorPools = new List<string>();
+    private List<CitizenGroupController.ECitizenType> _citizenTypes = new List<CitizenGroupController.ECitizenType>();
     private Dictionary<Coord, GameObject> _sectors = new Dictionary<Coord, GameObject>();
     private Coord _playerCoord;
     private int _citizenID;
@@ -51,11 +52,12 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The sector pools of the current platform's areas ("Sector_<area id>")
+    /// The sector pools of the current platform's areas ("Sector_<area id>"), and the citizen types of their pools
     /// </summary>
     public void LoadPlatformSettings()
     {
         this._sectorPools.Clear();
+        this._citizenTypes.Clear();
         GDEPlatformData pdata = CoreManager.Instance.GetCurrentPlatformData();
         if (pdata == null)
             return;
@@ -64,6 +66,11 @@ public class WorldManager : MonoBehaviour
         {
             if (area > 0)
                 this._sectorPools.Add("Sector_" + area);
+            foreach (string pool in ObjectPoolManager.Instance.GetGroupPoolNames(area))
+            {
+                if (System.Enum.IsDefined(typeof(CitizenGroupController.ECitizenType), pool))
+                    this._citizenTypes.Add((CitizenGroupController.ECitizenType)System.Enum.Parse(typeof(CitizenGroupController.ECitizenType), pool));
+            }
         }
     }
 
@@ -81,7 +88,10 @@ public class WorldManager : MonoBehaviour
                 GameObject sector = this._sectors[coord];
                 this._sectors.Remove(coord);
                 foreach (CitizenGroupController group in sector.GetComponent<WorldSector>().CitizenGroupControllers)
+                {
                     yield return this.StartCoroutine(group.CitizenDeactivationProcess());
+                    group.OnReturnToObjectPool();
+                }
                 foreach (FenceGroupController group in sector.GetComponent<WorldSector>().FenceGroups)
                 {
                     yield return this.StartCoroutine(group.DeactivateFence());
@@ -108,7 +118,7 @@ public class WorldManager : MonoBehaviour
                 ws.Coord = coord;
                 ws.OnUsed(this.transform);
                 foreach (CitizenGroupController group in ws.CitizenGroupControllers)
-                    group.OnUsed(sector.transform);
+                    this.LoadCitizenGroup(group);
                 foreach (FenceGroupController group in ws.FenceGroups)
                     this.LoadFenceGroup(group);
                 this._sectors.Add(coord, sector);
@@ -124,6 +134,8 @@ public class WorldManager : MonoBehaviour
     {
         foreach (GameObject sector in this._sectors.Values.ToList())
         {
+            foreach (CitizenGroupController group in sector.GetComponent<WorldSector>().CitizenGroupControllers)
+                group.OnReturnToObjectPool();
             foreach (FenceGroupController group in sector.GetComponent<WorldSector>().FenceGroups)
                 group.OnReturnToObjectPool();
             ObjectPoolManager.Instance.ReturnGameObject(sector);
@@ -151,6 +163,23 @@ public class WorldManager : MonoBehaviour
         group.ActivateTestPoints = new List<FenceGroupController.ActivateInfo> { new FenceGroupController.ActivateInfo(0, Vector3.zero) };
         for (int i = 0; i < data.int_1; i++)
             group.DeployInformations.Add(new FenceGroupController.DeployInfo { Position = new Vector3(i * data.float_1, 0.0f, 0.0f), Rotation = group.transform.rotation });
+        group.OnUsed(group.transform.parent);
+    }
+
+    /// <summary>
+    /// A sector's citizen group deploys the CustomData row of its name: int_1 citizens of one of the platform's
+    /// citizen types, float_1 round its origin, each turned by its angle; the first int_2 walk within float_2 of their place
+    /// </summary>
+    private void LoadCitizenGroup(CitizenGroupController group)
+    {
+        GDECustomData data = new GDECustomData(group.name);
+        if (this._citizenTypes.Count > 0)
+            group.CitizenType = this._citizenTypes[Random.Range(0, this._citizenTypes.Count)];
+        for (int i = 0; i < data.int_1; i++)
+        {
+            float yaw = 360.0f * i / data.int_1;
+            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = Quaternion.Euler(0.0f, yaw, 0.0f) * Vector3.forward * data.float_1, Yaw = yaw, CanWalk = i < data.int_2, WalkRadius = data.float_2 });
+        }
         group.OnUsed(group.transform.parent);
     }
 

@@ -58,27 +58,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASectorGroupNearThePlayerDeploysItsCitizensAndReturnsThemWhenThePlayerLeaves()
+        public void ASectorGroupNearThePlayerDeploysItsRowsCitizensOfAnAreaTypeAndGivesThemBackWhenThePlayerLeaves()
         {
             GameObject player = Game.StartRun().gameObject;
-            CitizenGroupController group = GameObject.Find("/Managers/World Manager").GetComponentsInChildren<CitizenGroupController>()
-                .First(g => g.transform.position == Vector3.zero);
-            group.CitizenType = CitizenGroupController.ECitizenType.PC_Girl_01;
-            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = new Vector3(5, 0, 5), CanWalk = true, WalkRadius = 3 });
-            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = new Vector3(-5, 0, 5) });
+            Transform world = GameObject.Find("/Managers/World Manager").transform;
             Game.Frames(20);
-
+            CitizenGroupController group = world.GetComponentsInChildren<CitizenGroupController>().First(g => g.transform.position == Vector3.zero);
             List<PeacefulCitizen> citizens = group.Citizens.Select(c => c.GetComponent<PeacefulCitizen>()).ToList();
-            Assert.Equal(2, citizens.Count);
-            Assert.All(citizens, c => Assert.True(c.Alive && c.MaxHealth == 10 && c.gameObject.activeSelf));
-            Assert.NotEqual(citizens[0].Identifier, citizens[1].Identifier);
-            Assert.Equal(new Vector3(5, 0, 5), citizens[0].transform.position);
+            Assert.Equal(6, citizens.Count);
+            Assert.Contains(group.CitizenType, new[] { CitizenGroupController.ECitizenType.Lama_01, CitizenGroupController.ECitizenType.PC_Cowboy_01, CitizenGroupController.ECitizenType.PC_Girl_01 });
+            Assert.All(citizens, c => Assert.True(c.Alive && c.MaxHealth == 10 && c.gameObject.activeSelf && c.transform.parent == group.transform));
+            Assert.Equal(6, citizens.Select(c => c.Identifier).Distinct().Count());
+            Assert.All(citizens, c => Assert.Equal(15f, c.transform.position.magnitude, 3));
+            Assert.Equal(3, citizens.Count(c => c.CanWalk));
 
             int returned = 0;
             citizens.ForEach(c => c.GetComponent<EventController>().AddListener<EvntInternalOnReturnToObjectPool>(e => returned++));
             player.transform.position = new Vector3(3 * Globals.TileWidth, 0, 0);
-            Game.Frames(30);
-            Assert.Equal(2, returned);
+            Game.Frames(60);
+            Assert.Equal(6, returned);
+            CitizenGroupController reused = world.GetComponentsInChildren<CitizenGroupController>().First(g => g.transform.position == new Vector3(3 * Globals.TileWidth, 0, 0));
+            Assert.Equal(6, reused.DeployInformations.Count);
+            Assert.Equal(6, reused.Citizens.Count);
         }
 
         [Fact]
