@@ -89,6 +89,9 @@ public class ExplosiveBuildingController : ObjectPoolEntry
     {
         base.Awake();
 
+        // What the inspector would set: the CustomData row of the building's own name
+        BuildingDataKey = name;
+
         _bombs = new List<GameObject>();
         _bombExplosions = new List<GameObject>();
 

@@ -6,6 +6,7 @@
  */
 using UnityEngine;
 using System;
+using GameDataEditor;
 
 using DarkTonic.MasterAudio;
 
@@ -24,6 +25,14 @@ public class FloorEnvironments : ObjectPoolEntry
 		base.Awake();
 
         _collider = GetComponent <Collider>();
+
+        // What the inspector would set: the CustomData row of the floor's own name
+        GDECustomData data = new GDECustomData(name);
+        LifeSpan = data.float_1;
+        Modifier.DisappearType = (Common.VehicleModInfo.EDisappearType)data.int_1;
+        Modifier.SpeedType = (Common.VehicleModInfo.ModificationType)data.int_2;
+        Modifier.SpeedValue = data.float_2;
+        Modifier.Duration = data.float_3;
 	}
 
     private void OnTriggerEnter(Collider other)

@@ -42,6 +42,9 @@ public class JYCompressorController : ObjectPoolEntry
     {
         base.Awake();
 
+        // What the inspector would set: the CustomData row of the compressor's own name
+        CompressInterval = new GDECustomData(name).float_1;
+
 
         _victims = new VictimController();
         // Objects hit are ignored for 3 seconds, so a body with several colliders in the box is

@@ -83,7 +83,7 @@ public class WorldManager : MonoBehaviour
         foreach (Coord coord in this._sectors.Keys.ToList())
         {
             Coord d = coord - center;
-            if (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange)
+            if (this._sectors.ContainsKey(coord) && (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange))
             {
                 GameObject sector = this._sectors[coord];
                 this._sectors.Remove(coord);
@@ -106,7 +106,8 @@ public class WorldManager : MonoBehaviour
             for (int y = -kSectorRange; y <= kSectorRange; y++)
             {
                 Coord coord = center + new Coord(x, y);
-                if (this._sectors.ContainsKey(coord))
+                // A later assembly (the player moved on meanwhile) puts out the tiles around its own center
+                if (this._sectors.ContainsKey(coord) || !center.Equals(this._playerCoord))
                     continue;
 
                 GameObject sector = this.TakeSector();
@@ -154,11 +155,12 @@ public class WorldManager : MonoBehaviour
 
     /// <summary>
     /// A sector's group deploys the CustomData row of its name: int_1 pieces of the pool string_1, float_1 apart
-    /// along its x axis, once the player comes near its origin
+    /// along its x axis, once the player comes near its origin, which stands at (float_2, 0, float_3) in the sector
     /// </summary>
     private void LoadFenceGroup(FenceGroupController group)
     {
         GDECustomData data = new GDECustomData(group.name);
+        group.transform.localPosition = new Vector3(data.float_2, 0.0f, data.float_3);
         group.PrefabName = data.string_1;
         group.ActivateTestPoints = new List<FenceGroupController.ActivateInfo> { new FenceGroupController.ActivateInfo(0, Vector3.zero) };
         for (int i = 0; i < data.int_1; i++)

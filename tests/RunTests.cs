@@ -52,6 +52,15 @@ namespace Game.Tests
             Assert.Equal(9, world.childCount);
             Assert.Contains(world.Cast<Transform>(), t => t.position.z == 2 * Globals.TileHeight);
             Assert.DoesNotContain(world.Cast<Transform>(), t => t.position.z == -Globals.TileHeight);
+
+            // A tile change while the sectors are still being put out leaves only those around the newest tile
+            car.GetComponent<Rigidbody>().isKinematic = true;
+            car.position = new Vector3(2 * Globals.TileWidth, 0, 0);
+            Game.Frames(25);
+            car.position = new Vector3(4 * Globals.TileWidth, 0, 0);
+            Game.Frames(120);
+            Assert.Equal(9, world.childCount);
+            Assert.All(world.Cast<Transform>(), t => Assert.InRange(t.position.x, 3 * Globals.TileWidth, 5 * Globals.TileWidth));
         }
 
         [Fact]

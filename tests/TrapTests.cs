@@ -178,6 +178,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlatformsSectorsPutOutTheTrapsAndPropsOfItsAreasTunedByTheirRowsAndABuildingBlastHurtsTheCarNearIt()
+        {
+            CoreManager core = Game.Boot(Game.NewDataFolder());
+            Game.Send<EvntLobbyPlatformActivate>(e => e.PlatformKey = "plf_vader_stream");
+            core.PlayGame();
+            Game.RunUntil(() => core.Phase == GamePhaseType.InGame);
+            GameObject car = GameManager.Instance.PlayerVehicle;
+            Transform world = GameObject.Find("/Managers/World Manager").transform;
+            var pieces = new Dictionary<string, GameObject>();
+            var kinds = new HashSet<string> { "Trap_SpiderMine_01", "Trap_Flame_01", "JY_Compressor_01", "Building_Explosive_01", "JY_Car_01", "Floor_Oil_01", "Floor_Slime_01" };
+            // Each tile is one of the areas' sectors, drawn at random: the car visits tiles until it has met both
+            for (int x = 0; x < 30 && !kinds.IsSubsetOf(pieces.Keys); x++)
+            {
+                car.transform.position = new Vector3(x * Globals.TileWidth, 0, 0);
+                Game.Frames(30);
+                foreach (FenceGroupController group in world.GetComponentsInChildren<FenceGroupController>())
+                    foreach (GameObject piece in group.Entries)
+                        pieces[piece.name] = piece;
+            }
+            Assert.Superset(kinds, new HashSet<string>(pieces.Keys));
+            Assert.Equal(4f, pieces["JY_Compressor_01"].GetComponent<JYCompressorController>().CompressInterval);
+            Assert.Equal(VehicleModInfo.EDisappearType.Collision, pieces["Floor_Oil_01"].GetComponent<FloorEnvironments>().Modifier.DisappearType);
+
+            ExplosiveBuildingController building = world.GetComponentsInChildren<ExplosiveBuildingController>().First();
+            car.transform.position = building.transform.position + new Vector3(5, 0, 0);
+            int health = GameManager.Instance.PlayerHealth;
+            Trigger(building, car);
+            Assert.Equal(health - 30, GameManager.Instance.PlayerHealth);
+        }
+
+        [Fact]
         public void AnExplosiveBuildingBlowsTwiceAndItsBlastSetsOffAJunkyardCarThatPaysItsLikes()
         {
             GameObject player = Game.StartRun().gameObject;
@@ -186,7 +217,6 @@ namespace Game.Tests
             var destroyed = new List<CityObjectType>();
             EventManager.Instance.AddListener<EvntGameDestroyCityObject>(e => destroyed.Add(e.Type));
             ExplosiveBuildingController building = Spawn<ExplosiveBuildingController>("Building_Explosive_01", player.transform.position + new Vector3(5, 0, 0));
-            building.BuildingDataKey = "Building_Explosive_01";
             building.OnUsed(null);
             JYCarController car = Spawn<JYCarController>("JY_Car_01", player.transform.position + new Vector3(10, 0, 0));
             car.OnUsed(null);
