@@ -66,10 +66,11 @@ public class WorldManager : MonoBehaviour
         {
             if (area > 0)
                 this._sectorPools.Add("Sector_" + area);
+            System.Type citizen_type = typeof(CitizenGroupController.ECitizenType);
             foreach (string pool in ObjectPoolManager.Instance.GetGroupPoolNames(area))
             {
-                if (System.Enum.IsDefined(typeof(CitizenGroupController.ECitizenType), pool))
-                    this._citizenTypes.Add((CitizenGroupController.ECitizenType)System.Enum.Parse(typeof(CitizenGroupController.ECitizenType), pool));
+                if (System.Enum.IsDefined(citizen_type, pool))
+                    this._citizenTypes.Add((CitizenGroupController.ECitizenType)System.Enum.Parse(citizen_type, pool));
             }
         }
     }
@@ -106,7 +107,7 @@ public class WorldManager : MonoBehaviour
             for (int y = -kSectorRange; y <= kSectorRange; y++)
             {
                 Coord coord = center + new Coord(x, y);
-                // A later assembly (the player moved on meanwhile) puts out the tiles around its own center
+                // A later assembly (the player has moved on) puts out the tiles around its own center
                 if (this._sectors.ContainsKey(coord) || !center.Equals(this._playerCoord))
                     continue;
 
@@ -170,7 +171,8 @@ public class WorldManager : MonoBehaviour
 
     /// <summary>
     /// A sector's citizen group deploys the CustomData row of its name: int_1 citizens of one of the platform's
-    /// citizen types, float_1 round its origin, each turned by its angle; the first int_2 walk within float_2 of their place
+    /// citizen types, float_1 round its origin, each turned by its angle; the first int_2 walk within float_2 of
+    /// their place
     /// </summary>
     private void LoadCitizenGroup(CitizenGroupController group)
     {
@@ -180,7 +182,13 @@ public class WorldManager : MonoBehaviour
         for (int i = 0; i < data.int_1; i++)
         {
             float yaw = 360.0f * i / data.int_1;
-            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = Quaternion.Euler(0.0f, yaw, 0.0f) * Vector3.forward * data.float_1, Yaw = yaw, CanWalk = i < data.int_2, WalkRadius = data.float_2 });
+            group.DeployInformations.Add(new CitizenGroupController.DeployInfo
+            {
+                Position = Quaternion.Euler(0.0f, yaw, 0.0f) * Vector3.forward * data.float_1,
+                Yaw = yaw,
+                CanWalk = i < data.int_2,
+                WalkRadius = data.float_2
+            });
         }
         group.OnUsed(group.transform.parent);
     }

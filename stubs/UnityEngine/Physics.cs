@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: rigidbodies and colliders as data holders; a box overlap finds the colliders placed in it, other queries find nothing.
+// Stand-in for UnityEngine's physics: rigidbodies that move by their velocity and fall onto the ground plane, colliders as data holders; a box overlap finds the colliders placed in it, other queries find nothing.
 using System.Collections.Generic;
 using System.Linq;
 
