@@ -84,11 +84,12 @@ namespace Host
             return true;
         }
 
-        // A path as GameObject.Find takes it; a part "name[i]" picks the i-th child of that name (e.g. one of the sectors).
+        // A path as GameObject.Find takes it; a part "name[i]" picks the i-th child of that name (e.g. one of the sectors)
+        // under the parent of the first object the path up to it finds.
         static GameObject Find(string path)
         {
             int cut = path.IndexOf('[');
-            GameObject go = GameObject.Find(cut < 0 ? path : path.Substring(0, path.LastIndexOf('/', cut)));
+            GameObject go = cut < 0 ? GameObject.Find(path) : GameObject.Find(path.Substring(0, cut))?.transform.parent?.gameObject;
             if (cut >= 0 && go != null)
                 foreach (string part in path.Substring(path.LastIndexOf('/', cut) + 1).Split('/'))
                 {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,37 @@ namespace Game.Tests
 
             core.ReturnToLobby();
             Game.RunUntil(() => core.Phase == GamePhaseType.Lobby && GameObject.Find("/Managers/Game Manager") == null);
+        }
+
+        [Fact]
+        public void TheCarMovesByItsVelocityFallsOntoTheGroundAndTheSectorsFollowItToTheNextTile()
+        {
+            Transform car = Game.StartRun().transform;
+            Transform world = GameObject.Find("/Managers/World Manager").transform;
+            float z = car.position.z;
+            Game.Frames(30);
+            Assert.InRange(car.position.z - z, 20f, 70f);
+
+            car.position += Vector3.up * 5f;
+            Game.Frames(10);
+            Assert.InRange(car.position.y, 1f, 4.9f);
+            Game.Frames(30);
+            Assert.Equal(0f, car.position.y);
+
+            Game.RunUntil(() => GameManager.Instance.GetPlayerCoord().Equals(new Coord(0, 1)));
+            Game.Frames(60);
+            Assert.Equal(9, world.childCount);
+            Assert.Contains(world.Cast<Transform>(), t => t.position.z == 2 * Globals.TileHeight);
+            Assert.DoesNotContain(world.Cast<Transform>(), t => t.position.z == -Globals.TileHeight);
+
+            // A tile change while the sectors are still being put out leaves only those around the newest tile
+            car.GetComponent<Rigidbody>().isKinematic = true;
+            car.position = new Vector3(2 * Globals.TileWidth, 0, 0);
+            Game.Frames(25);
+            car.position = new Vector3(4 * Globals.TileWidth, 0, 0);
+            Game.Frames(120);
+            Assert.Equal(9, world.childCount);
+            Assert.All(world.Cast<Transform>(), t => Assert.InRange(t.position.x, 3 * Globals.TileWidth, 5 * Globals.TileWidth));
         }
 
         [Fact]
