@@ -87,6 +87,7 @@ namespace Game.Tests
         public void APedestrianWandersAndAnAttackACrashOrAnExplosionKillsItOnceRaisingViewersAndCrime()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             var dead = Game.Hear<EvntCitizenDead>();
             PeacefulCitizen walker = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
             walker.CanWalk = true;
