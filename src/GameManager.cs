@@ -85,6 +85,7 @@ public class GameManager : MonoBehaviour
         EventManager.Instance.AddListener<EvntInputBasciWeapon>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameTickDamage>(this.OnEvent);
         EventManager.Instance.AddListener<EvntGameDestroyCityObject>(this.OnEvent);
+        EventManager.Instance.AddListener<EvntHostileCitizenDisappear>(this.OnEvent);
     }
 
     void Update()
@@ -92,6 +93,7 @@ public class GameManager : MonoBehaviour
         if (this.IsPlaying && !this._gameOver)
             this._gameTime += Time.deltaTime;
         this.UpdateTickDamages();
+        this.UpdatePolice();
     }
 
     void OnDestroy()
@@ -171,6 +173,7 @@ public class GameManager : MonoBehaviour
         this._attackLocations.Clear();
         this._basicWeaponActive = false;
         this._tickDamages.Clear();
+        this._police.Clear();
     }
 
     public bool GetActionProgress(ActionCategory category, out ActionProgressInfo info)
@@ -358,6 +361,7 @@ public class GameManager : MonoBehaviour
     private void OnEvent(EvntCitizenDead e)
     {
         this._crimeScore += e.CrimeScore;
+        this._police.Remove(e.Identifier);
         this.SplatterReward(e.Location, e.Reward);
         switch (e.Type)
         {
@@ -548,6 +552,74 @@ public class GameManager : MonoBehaviour
         GameObject go = ObjectPoolManager.Instance.GetGameObject("InGame_Income_Effect_01");
         if (go != null)
             go.GetComponent<InGameIncomeEffect>().OnUsed(UIManager.Instance.TransformCanvas3D);
+    }
+#endregion
+
+#region Police
+    private const string kPolicePoolName = "Police_01";
+    private const string kPoliceDataKey = "police_01";
+    private const float kPoliceDistance = 70.0f;
+    private const float kPoliceViewMargin = 0.5f;
+
+    private HashSet<int> _police = new HashSet<int>();
+    private GDEHostileCitizenData _policeData;
+
+    /// <summary>
+    /// While the run plays, a police car comes out each frame until there are as many as the crime level: its
+    /// HostileCitizen row's health, reward and crime score, the crime level as its level, and a citizen id
+    /// </summary>
+    private void UpdatePolice()
+    {
+        Vector3 position;
+        if (!this.IsPlaying || this._gameOver || this._police.Count >= this.CrimeLevel || !this.FindPolicePosition(out position))
+            return;
+
+        GameObject go = ObjectPoolManager.Instance.GetGameObject(kPolicePoolName);
+        if (go == null)
+            return;
+
+        if (this._policeData == null)
+            this._policeData = new GDEHostileCitizenData(kPoliceDataKey);
+        HostileCitizen police = go.GetComponent<HostileCitizen>();
+        go.transform.position = position;
+        go.transform.rotation = Quaternion.LookRotation(this.GetVehiclePosition() - position);
+        police.HCData = this._policeData;
+        police.Level = this.CrimeLevel;
+        police.MaxHealth = this._policeData.health;
+        police.Reward = this._policeData.reward;
+        police.CrimeScore = this._policeData.crime_score;
+        police.Identifier = WorldManager.Instance.IssueCitizenID();
+        police.OnUsed(null);
+        this._police.Add(police.Identifier);
+    }
+
+    /// <summary>
+    /// A point around the player's vehicle, just out of the game camera's view (well within the margin beyond which
+    /// a hostile citizen disappears)
+    /// </summary>
+    private bool FindPolicePosition(out Vector3 position)
+    {
+        Camera camera = CoreManager.Instance.GameCamera;
+        float start = Random.Range(0.0f, 360.0f);
+        for (int i = 0; i < 12; i++)
+        {
+            position = this.GetVehiclePosition() + Quaternion.Euler(0.0f, start + i * 30.0f, 0.0f) * Vector3.forward * kPoliceDistance;
+            Vector3 view = camera.WorldToViewportPoint(position);
+            bool outside = view.x < 0.0f || view.x > 1.0f || view.y < 0.0f || view.y > 1.0f;
+            bool near = view.z > 0.0f && Mathf.Abs(view.x - 0.5f) < 0.5f + kPoliceViewMargin && Mathf.Abs(view.y - 0.5f) < 0.5f + kPoliceViewMargin;
+            if (outside && near)
+                return true;
+        }
+        position = Vector3.zero;
+        return false;
+    }
+
+    /// <summary>
+    /// A police car out of view is counted back (a dead one is, with the citizens' deaths)
+    /// </summary>
+    private void OnEvent(EvntHostileCitizenDisappear e)
+    {
+        this._police.Remove(e.Identifier);
     }
 #endregion
 

@@ -3,7 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 
 /// <summary>
 /// Keeps the pools of reusable objects, built from the pool table (Resources/object_pool): the base pools (group 0)
@@ -27,7 +31,8 @@ public class ObjectPoolManager : MonoBehaviour
 
     /// <summary>
     /// A row of the pool table: the pool's name, its group, how many objects it starts with, whether its objects
-    /// belong to a run, the game components each object carries, and optionally its layer's name
+    /// belong to a run, the game components each object carries, and optionally its layer's name and the behaviour
+    /// tree its BehaviorTree runs
     /// </summary>
     private class PoolInfo
     {
@@ -38,6 +43,7 @@ public class ObjectPoolManager : MonoBehaviour
         public string[] Components;
         public Dictionary<string, string[]> Children;
         public string Layer;
+        public JObject Tree;
     }
 
     private class Pool
@@ -170,9 +176,45 @@ public class ObjectPoolManager : MonoBehaviour
             }
         foreach (string type_name in pool.Info.Components)
             go.AddComponent(ComponentType(type_name));
+        if (pool.Info.Tree != null)
+            go.GetComponent<BehaviorTree>().Root = CreateTask(pool.Info.Tree, new Dictionary<string, object>());
         go.SetActive(false);
         go.transform.SetParent(pool.Root, false);
         return go;
+    }
+
+    /// <summary>
+    /// A task of a tree row: "Task" names its type, "Children" holds a composite's tasks, and any other key sets the
+    /// shared variable of that name: a number is the task's own value, a name is the tree's variable of that name
+    /// </summary>
+    private static Task CreateTask(JObject node, Dictionary<string, object> variables)
+    {
+        Task task = (Task)Activator.CreateInstance(ComponentType((string)node["Task"]));
+        foreach (JProperty property in node.Properties().Where(p => p.Name != "Task"))
+        {
+            FieldInfo field = task.GetType().GetField(property.Name);
+            if (property.Name == "Children")
+            {
+                foreach (JObject child in property.Value)
+                    ((Composite)task).Children.Add(CreateTask(child, variables));
+                continue;
+            }
+
+            object variable;
+            if (property.Value.Type != JTokenType.String)
+            {
+                variable = Activator.CreateInstance(field.FieldType);
+                FieldInfo value = field.FieldType.GetField("Value");
+                value.SetValue(variable, property.Value.ToObject(value.FieldType));
+            }
+            else if (variables.TryGetValue((string)property.Value, out variable) == false)
+            {
+                variable = Activator.CreateInstance(field.FieldType);
+                variables.Add((string)property.Value, variable);
+            }
+            field.SetValue(task, variable);
+        }
+        return task;
     }
 
     private static Type ComponentType(string type_name)

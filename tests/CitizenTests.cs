@@ -31,11 +31,11 @@ namespace Game.Tests
             return citizen;
         }
 
-        private static HostileCitizen SpawnPolice(Vector3 position, Task root)
+        // A police car as the pool makes it, with the behaviour tree its row ships.
+        private static HostileCitizen SpawnPolice(Vector3 position)
         {
             GameObject go = ObjectPoolManager.Instance.GetGameObject("Police_01");
             go.GetComponent<Rigidbody>().mass = 1000f;
-            go.GetComponent<BehaviorTree>().Root = root;
             go.transform.position = position;
             HostileCitizen police = go.GetComponent<HostileCitizen>();
             police.MaxHealth = 1000;
@@ -48,6 +48,13 @@ namespace Game.Tests
             Animator animator = citizen.GetComponentInChildren<Animator>();
             var triggers = (HashSet<string>)typeof(Animator).GetField("_triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
             return triggers.Contains(trigger);
+        }
+
+        // The police cars out: they stand at the root while used.
+        private static List<HostileCitizen> PoliceOut()
+        {
+            var roots = (IEnumerable<GameObject>)typeof(GameObject).GetField("Roots", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            return roots.Select(r => r.GetComponent<HostileCitizen>()).Where(p => p != null && p.gameObject.activeSelf).ToList();
         }
 
         private static List<int> HealthOf(Citizen citizen)
@@ -115,20 +122,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APoliceCarSeesChasesObstructsAndAttacksTakesDamageWithTextAndDisappearsFarOff()
+        public void APoliceCarsShippedTreeTurnsChasesAndAttacksItTakesDamageWithTextAndDisappearsFarOff()
         {
             GameObject player = Game.StartRun().gameObject;
-            var see = new CanSeePlayer { FieldOfViewDistance = new SharedFloat { Value = 20 }, FieldOfViewAngle = new SharedFloat { Value = 60 } };
-            var destination = new SharedVector3();
-            var obstruct = new CanObstruct { ObstructDistance = new SharedFloat { Value = 40 }, ObstructFrontAngle = new SharedFloat(), Destination = destination };
-            var tree = new Selector { Children = {
-                new Sequence { Children = { see, new CanAttack(), new HCActionAttack() } },
-                new Sequence { Children = { obstruct, new Obstruct { Destination = destination } } },
-                new ChasePlayer() } };
-            Vector3 start = player.transform.position + player.transform.forward * 12f;
-            HostileCitizen police = SpawnPolice(start, tree);
-            police.transform.rotation = Quaternion.LookRotation(-player.transform.forward);
+            HostileCitizen police = SpawnPolice(player.transform.position + player.transform.right * 45f);
+            police.transform.rotation = Quaternion.LookRotation(player.transform.right);
             int health = GameManager.Instance.PlayerHealth;
+            Game.Frames(90);
+            Vector3 toPlayer = player.transform.position - police.transform.position;
+            Assert.True(toPlayer.magnitude < 30f);
+            Assert.True(Vector3.Angle(police.transform.forward, toPlayer) < 45f);
             Game.Frames(60);
             Assert.True(GameManager.Instance.PlayerHealth < health);
 
@@ -154,7 +157,7 @@ namespace Game.Tests
         public void CrashDamageIsByBlockSpeedOrByMassAndRelativeVelocityAndAPartnerCountsOncePerSecond()
         {
             Game.StartRun();
-            HostileCitizen police = SpawnPolice(new Vector3(0, 0, 80), new StopDriving());
+            HostileCitizen police = SpawnPolice(new Vector3(0, 0, 80));
             List<int> variations = HealthOf(police);
             EventController ec = police.GetComponent<EventController>();
             System.Action<GameObject, float, Vector3> crash = (target, speed, rel) =>
@@ -185,6 +188,36 @@ namespace Game.Tests
             Game.Frames(1);
             Assert.Equal(ECitizenType.Police, Assert.Single(dead).Type);
             Assert.False(police.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PoliceCarsComeOutOfViewWithTheCrimeLevelAndAreReplacedWhenGoneOrDead()
+        {
+            GameObject player = Game.StartRun().gameObject;
+            Game.Frames(10);
+            Assert.Empty(PoliceOut());
+
+            Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
+            Game.RunUntil(() => PoliceOut().Count == 1, 60);
+            HostileCitizen police = PoliceOut()[0];
+            Vector3 view = CoreManager.Instance.GameCamera.WorldToViewportPoint(police.transform.position);
+            Assert.True(view.x < 0 || view.x > 1 || view.y < 0 || view.y > 1);
+            Assert.Equal("police_01", police.HCData.Key);
+            Assert.Equal(new[] { 1, 60, 60 }, new[] { police.Level, police.MaxHealth, police.HCData.health });
+            Assert.True(police.Identifier > 0);
+            Assert.IsType<Selector>(police.GetComponent<BehaviorTree>().Root);
+
+            int first = police.Identifier;
+            Attack(police, 5000);
+            Game.RunUntil(() => PoliceOut().Count == 1 && PoliceOut()[0].Identifier != first, 10);
+            HostileCitizen next = PoliceOut()[0];
+            int second = next.Identifier;
+            next.transform.position = player.transform.position + new Vector3(2000, 0, 0);
+            Game.RunUntil(() => PoliceOut().Count == 1 && PoliceOut()[0].Identifier > second, 10);
+
+            Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
+            Game.RunUntil(() => PoliceOut().Count == 2, 60);
+            Assert.Equal(2, GameManager.Instance.CrimeLevel);
         }
 
         [Fact]

@@ -122,6 +122,7 @@ namespace Game.Tests
             ec.OnAnimationEvent("StartDamage");
             Assert.Equal(new[] { 150 }, policeDamage);
             Game.Frames(100);
+            police.transform.position = new Vector3(32, 0, 30);
             ec.OnAnimationEvent("StartDamage");
             Assert.Equal(new[] { 150, 150 }, policeDamage);
         }
