@@ -558,8 +558,9 @@ public class GameManager : MonoBehaviour
 #region Police
     private const string kPolicePoolName = "Police_01";
     private const string kPoliceDataKey = "police_01";
-    private const float kPoliceDistance = 70.0f;
+    private const float kPoliceDistance = 120.0f;
     private const float kPoliceViewMargin = 0.5f;
+    private const float kPoliceSpread = 15.0f;
 
     private HashSet<int> _police = new HashSet<int>();
     private GDEHostileCitizenData _policeData;
@@ -595,15 +596,17 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// A point around the player's vehicle, just out of the game camera's view (well within the margin beyond which
-    /// a hostile citizen disappears)
+    /// a hostile citizen disappears): the first such, going round from about where the vehicle heads
     /// </summary>
     private bool FindPolicePosition(out Vector3 position)
     {
         Camera camera = CoreManager.Instance.GameCamera;
-        float start = Random.Range(0.0f, 360.0f);
+        Vector3 heading = this._vehicle.transform.forward;
+        heading.y = 0.0f;
+        float start = Random.Range(-kPoliceSpread, kPoliceSpread);
         for (int i = 0; i < 12; i++)
         {
-            position = this.GetVehiclePosition() + Quaternion.Euler(0.0f, start + i * 30.0f, 0.0f) * Vector3.forward * kPoliceDistance;
+            position = this.GetVehiclePosition() + Quaternion.Euler(0.0f, start + i * 30.0f, 0.0f) * heading.normalized * kPoliceDistance;
             Vector3 view = camera.WorldToViewportPoint(position);
             bool outside = view.x < 0.0f || view.x > 1.0f || view.y < 0.0f || view.y > 1.0f;
             bool near = view.z > 0.0f && Mathf.Abs(view.x - 0.5f) < 0.5f + kPoliceViewMargin && Mathf.Abs(view.y - 0.5f) < 0.5f + kPoliceViewMargin;

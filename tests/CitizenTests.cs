@@ -126,6 +126,7 @@ namespace Game.Tests
         public void APoliceCarsShippedTreeTurnsChasesAndAttacksItTakesDamageWithTextAndDisappearsFarOff()
         {
             GameObject player = Game.StartRun().gameObject;
+            player.GetComponent<Rigidbody>().isKinematic = true; // the car holds still
             HostileCitizen police = SpawnPolice(player.transform.position + player.transform.right * 45f);
             police.transform.rotation = Quaternion.LookRotation(player.transform.right);
             int health = GameManager.Instance.PlayerHealth;
