@@ -66,10 +66,11 @@ public class WorldManager : MonoBehaviour
         {
             if (area > 0)
                 this._sectorPools.Add("Sector_" + area);
+            System.Type citizen_type = typeof(CitizenGroupController.ECitizenType);
             foreach (string pool in ObjectPoolManager.Instance.GetGroupPoolNames(area))
             {
-                if (System.Enum.IsDefined(typeof(CitizenGroupController.ECitizenType), pool))
-                    this._citizenTypes.Add((CitizenGroupController.ECitizenType)System.Enum.Parse(typeof(CitizenGroupController.ECitizenType), pool));
+                if (System.Enum.IsDefined(citizen_type, pool))
+                    this._citizenTypes.Add((CitizenGroupController.ECitizenType)System.Enum.Parse(citizen_type, pool));
             }
         }
     }
@@ -83,7 +84,7 @@ public class WorldManager : MonoBehaviour
         foreach (Coord coord in this._sectors.Keys.ToList())
         {
             Coord d = coord - center;
-            if (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange)
+            if (this._sectors.ContainsKey(coord) && (Mathf.Abs(d.x) > kSectorRange || Mathf.Abs(d.y) > kSectorRange))
             {
                 GameObject sector = this._sectors[coord];
                 this._sectors.Remove(coord);
@@ -106,7 +107,8 @@ public class WorldManager : MonoBehaviour
             for (int y = -kSectorRange; y <= kSectorRange; y++)
             {
                 Coord coord = center + new Coord(x, y);
-                if (this._sectors.ContainsKey(coord))
+                // A later assembly (the player has moved on) puts out the tiles around its own center
+                if (this._sectors.ContainsKey(coord) || !center.Equals(this._playerCoord))
                     continue;
 
                 GameObject sector = this.TakeSector();
@@ -154,11 +156,12 @@ public class WorldManager : MonoBehaviour
 
     /// <summary>
     /// A sector's group deploys the CustomData row of its name: int_1 pieces of the pool string_1, float_1 apart
-    /// along its x axis, once the player comes near its origin
+    /// along its x axis, once the player comes near its origin, which stands at (float_2, 0, float_3) in the sector
     /// </summary>
     private void LoadFenceGroup(FenceGroupController group)
     {
         GDECustomData data = new GDECustomData(group.name);
+        group.transform.localPosition = new Vector3(data.float_2, 0.0f, data.float_3);
         group.PrefabName = data.string_1;
         group.ActivateTestPoints = new List<FenceGroupController.ActivateInfo> { new FenceGroupController.ActivateInfo(0, Vector3.zero) };
         for (int i = 0; i < data.int_1; i++)
@@ -168,7 +171,8 @@ public class WorldManager : MonoBehaviour
 
     /// <summary>
     /// A sector's citizen group deploys the CustomData row of its name: int_1 citizens of one of the platform's
-    /// citizen types, float_1 round its origin, each turned by its angle; the first int_2 walk within float_2 of their place
+    /// citizen types, float_1 round its origin, each turned by its angle; the first int_2 walk within float_2 of
+    /// their place
     /// </summary>
     private void LoadCitizenGroup(CitizenGroupController group)
     {
@@ -178,7 +182,13 @@ public class WorldManager : MonoBehaviour
         for (int i = 0; i < data.int_1; i++)
         {
             float yaw = 360.0f * i / data.int_1;
-            group.DeployInformations.Add(new CitizenGroupController.DeployInfo { Position = Quaternion.Euler(0.0f, yaw, 0.0f) * Vector3.forward * data.float_1, Yaw = yaw, CanWalk = i < data.int_2, WalkRadius = data.float_2 });
+            group.DeployInformations.Add(new CitizenGroupController.DeployInfo
+            {
+                Position = Quaternion.Euler(0.0f, yaw, 0.0f) * Vector3.forward * data.float_1,
+                Yaw = yaw,
+                CanWalk = i < data.int_2,
+                WalkRadius = data.float_2
+            });
         }
         group.OnUsed(group.transform.parent);
     }
