@@ -596,14 +596,15 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// A point around the player's vehicle, just out of the game camera's view (well within the margin beyond which
-    /// a hostile citizen disappears): the first such, going round from about where the vehicle heads
+    /// a hostile citizen disappears): the first such, going round from where the vehicle heads, the next car out a
+    /// spread to the side of the one before
     /// </summary>
     private bool FindPolicePosition(out Vector3 position)
     {
         Camera camera = CoreManager.Instance.GameCamera;
         Vector3 heading = this._vehicle.transform.forward;
         heading.y = 0.0f;
-        float start = Random.Range(-kPoliceSpread, kPoliceSpread);
+        float start = ((this._police.Count + 1) % 3 - 1) * kPoliceSpread;
         for (int i = 0; i < 12; i++)
         {
             position = this.GetVehiclePosition() + Quaternion.Euler(0.0f, start + i * 30.0f, 0.0f) * heading.normalized * kPoliceDistance;

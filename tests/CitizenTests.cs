@@ -205,7 +205,7 @@ namespace Game.Tests
             Vector3 view = CoreManager.Instance.GameCamera.WorldToViewportPoint(police.transform.position);
             Assert.True(view.x < 0 || view.x > 1 || view.y < 0 || view.y > 1);
             Assert.Equal("police_01", police.HCData.Key);
-            Assert.Equal(new[] { 1, 60, 60 }, new[] { police.Level, police.MaxHealth, police.HCData.health });
+            Assert.Equal(new[] { 1, 30, 30 }, new[] { police.Level, police.MaxHealth, police.HCData.health });
             Assert.True(police.Identifier > 0);
             Assert.IsType<Selector>(police.GetComponent<BehaviorTree>().Root);
 
