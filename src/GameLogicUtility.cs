@@ -113,11 +113,12 @@ public static class GameLogicUtility
     }
 
     /// <summary>
-    /// Crash damage between two bodies: the impulse (reduced mass times relative speed) over 100
+    /// Crash damage between two bodies: the impulse (reduced mass times relative speed) on the scale of a wall's
+    /// damage (WallController: mass 1500 at 60 gives 25)
     /// </summary>
     public static int CalculateVehicleCrashDamage(float mass_a, float mass_b, Vector3 relative_velocity)
     {
-        return Mathf.RoundToInt(mass_a * mass_b / (mass_a + mass_b) * relative_velocity.magnitude * 0.01f);
+        return Mathf.RoundToInt(mass_a * mass_b / (mass_a + mass_b) * relative_velocity.magnitude * 0.000278f);
     }
 #endregion
 

@@ -31,8 +31,8 @@ public class ObjectPoolManager : MonoBehaviour
 
     /// <summary>
     /// A row of the pool table: the pool's name, its group, how many objects it starts with, whether its objects
-    /// belong to a run, the game components each object carries, and optionally its layer's name and the behaviour
-    /// tree its BehaviorTree runs
+    /// belong to a run, the game components each object carries, and optionally its layer's name, its Rigidbody's
+    /// mass and the behaviour tree its BehaviorTree runs
     /// </summary>
     private class PoolInfo
     {
@@ -43,6 +43,7 @@ public class ObjectPoolManager : MonoBehaviour
         public string[] Components;
         public Dictionary<string, string[]> Children;
         public string Layer;
+        public float Mass;
         public JObject Tree;
     }
 
@@ -184,6 +185,8 @@ public class ObjectPoolManager : MonoBehaviour
             }
         foreach (string type_name in pool.Info.Components)
             go.AddComponent(ComponentType(type_name));
+        if (pool.Info.Mass > 0.0f)
+            go.GetComponent<Rigidbody>().mass = pool.Info.Mass;
         if (pool.Info.Tree != null)
             go.GetComponent<BehaviorTree>().Root = CreateTask(pool.Info.Tree, new Dictionary<string, object>());
         go.SetActive(false);

@@ -135,6 +135,16 @@ public abstract class VehicleController : MonoBehaviour
         this.SendCrashEvent(collision.gameObject, other - (this._rigidbody != null ? this._rigidbody.velocity : Vector3.zero));
     }
 
+    /// <summary>
+    /// A floor the car drives onto slows it by its modifier
+    /// </summary>
+    protected virtual void OnTriggerEnter(Collider other)
+    {
+        FloorEnvironments floor = other.GetComponent<FloorEnvironments>();
+        if (floor != null)
+            this.AddSpeedModifier(floor.Modifier);
+    }
+
     protected virtual void OnDrawGizmos()
     {
     }
@@ -168,7 +178,8 @@ public abstract class VehicleController : MonoBehaviour
 #region Speed Modifiers
     /// <summary>
     /// A speed change: a top speed of that value or a ratio the top speed is multiplied by, and values added to it
-    /// (FFSValue while the wheels are straight, SFSValue while they steer), until its time runs out
+    /// (FFSValue while the wheels are straight, SFSValue while they steer), until its time runs out (unless it is
+    /// removed by hand)
     /// </summary>
     public void AddSpeedModifier(Common.VehicleModInfo mod)
     {
@@ -182,7 +193,7 @@ public abstract class VehicleController : MonoBehaviour
             Common.VehicleModInfo mod = this._speedModifiers[i];
             mod.TimeElapsed += Time.deltaTime;
             this._speedModifiers[i] = mod;
-            if (mod.DisappearType == Common.VehicleModInfo.EDisappearType.Time && mod.TimeElapsed > mod.Duration)
+            if (mod.DisappearType != Common.VehicleModInfo.EDisappearType.Manual && mod.TimeElapsed > mod.Duration)
                 this._speedModifiers.RemoveAt(i);
         }
     }

@@ -35,7 +35,6 @@ namespace Game.Tests
         private static HostileCitizen SpawnPolice(Vector3 position)
         {
             GameObject go = ObjectPoolManager.Instance.GetGameObject("Police_01");
-            go.GetComponent<Rigidbody>().mass = 1000f;
             go.transform.position = position;
             HostileCitizen police = go.GetComponent<HostileCitizen>();
             police.MaxHealth = 1000;
@@ -141,8 +140,7 @@ namespace Game.Tests
 
             List<int> variations = HealthOf(police);
             int texts = UIManager.Instance.TransformCanvas3D.GetComponentsInChildren<InGameFloatingHealth>().Length;
-            player.GetComponent<Rigidbody>().mass = 1000f;
-            player.GetComponent<Rigidbody>().velocity = player.transform.forward * 20f;
+            player.GetComponent<Rigidbody>().velocity = player.transform.forward * 70f;
             EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(police.gameObject));
             Game.Frames(1);
             Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police.transform.position; e.Radius = 5; e.Damage = 30; });
@@ -180,11 +178,11 @@ namespace Game.Tests
             Assert.Equal(new[] { -10 }, variations);
 
             crash(car, 0f, new Vector3(1, 0, 0));
-            crash(car, 0f, new Vector3(30, 0, 0));
+            crash(car, 0f, new Vector3(60, 0, 0));
             Assert.Single(variations);
             Game.Frames(40);
-            crash(car, 0f, new Vector3(30, 0, 0));
-            Assert.Equal(-150, variations[1]);
+            crash(car, 0f, new Vector3(60, 0, 0));
+            Assert.Equal(-10, variations[1]);
 
             var dead = Game.Hear<EvntCitizenDead>();
             Attack(police, 5000);
@@ -222,6 +220,58 @@ namespace Game.Tests
             Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
             Game.RunUntil(() => PoliceOut().Count == 2, 60);
             Assert.Equal(2, GameManager.Instance.CrimeLevel);
+        }
+
+        // The police car the crime level brings out.
+        private static HostileCitizen PoliceComesOut()
+        {
+            Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
+            Game.RunUntil(() => PoliceOut().Count == 1, 60);
+            return PoliceOut()[0];
+        }
+
+        [Fact]
+        public void RammingAPoliceCarAtDrivingSpeedTakesTensOfItsHealthOnceASecondSoTheSecondRamKillsIt()
+        {
+            GameObject player = Game.StartRun().gameObject;
+            HostileCitizen police = PoliceComesOut();
+            List<int> variations = HealthOf(police);
+            var dead = Game.Hear<EvntCitizenDead>();
+            System.Action ram = () =>
+            {
+                player.GetComponent<Rigidbody>().velocity = player.transform.forward * 70f;
+                police.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(police.gameObject));
+                Game.Frames(1);
+            };
+
+            ram();
+            ram();
+            Assert.Equal(new[] { -15 }, variations);
+            Game.Frames(30);
+            ram();
+            Game.Frames(1);
+            Assert.Equal(new[] { -15, -15 }, variations);
+            Assert.Equal(ECitizenType.Police, Assert.Single(dead).Type);
+        }
+
+        [Fact]
+        public void TwoPoliceCarsOneBlastKillsAreEachCountedByTheirOwnIdentifierAndBothReplaced()
+        {
+            Game.StartRun();
+            PoliceComesOut();
+            Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
+            Game.RunUntil(() => PoliceOut().Count == 2, 60);
+            List<HostileCitizen> police = PoliceOut();
+            police[1].transform.position = police[0].transform.position + new Vector3(2, 0, 0);
+            int[] killed = police.Select(p => p.Identifier).OrderBy(i => i).ToArray();
+            var dead = new List<int>();
+            EventManager.Instance.AddListener<EvntCitizenDead>(e => dead.Add(e.Identifier));
+
+            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.All; e.Position = police[0].transform.position; e.Radius = 5; e.Damage = 100; });
+            Game.Frames(1);
+            Assert.Equal(killed, dead.OrderBy(i => i));
+            Game.RunUntil(() => PoliceOut().Count == 2 && PoliceOut().All(p => !killed.Contains(p.Identifier)), 10);
         }
 
         [Fact]

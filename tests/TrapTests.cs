@@ -13,8 +13,11 @@ namespace Game.Tests
             GameObject go = ObjectPoolManager.Instance.GetGameObject(pool);
             if (go == null)
             {
-                for (var load = ObjectPoolManager.Instance.LoadGroup(3); load.MoveNext();) { }
-                go = ObjectPoolManager.Instance.GetGameObject(pool);
+                for (int group = 2; group <= 3 && go == null; group++)
+                {
+                    for (var load = ObjectPoolManager.Instance.LoadGroup(group); load.MoveNext();) { }
+                    go = ObjectPoolManager.Instance.GetGameObject(pool);
+                }
             }
             go.transform.position = position;
             return go.GetComponent<T>();
@@ -64,6 +67,23 @@ namespace Game.Tests
             Game.Frames(30);
             Trigger(spike, player);
             Assert.Equal(health - 20, GameManager.Instance.PlayerHealth);
+        }
+
+        [Fact]
+        public void AnOilFloorGoesBackToItsPoolOnContactButSlowsTheCarForItsDuration()
+        {
+            PlayerVehicleController car = Game.StartRun();
+            Game.Frames(60);
+            FloorEnvironments oil = Spawn<FloorEnvironments>("Floor_Oil_01", car.transform.position);
+            oil.OnUsed(null);
+
+            EngineLoop.SendMessage(car.gameObject, "OnTriggerEnter", oil.GetComponent<Collider>());
+            Trigger(oil, car.gameObject);
+            Assert.False(oil.gameObject.activeSelf);
+            Game.Frames(30);
+            Assert.Equal(42f, car.Speed, 1);
+            Game.Frames(60);
+            Assert.Equal(70f, car.Speed, 1);
         }
 
         [Fact]

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 namespace Common
 {
     /// <summary>
-    /// The game-wide event bus: listeners per event type, one reusable event instance per type, queued events
-    /// delivered on the manager's next frame and triggered ones at once.
+    /// The game-wide event bus: listeners per event type, one reusable event instance per type (a new one while that
+    /// one waits in the queue), queued events delivered on the manager's next frame and triggered ones at once.
     /// </summary>
     public class EventManager : MonoBehaviour
     {
@@ -36,7 +36,8 @@ namespace Common
 
         public T GetEvent<T>() where T : GameEvent, new()
         {
-            return this._listeners.GetEvent<T>();
+            T e = this._listeners.GetEvent<T>();
+            return this._queue.Contains(e) ? new T() : e;
         }
 
         public void QueueEvent(GameEvent e)
