@@ -199,9 +199,7 @@ namespace Game.Tests
             Game.Frames(10);
             Assert.Empty(PoliceOut());
 
-            Attack(Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10), 20);
-            Game.RunUntil(() => PoliceOut().Count == 1, 60);
-            HostileCitizen police = PoliceOut()[0];
+            HostileCitizen police = PoliceComesOut();
             Vector3 view = CoreManager.Instance.GameCamera.WorldToViewportPoint(police.transform.position);
             Assert.True(view.x < 0 || view.x > 1 || view.y < 0 || view.y > 1);
             Assert.Equal("police_01", police.HCData.Key);
