@@ -159,6 +159,8 @@ namespace Host
             SEQSelection selection = grid.AddComponent<SEQSelection>();
             selection.ColsCount = 4;
             selection.Offset = new Vector2(120, 120);
+            selection.SetSelectionHeight = 480;
+            selection.CategorySelectionHeight = 600;
             GameObject info = Node(panel, "SEQ Information");
             Path(info, "Navigation/Text", typeof(TMPro.TextMeshProUGUI));
             Path(info, "Body", typeof(Animator));

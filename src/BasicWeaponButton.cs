@@ -38,6 +38,17 @@ public class BasicWeaponButton : MonoBehaviour, IPointerDownHandler
 		EventManager.Instance.AddListener<EvntPlayerActivateBasicWeapon>(OnEvent);
 		EventManager.Instance.AddListener<EvntPlayerDeactivateBasicWeapon>(OnEvent);
 	}
+
+	void OnDestroy()
+	{
+		// The event manager may already be gone when this object is destroyed at shutdown.
+		if (EventManager.Instance != null)
+		{
+			EventManager.Instance.RemoveListener<EvntGameSelectVehicle>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntPlayerActivateBasicWeapon>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntPlayerDeactivateBasicWeapon>(OnEvent);
+		}
+	}
 	
     // Update is called once per frame
     void Update()

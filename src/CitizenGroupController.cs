@@ -174,7 +174,8 @@ public class CitizenGroupController : ObjectPoolEntry
     public IEnumerator CitizenDeactivationProcess()
     {
         int count = 0;
-        foreach (KeyValuePair<int, GameObject> elem in _citizens)
+        // A copy: a citizen's death removes it from _citizens while this waits at a yield.
+        foreach (KeyValuePair<int, GameObject> elem in _citizens.ToList())
         {
             if (elem.Value != null)
             {
@@ -201,7 +202,7 @@ public class CitizenGroupController : ObjectPoolEntry
 		float theta = 0.0f;
 		float x = Radius * Mathf.Cos(theta);
 		float z = Radius * Mathf.Sin(theta);
-		Vector3 point = transform.position + new Vector3(x, y, z);
+		Vector3 point = new Vector3(transform.position.x + x, y, transform.position.z + z);
 		Vector3 start_point = point;
 		Vector3 line_end = point;
 		
@@ -211,7 +212,7 @@ public class CitizenGroupController : ObjectPoolEntry
 			x = Radius * Mathf.Cos(theta);
 			z = Radius * Mathf.Sin(theta);
 			
-			line_end = transform.position + new Vector3(x, y, z);
+			line_end = new Vector3(transform.position.x + x, y, transform.position.z + z);
 			
 			Gizmos.DrawLine(point, line_end);
 			point = line_end;

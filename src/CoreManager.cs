@@ -2040,8 +2040,9 @@ public class CoreManager : MonoBehaviour
         if (this.GetVehicleData(vehicle_key, out data) == false || data == null)
             return;
 
-        if (this._save.Like >= data.retal_price)
-            this._save.Like -= data.retal_price;
+        if (this._save.Like < data.retal_price)
+            return;
+        this._save.Like -= data.retal_price;
 
         this._save.RentedSlotIndex = slot_index;
 
@@ -4121,7 +4122,11 @@ public class CoreManager : MonoBehaviour
 
         // 자동차 로드 요청
         GameObject vehicle = GameManager.Instance.LoadVehicle();
-        if (vehicle == null) yield break;
+        if (vehicle == null)
+        {
+            this._onGameStartProgress = false;
+            yield break;
+        }
         
         // CameraController: Just Follow V2.0
         if (this._ctrlGameCamera != null)
@@ -4440,6 +4445,8 @@ public class CoreManager : MonoBehaviour
         {
             region_info.Unlocked = true;
         }
+        else
+            return;
         this.UpdateRegionInfo(e.RegionKey, region_info);
 
         GDERegionData data = this.GetRegionData(e.RegionKey);

@@ -209,6 +209,12 @@ public class ExplosiveBuildingController : ObjectPoolEntry
         }
 
 
+        // Only the first hit sets it off; a blazing or destroyed building ignores later ones.
+        if (_phase != PhaseType.Normal)
+        {
+            return;
+        }
+
         GameObject target = other.attachedRigidbody.gameObject;
         int layer = target.layer;
         if (layer == LayerMask.NameToLayer("Player") ||

@@ -102,8 +102,9 @@ public class GUIModalDialogue : MonoBehaviour {
             info.Message = question;
             info.YesAction = null;
             info.NoAction = null;
-            // A non-null OKAction is what makes CloseDialogue replay this entry as an OK dialog.
-            info.OKAction = ok_action;
+            // A non-null OKAction is what makes CloseDialogue replay this entry as an OK dialog, so a
+            // null action is kept as one that does nothing.
+            info.OKAction = ok_action ?? delegate { };
             if (this._dialogueQueue != null) {
                 this._dialogueQueue.Add(info);
             }

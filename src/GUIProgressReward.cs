@@ -100,11 +100,13 @@ public class GUIProgressReward : MonoBehaviour {
 
 			_rttrProgressGauge.sizeDelta = new Vector2 (width, height);
 
-            if (CheckExceedProgressThreshold(platformData, nextIndex, currentViewer))
+            while (CheckExceedProgressThreshold(platformData, nextIndex, currentViewer))
             {
-                // nextIndex is 1-based, hence the -1 for the list. Since nextIndex never advances,
-                // only that one reward can be ticked here.
+                // nextIndex is 1-based, hence the -1 for the list. It then moves on to the next
+                // pending reward past the count so far, so each passed reward is ticked.
                 MarkAchieved(nextIndex - 1);
+                prev_platform_info.TotalViewer = currentViewer;
+                nextIndex = CalculateNextRewardIndex(prev_platform_info, platformData);
             }
 
             yield return null;

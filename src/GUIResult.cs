@@ -335,9 +335,11 @@ public class GUIResult : MonoBehaviour
 
 	private IEnumerator RankingProcess()
 	{
-		// wait response
-		while(_receiveRanking == false)
+		// wait response, for two seconds at most
+		float timeElapsed = 0.0f;
+		while(_receiveRanking == false && timeElapsed < 2f)
 		{
+			timeElapsed += Time.deltaTime;
 			yield return null;
 		}
 

@@ -33,6 +33,16 @@ public class HealthBarController : MonoBehaviour
 		EventManager.Instance.AddListener<EvntPlayerUpdateHealth>(OnEvent);
 	}
 
+	private void OnDestroy()
+	{
+		// The event manager may already be gone when this object is destroyed at shutdown.
+		if(EventManager.Instance != null)
+		{
+			EventManager.Instance.RemoveListener<EvntGameSelectVehicle>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntPlayerUpdateHealth>(OnEvent);
+		}
+	}
+
 	//-------------------------------------
 
 	private void UpdateText(int current, int max)

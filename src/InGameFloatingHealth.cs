@@ -114,6 +114,7 @@ public class InGameFloatingHealth : ObjectPoolEntry
         float timeElapsed = 0f;
         float duration = .7f;
         float x = 0f;
+        Vector2 arc = Vector2.zero;
 
         while (timeElapsed < duration)
         {
@@ -124,13 +125,15 @@ public class InGameFloatingHealth : ObjectPoolEntry
             float angrad = ratio * 200f * Mathf.Deg2Rad;
 
             // The position is re-anchored to the owner every frame, so x must hold the total
-            // drift, not a per-frame step.
-            CalculatePosition(false);
+            // drift, not a per-frame step. Without an owner the last frame's arc is taken off
+            // instead.
+            if (!CalculatePosition(false))
+            {
+                _rttr.anchoredPosition -= arc;
+            }
             x += hspeed * Time.deltaTime;
-            Vector2 ap = _rttr.anchoredPosition;
-            ap.x += x;
-            ap.y += Mathf.Sin(angrad) * 30f;
-            _rttr.anchoredPosition = ap;
+            arc = new Vector2(x, Mathf.Sin(angrad) * 30f);
+            _rttr.anchoredPosition += arc;
 
             yield return null;
         }
@@ -195,20 +198,20 @@ public class InGameFloatingHealth : ObjectPoolEntry
             float amount = Mathf.Max(150f - deceleration, 50f) * Time.deltaTime;    // 최소 이동 거리 보장
             moveDistance += amount;
 
-            CalculatePosition(true);
-            // moveDistance is the total rise, added to a freshly re-anchored position.
-            _rttr.localPosition += new Vector3(0f, moveDistance);
+            // moveDistance is the total rise, added to a freshly re-anchored position; without an
+            // owner only this frame's step is added.
+            _rttr.localPosition += new Vector3(0f, CalculatePosition(true) ? moveDistance : amount);
 
             yield return null;
         }
     }
 
-    void CalculatePosition(bool use_offset)
+    bool CalculatePosition(bool use_offset)
     {
         // If the owner is destroyed, the popup keeps its last position instead of following it.
         if (Owner == null || Owner.transform == null)
         {
-            return;
+            return false;
         }
 
         Vector3 wp = Owner.transform.position;
@@ -219,7 +222,7 @@ public class InGameFloatingHealth : ObjectPoolEntry
         // left unchanged.
         if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(_rttrCanvas3D, sp, null, out localPoint))
         {
-            return;
+            return false;
         }
         _rttr.localPosition = localPoint;
 
@@ -227,6 +230,7 @@ public class InGameFloatingHealth : ObjectPoolEntry
         {
             _rttr.localPosition += new Vector3(_offset.x, _offset.y);
         }
+        return true;
     }
 
     Color GetTextColor()

@@ -48,6 +48,15 @@ public class InGameHealthBar : InGameBase
         EventManager.Instance.AddListener<EvntPlayerUpdateHealth>(OnEvent);
     }
 
+    void OnDestroy()
+    {
+        // The event manager may already be gone when this object is destroyed at shutdown.
+        if (EventManager.Instance != null)
+        {
+            EventManager.Instance.RemoveListener<EvntPlayerUpdateHealth>(OnEvent);
+        }
+    }
+
     protected override void Register()
     {
         Common.InGameGUIInfo info = new Common.InGameGUIInfo(this.gameObject, this);
@@ -128,11 +137,12 @@ public class InGameHealthBar : InGameBase
         }
 
         // Each hit restarts the process, so repeated hits keep the lag bar still until 1s after
-        // the last one.
-        StopAllCoroutines();
+        // the last one. Only the lag is stopped: the entry slide goes on.
+        StopCoroutine("HealthBarProcess");
         if (variation > 0)
         {
             // 체력 회복
+            _decrementHealth = current;
             if (_imgHealthDecrement != null)
             {
                 // A heal moves both fills together, so the lag bar never sits below the current
@@ -143,7 +153,7 @@ public class InGameHealthBar : InGameBase
         else
         {
             // 차감
-            StartCoroutine(HealthBarProcess());
+            StartCoroutine("HealthBarProcess");
         }
     }
 

@@ -1292,7 +1292,7 @@ public class InGameResult : MonoBehaviour {
             _rttrRankingPanel.anchoredPosition = _kRankingEnterStartPosition;
         }
         float timeElapsed = 0.0f;
-        while (!_receiveRanking || timeElapsed < 2f) {
+        while (!_receiveRanking && timeElapsed < 2f) {
             timeElapsed += Time.deltaTime;
             yield return null;
         }

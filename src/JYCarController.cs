@@ -22,6 +22,8 @@ public class JYCarController : ObjectPoolEntry
     /********************************************************************/
     private bool _explode;
 
+    private bool _blazed;
+
     private float _exlosionTimer;
 
     /********************************************************************/
@@ -105,8 +107,9 @@ public class JYCarController : ObjectPoolEntry
 
 
         // Only objects tagged "Trap Flame" set the car on fire. Burning leaves the car in place as
-        // a wreck and does not start the explosion timer.
-        if (target.tag.Equals("Trap Flame"))
+        // a wreck and does not start the explosion timer. A car already burned or blowing up is
+        // not set on fire again.
+        if (target.tag.Equals("Trap Flame") && !_blazed && !_explode)
         {
             ProcessBlaze();
         }
@@ -121,6 +124,7 @@ public class JYCarController : ObjectPoolEntry
 
         // States
         _explode = false;
+        _blazed = false;
         _exlosionTimer = 0.0f;
 
 
@@ -161,6 +165,7 @@ public class JYCarController : ObjectPoolEntry
 
     private void ProcessBlaze()
     {
+        _blazed = true;
         ChangeLayer("Dead Vehicle");
         ChangeToDestroyMaterial();
 
@@ -316,7 +321,7 @@ public class JYCarController : ObjectPoolEntry
 
 
         // The timer is not reset here, so later explosions do not delay destruction past 1.5
-        // seconds from the first.
-        _explode = true;
+        // seconds from the first. A burned wreck is only pushed: its destruction was counted.
+        _explode = !_blazed;
     }
 }

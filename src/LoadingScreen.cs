@@ -57,6 +57,15 @@ public class LoadingScreen : MonoBehaviour
 		EventManager.Instance.AddListener<EvntGameInitialLoading> (OnEvent);
     }
 
+    private void OnDestroy()
+    {
+        // The event manager may already be gone when this object is destroyed at shutdown.
+        if (null != EventManager.Instance)
+        {
+            EventManager.Instance.RemoveListener<EvntGameInitialLoading> (OnEvent);
+        }
+    }
+
 	private void OnEvent(EvntGameInitialLoading e)
 	{
 		// Only the InProgress phase updates the screen; other phases are ignored.

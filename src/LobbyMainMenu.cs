@@ -80,6 +80,20 @@ public class LobbyMainMenu : MonoBehaviour
 		EventManager.Instance.AddListener<EvntLobbyVehicleShopFinalize>(OnEvent);
 	}
 
+	void OnDestroy()
+	{
+		// The event manager may already be gone when this object is destroyed at shutdown.
+		if(EventManager.Instance != null) {
+			EventManager.Instance.RemoveListener<EvntLobbyDailyMissionCreated>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyDeliveryPhase>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyDeliveryProgress>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyMenuChange>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyPlatformInfoOpen>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyVehicleShopActivate>(OnEvent);
+			EventManager.Instance.RemoveListener<EvntLobbyVehicleShopFinalize>(OnEvent);
+		}
+	}
+
 	public void ShowPanel()
 	{
 		if(_panel != null) {
@@ -541,7 +555,7 @@ public class LobbyMainMenu : MonoBehaviour
 	void OnEvent(EvntLobbyDeliveryPhase e)
 	{
 		// 이동식 상점 개장 진행 처리.
-		if(UIManager.Instance.CurrentLobbyMenuType != LobbyMenuType.Garage) {
+		if(UIManager.Instance.CurrentLobbyMenuType != LobbyMenuType.Delivery) {
 			return;
 		}
 

@@ -74,6 +74,15 @@ public class LobbyShop: MonoBehaviour
 		EventManager.Instance.AddListener<EvntInputSelectShopProduct>(OnEvent);
 	}
 
+	private void OnDestroy()
+	{
+		// The event manager may already be gone when this object is destroyed at shutdown.
+		if (EventManager.Instance != null)
+		{
+			EventManager.Instance.RemoveListener<EvntInputSelectShopProduct>(OnEvent);
+		}
+	}
+
 	#endregion
 
 	#region Public Methods
@@ -240,6 +249,11 @@ public class LobbyShop: MonoBehaviour
         PurchaseResultInfo info = JsonConvert.DeserializeObject<PurchaseResultInfo>(www_text, setting);
 
 		System.Text.StringBuilder builder = ResourceManager.Instance.StringBuilder;
+		// The builder is shared: cleared once here, it then names every credited product.
+		if (builder != null)
+		{
+			builder.Length = 0;
+		}
 		// Amounts are credited only when result is 1 and purchase data is present; the save,
 		// message and wait-screen release below run either way.
 		if (info.result == 1 && info.PurchaseData != null)
@@ -270,7 +284,6 @@ public class LobbyShop: MonoBehaviour
 
 				if (builder != null)
 				{
-					builder.Length = 0;
 					builder.AppendFormat("{0} ", AssembleProductName(iap.name, count));
 				}
 
@@ -282,6 +295,8 @@ public class LobbyShop: MonoBehaviour
             }
         }
 
+		// Read before the frame passes, as others use the shared builder meanwhile.
+		string names = builder.ToString();
 		CoreManager.Instance.SaveData();
 		// The message is shown one frame after SaveData is called.
 		yield return null;
@@ -289,7 +304,7 @@ public class LobbyShop: MonoBehaviour
 		string skey = "Lobby/iap_purchase_success";
         // Localized strings hold a literal backslash-n, which becomes a real line break here.
         string message = I2.Loc.ScriptLocalization.Get(skey).Replace("\\n", "\n");
-		message = message.Replace("{VALUE}", builder.ToString());
+		message = message.Replace("{VALUE}", names);
 
 		UIManager.Instance.ShowModalPanel(message, () => { return; });
 

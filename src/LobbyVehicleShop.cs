@@ -71,6 +71,15 @@ public class LobbyVehicleShop : LobbyMenu
         EventManager.Instance.AddListener<EvntLobbyVehicleShopBoxOpen>(OnEvent);
     }
 
+    private void OnDestroy()
+    {
+        // The event manager may already be gone when this object is destroyed at shutdown.
+        if (EventManager.Instance != null)
+        {
+            EventManager.Instance.RemoveListener<EvntLobbyVehicleShopBoxOpen>(OnEvent);
+        }
+    }
+
     #endregion /* UNITY EVENT FUNCTIONS */
 
     #region VIRTUAL FUNCTIONS
@@ -854,12 +863,12 @@ public class LobbyVehicleShop : LobbyMenu
                     float rawAmount = Mathf.Max((40.0f - deceleration), 25.0f) * Time.deltaTime;
                     float finalAmount = rawAmount;
 
-                    moveDistance += rawAmount;
-
                     if (rawAmount > (kMoveDistance - moveDistance))
                     {
                         finalAmount = (kMoveDistance - moveDistance);
                     }
+
+                    moveDistance += rawAmount;
 
                     if (info.RttrVariation != null)
                         info.RttrVariation.anchoredPosition += new Vector2(0.0f, finalAmount);

@@ -43,6 +43,7 @@ public class ObjectPoolManager : MonoBehaviour
         public string[] Components;
         public Dictionary<string, string[]> Children;
         public string Layer;
+        public string Tag;
         public float Mass;
         public JObject Tree;
     }
@@ -175,6 +176,8 @@ public class ObjectPoolManager : MonoBehaviour
         GameObject go = new GameObject(pool.Info.Name);
         if (pool.Info.Layer != null)
             go.layer = LayerMask.NameToLayer(pool.Info.Layer);
+        if (pool.Info.Tag != null)
+            go.tag = pool.Info.Tag;
         if (pool.Info.Children != null)
             foreach (KeyValuePair<string, string[]> child in pool.Info.Children)
             {

@@ -377,6 +377,9 @@ public class PeacefulCitizen : Citizen
         if( !MathUtility.IsInsideCircle(_transform.position, e.Position, e.Radius) )
             return;
 
+        if( !_alive )
+            return;
+
         _killer = e.Owner;
         
         PreProcessForDead();

@@ -16,11 +16,21 @@ public class PlayerAudioListener : MonoBehaviour
 
     private void Start()
 	{
-		// Registered in Start, so EventManager.Instance must exist by then. Nothing here removes
+		// Registered in Start, so EventManager.Instance must exist by then. OnDestroy removes
 		// these listeners.
 		EventManager.Instance.AddListener<EvntGameReturnToLobbyProcess>(OnEvent);
         EventManager.Instance.AddListener<EvntGameSelectVehicle>(OnEvent);
 	}
+
+    private void OnDestroy()
+    {
+        // The event manager may already be gone when this object is destroyed at shutdown.
+        if (EventManager.Instance != null)
+        {
+            EventManager.Instance.RemoveListener<EvntGameReturnToLobbyProcess>(OnEvent);
+            EventManager.Instance.RemoveListener<EvntGameSelectVehicle>(OnEvent);
+        }
+    }
 
     private void OnEvent(EvntGameReturnToLobbyProcess e)
     {

@@ -643,6 +643,8 @@ public class PlayerVehicleController : VehicleController {
             }
         }
         if(meshFilter != null) {
+            // The strip this pooled mark showed before is freed, else every reuse leaks a mesh.
+            Destroy(meshFilter.mesh);
             meshFilter.mesh = mesh;
         }
         if(meshRenderer != null) {

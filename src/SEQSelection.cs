@@ -48,6 +48,15 @@ public class SEQSelection : ScrollSelection
         EventManager.Instance.AddListener<EvntInputSelectSEQ>(OnEvent);
     }
 
+    private void OnDestroy()
+    {
+        // The event manager may already be gone when this object is destroyed at shutdown.
+        if (EventManager.Instance != null)
+        {
+            EventManager.Instance.RemoveListener<EvntInputSelectSEQ>(OnEvent);
+        }
+    }
+
     protected override void LoadEntries()
     {
         if (_entries == null) { return; }
@@ -140,14 +149,14 @@ public class SEQSelection : ScrollSelection
         if (_rttrSelectionBack != null)
         {
             var oldvec = _rttrSelectionBack.sizeDelta;
-            _rttrSelectionBack.sizeDelta = new Vector2(oldvec.x, CategorySelectionHeight);
+            _rttrSelectionBack.sizeDelta = new Vector2(oldvec.x, SetSelectionHeight);
         }
 
         if (_rttrSelection != null)
         {
             var oldvec = _rttrSelection.sizeDelta;
             // The scroll area is kept 20 units shorter than its background and never goes below 0.
-            var setHeight = Mathf.Max(0, (CategorySelectionHeight - 20));
+            var setHeight = Mathf.Max(0, (SetSelectionHeight - 20));
             _rttrSelection.sizeDelta = new Vector2(oldvec.x, setHeight);
         }
 

@@ -227,6 +227,10 @@ public class WallController : ObjectPoolEntry
 					int variation = GameLogicUtility.CalculateDamage(tickDamage.MinDamage, tickDamage.MaxDamage);
 					CreateDamageText(tickDamage.DamageType, -variation);
 					ProcessDamage(tickDamage.Owner, variation);
+
+					// A wall returned to the pool has no ticks left to run.
+					if(_tickDamages.Count == 0)
+						return;
 				}
 
 				// ProcessDamage can return the wall to the pool, which clears this list. The count

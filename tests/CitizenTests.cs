@@ -115,10 +115,13 @@ namespace Game.Tests
             EngineLoop.SendMessage(player, "OnCollisionEnter", new Collision(hit.gameObject));
             Game.Frames(30);
             PeacefulCitizen blown = Spawn<PeacefulCitizen>("PC_Girl_01", new Vector3(30, 0, 30), 10);
-            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; });
+            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; e.Owner = player; });
             Assert.True(Triggered(blown, "Fly Away Die"));
+            Game.Frames(5);
+            Game.Send<EvntGameExplosion>(e => { e.TargetType = ETargetType.Citizen; e.Position = new Vector3(31, 0, 30); e.Radius = 5; e.Damage = 5; e.Owner = null; });
             Game.Frames(30);
             Assert.Equal(3, dead.Count);
+            Assert.Same(player, dead[2].Killer);
             Assert.False(hit.gameObject.activeSelf || blown.gameObject.activeSelf);
             Assert.Equal(3, GameManager.Instance.CrimeLevel);
         }
@@ -153,6 +156,14 @@ namespace Game.Tests
             Game.Frames(2);
             Assert.Single(gone);
             Assert.False(police.gameObject.activeSelf);
+
+            // A damage text whose owner is destroyed goes on with its arc where it was
+            RectTransform text = (RectTransform)UIManager.Instance.TransformCanvas3D.GetComponentsInChildren<InGameFloatingHealth>()
+                .Last(f => f.Owner == police.gameObject && f.gameObject.activeSelf).transform;
+            float x = text.anchoredPosition.x;
+            Object.Destroy(police.gameObject);
+            Game.Frames(15);
+            Assert.InRange(text.anchoredPosition.x - x, -60f, 60f);
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace Game.Tests
         // The moving mart opened (progress at its maximum) and entered: its five rewards unveiled
         static LobbyDelivery OpenMart(CoreManager core)
         {
+            Game.Frames(30); // the lobby entered at the garage
             core.ProgressDelivery();
             Assert.True(core.IsOpenMovingMart);
             UIManager.Instance.ChangeLobbyMenu(LobbyMenuType.Delivery);
@@ -41,6 +42,8 @@ namespace Game.Tests
             if (price > 0)
                 GameObject.Find("/UI/UI Manager/Modal Dialogue/Dialogue/YesNo Panel/YES").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Game.RunUntil(() => Panel("Proceed Button").gameObject.activeSelf);
+            // The main menu's back panel is slid out while the roll runs
+            Assert.Equal(150f, ((RectTransform)GameObject.Find("/UI/UI Manager/Main Menu/Panel").transform.Find("Back Panel")).anchoredPosition.x);
             int[] slots = Enumerable.Range(0, 5).Where(i => core.DeliveryRewards[i].Picked && !before[i]).ToArray();
             int slot = Assert.Single(slots);
             DeliveryRewardInfo reward = core.DeliveryRewards[slot];

@@ -195,6 +195,8 @@ namespace Game.Tests
             Assert.Equal(data.retal_price - 1, core.CurrentLike);
             Assert.Equal(-1, core.RentedSlotIndex);
             UIManager.Instance.CloseDialogue();
+            core.RequestRentalVehicle(0);
+            Assert.Equal(-1, core.RentedSlotIndex);
 
             core.UpdateLike(1);
             UIManager.Instance.RequestRentalVehicle(0);

@@ -43,6 +43,12 @@ namespace Game.Tests
             Tap("Panel/Platform Button");
             Assert.Equal(new[] { "rgn_desert_01", "rgn_sf_01", "rgn_arcade_01" }, Regions.GetComponentsInChildren<PlatformRegion>().Select(r => r.RegionKey));
             Assert.False(ActivationOn("rgn_sf_01"));
+            int likes = core.CurrentLike;
+            Game.Send<EvntLobbyRegionActivationRequest>(e => e.RegionKey = "rgn_sf_01");
+            RegionInfo locked;
+            Assert.False(core.GetRegionInfo("rgn_sf_01", out locked) && locked.Unlocked);
+            Assert.Equal(likes, core.CurrentLike);
+            Assert.Equal("plf_desert_local_tv", core.CurrentPlatformKey);
 
             FulfilDesertConditions(core);
             Tap("Platform Window/Close");

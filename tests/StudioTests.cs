@@ -38,6 +38,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "seqset_basic", "seqset_space" }, sets.Select(s => s.DataKey));
             Assert.Equal(new[] { true, false }, sets.Select(s => s.Active));
             Assert.Equal(20, Studio.GetComponentsInChildren<SEQSelectionEntry>().Length);
+            SEQSelection grid = Studio.Find("SEQ Selection").GetComponent<SEQSelection>();
+            Assert.Equal(grid.SetSelectionHeight, ((RectTransform)grid.transform.Find("Backgrounds/Selection")).sizeDelta.y);
 
             TapItem("seq_basic_material_02");
             Assert.True(Studio.Find("SEQ Information").gameObject.activeSelf);

@@ -174,6 +174,25 @@ namespace Game.Tests
             Assert.False(wall.gameObject.activeSelf);
             Assert.Equal(CityObjectType.Common_Wall, destroyed.Single().Type);
             Assert.Equal(likes + 1, GameManager.Instance.CurrentLikeCount);
+
+            // Two tick damages, the later one falling below zero: the wall goes back and its ticks end with it
+            wall = Spawn<WallController>("Wall_01", new Vector3(5, 0, 5));
+            wall.WallMode = true;
+            wall.MaxHealth = 5;
+            wall.OnUsed(null);
+            foreach (HealthType type in new[] { HealthType.Damage_Flame, HealthType.Damage_Poison })
+            {
+                EvntGameTickDamage tick = wall.GetComponent<EventController>().GetEvent<EvntGameTickDamage>();
+                tick.Info = new TickDamageInfo { DamageType = type, Duration = 5, Tick = 0.1f, MinDamage = 10, MaxDamage = 10 };
+                wall.GetComponent<EventController>().Raise(tick);
+            }
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try { Game.Frames(5); }
+            finally { System.Console.SetOut(stdout); }
+            Assert.False(wall.gameObject.activeSelf);
+            Assert.DoesNotContain("Exception", log.ToString());
         }
 
         [Fact]
@@ -244,13 +263,25 @@ namespace Game.Tests
             int health = GameManager.Instance.PlayerHealth;
             int likes = GameManager.Instance.CurrentLikeCount;
 
+            // A car burned by a flame is a wreck counted once, whatever touches or blasts it after
+            JYCarController wreck = Spawn<JYCarController>("JY_Car_01", player.transform.position + new Vector3(8, 0, 0));
+            wreck.OnUsed(null);
+            JYFlameController flame = Spawn<JYFlameController>("Trap_Flame_01", new Vector3(100, 0, 100));
+            flame.OnUsed(null);
+            Trigger(wreck, flame.gameObject);
+            Trigger(wreck, flame.gameObject);
+
             Trigger(building, player);
             Assert.Equal(health - 30, GameManager.Instance.PlayerHealth);
+            Trigger(building, player);
+            Assert.Equal(new[] { 30 }, blasts);
             Game.Frames(95);
+            Trigger(building, player);
             Assert.Equal(new[] { 30, 60 }, blasts);
-            Assert.Single(destroyed, t => t == CityObjectType.Junkyard_BrokenCar);
+            Assert.Equal(2, destroyed.Count(t => t == CityObjectType.Junkyard_BrokenCar));
             Assert.False(car.gameObject.activeSelf);
-            Assert.Equal(likes + 3 + destroyed.Count(t => t == CityObjectType.Common_Wall), GameManager.Instance.CurrentLikeCount);
+            Assert.True(wreck.gameObject.activeSelf);
+            Assert.Equal(likes + 6 + destroyed.Count(t => t == CityObjectType.Common_Wall), GameManager.Instance.CurrentLikeCount);
         }
     }
 }

@@ -50,6 +50,12 @@ namespace Game.Tests
             Assert.True(pvc.Speed > cruise);
             Game.Frames(60);
             Assert.Single(deactivated);
+
+            // The rear wheels' skid marks are pooled: a mark drawn again frees the strip it showed
+            MeshFilter mark = GameManager.Instance.ParentEffects.GetComponentsInChildren<MeshFilter>()[0];
+            Mesh strip = mark.mesh;
+            Game.RunUntil(() => mark.mesh != strip, 120);
+            Assert.True(strip == null);
         }
 
         [Fact]
