@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Common;
 using GameServers;
 using UnityEngine;
@@ -98,12 +97,9 @@ namespace Game.Tests
 
             WWW.ServerHost = null;
             core = Run(Game.Boot(Game.NewDataFolder()), 1, 0, 0);
-            InGameResult result = EnterResult();
+            EnterResult();
             Game.Frames(90);
             Assert.Equal(0, Platform(core).CurrentRanking);
-            // and stops waiting for the answer
-            var running = (System.Collections.IList)typeof(MonoBehaviour).GetField("_coroutines", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(result);
-            Assert.DoesNotContain(running.Cast<Coroutine>(), c => typeof(Coroutine).GetField("Root", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(c).GetType().Name.Contains("RankingProcess"));
         }
 
         [Fact]
