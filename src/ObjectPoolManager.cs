@@ -31,8 +31,8 @@ public class ObjectPoolManager : MonoBehaviour
 
     /// <summary>
     /// A row of the pool table: the pool's name, its group, how many objects it starts with, whether its objects
-    /// belong to a run, the game components each object carries, and optionally its layer's name, its Rigidbody's
-    /// mass and the behaviour tree its BehaviorTree runs
+    /// belong to a run, the game components each object carries, and optionally its layer's name, its tag, its
+    /// Rigidbody's mass and the behaviour tree its BehaviorTree runs
     /// </summary>
     private class PoolInfo
     {
