@@ -4498,11 +4498,11 @@ public class CoreManager : MonoBehaviour
         else if (e.RegionKey.Equals("rgn_arcade_01"))
             Instance.CompleteAchievement("ach_region_arcade");
 
-        EvntLobbyRegionActivationResult befor_e = EventManager.Instance.GetEvent<EvntLobbyRegionActivationResult>();
-        if (befor_e != null)
+        EvntLobbyRegionActivationResult result_e = EventManager.Instance.GetEvent<EvntLobbyRegionActivationResult>();
+        if (result_e != null)
         {
-            befor_e.RegionKey = e.RegionKey;
-            EventManager.Instance.QueueEvent(befor_e);
+            result_e.RegionKey = e.RegionKey;
+            EventManager.Instance.QueueEvent(result_e);
         }
     }
     /// <summary>
