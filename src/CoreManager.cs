@@ -3192,7 +3192,7 @@ public class CoreManager : MonoBehaviour
     /// <summary>
     /// 보상 카테고리에 따라 보상을 지급함 (1: 차량, 2: 플랫폼, 3: 좋아요, 4: 별, 5: 스튜디오 장비)
     /// </summary>
-    private void ProcessItemReward(int category, int int_1, string string_1)
+    private void ProcessItemReward(int category, int amount, string data_key)
     {
         if (category <= 0)
             return;
@@ -3201,23 +3201,23 @@ public class CoreManager : MonoBehaviour
         {
             case 1:
                 GDEVehicleData vehicle_data;
-                if (this.GetVehicleData(string_1, out vehicle_data) && vehicle_data != null)
+                if (this.GetVehicleData(data_key, out vehicle_data) && vehicle_data != null)
                 {
                     this.MarkVehicleOwned(vehicle_data.Key, true);
                     this.ProcessVehicleAchievement(vehicle_data.Key);
                 }
                 break;
             case 2:
-                this.UnlockPlatform(string_1, true);
+                this.UnlockPlatform(data_key, true);
                 break;
             case 3:
-                this.UpdateLike(int_1);
+                this.UpdateLike(amount);
                 break;
             case 4:
-                this.UpdateStar(int_1);
+                this.UpdateStar(amount);
                 break;
             case 5:
-                GDEStudioEquipmentData seq_data = this.GetSEQData(string_1);
+                GDEStudioEquipmentData seq_data = this.GetSEQData(data_key);
                 if (seq_data != null && string.IsNullOrEmpty(seq_data.Key) == false)
                 {
                     StudioEquipmentType seq_type = GameLogicUtility.ConvertToSEQType(seq_data.category);
