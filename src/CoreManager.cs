@@ -982,10 +982,7 @@ public class CoreManager : MonoBehaviour
                 if (vdata.initial == false)
                     continue;
 
-                VehicleInfo info;
-#pragma warning disable 219
-                info = new VehicleInfo();
-#pragma warning restore 219
+                VehicleInfo info = new VehicleInfo();
                 info.DataKey = data_key;
                 info.BrandNew = false;
                 info.Owned = vdata.initial ? true : false;
@@ -1062,10 +1059,7 @@ public class CoreManager : MonoBehaviour
                 if (data == null)
                     continue;
 
-                RegionInfo info;
-#pragma warning disable 219
-                info = new RegionInfo();
-#pragma warning restore 219
+                RegionInfo info = new RegionInfo();
                 info.Unlocked = data.initial;
                 info.AchieveCondition1 = false;
                 info.AchieveCondition2 = false;
@@ -1119,11 +1113,7 @@ public class CoreManager : MonoBehaviour
         if (data == null)
             return;
 
-        RegionInfo info;
-
-#pragma warning disable 219
-        info = new RegionInfo();
-#pragma warning restore 219
+        RegionInfo info = new RegionInfo();
         info.Unlocked = data.initial;
         info.AchieveCondition1 = false;
         info.AchieveCondition2 = false;
@@ -3036,10 +3026,7 @@ public class CoreManager : MonoBehaviour
             int hash = region_data.platform_id_1.GetHashCode();
             if (this._save.Platforms.ContainsKey(hash) == false)
             {
-                PlatformInfo p1_info;
-#pragma warning disable 219
-                p1_info = new PlatformInfo();
-#pragma warning restore 219
+                PlatformInfo p1_info = new PlatformInfo();
                 p1_info.Unlocked = false;
                 p1_info.BrandNew = false;
                 this._save.Platforms.Add(hash, p1_info); // Init
@@ -3050,10 +3037,7 @@ public class CoreManager : MonoBehaviour
             int hash = region_data.platform_id_2.GetHashCode();
             if (this._save.Platforms.ContainsKey(hash) == false)
             {
-                PlatformInfo p2_info;
-#pragma warning disable 219
-                p2_info = new PlatformInfo();
-#pragma warning restore 219
+                PlatformInfo p2_info = new PlatformInfo();
                 p2_info.Unlocked = false;
                 p2_info.BrandNew = false;
                 this._save.Platforms.Add(hash, p2_info); // Init
@@ -3064,10 +3048,7 @@ public class CoreManager : MonoBehaviour
             int hash = region_data.platform_id_3.GetHashCode();
             if (this._save.Platforms.ContainsKey(hash) == false)
             {
-                PlatformInfo p3_info;
-#pragma warning disable 219
-                p3_info = new PlatformInfo();
-#pragma warning restore 219
+                PlatformInfo p3_info = new PlatformInfo();
                 p3_info.Unlocked = false;
                 p3_info.BrandNew = false;
                 this._save.Platforms.Add(hash, p3_info); // Init
@@ -3078,10 +3059,7 @@ public class CoreManager : MonoBehaviour
             int hash = region_data.platform_id_4.GetHashCode();
             if (this._save.Platforms.ContainsKey(hash) == false)
             {
-                PlatformInfo p4_info;
-#pragma warning disable 219
-                p4_info = new PlatformInfo();
-#pragma warning restore 219
+                PlatformInfo p4_info = new PlatformInfo();
                 p4_info.Unlocked = false;
                 p4_info.BrandNew = false;
                 this._save.Platforms.Add(hash, p4_info); // Init
@@ -3092,10 +3070,7 @@ public class CoreManager : MonoBehaviour
             int hash = region_data.platform_id_5.GetHashCode();
             if (this._save.Platforms.ContainsKey(hash) == false)
             {
-                PlatformInfo p5_info;
-#pragma warning disable 219
-                p5_info = new PlatformInfo();
-#pragma warning restore 219
+                PlatformInfo p5_info = new PlatformInfo();
                 p5_info.Unlocked = false;
                 p5_info.BrandNew = false;
                 this._save.Platforms.Add(hash, p5_info); // Init
@@ -3901,10 +3876,7 @@ public class CoreManager : MonoBehaviour
 
         int picked_rt = initial ? 1 : UnityEngine.Random.Range(1, 3); // 1: star, 2: like
 
-        DailyMissionInfo info;
-#pragma warning disable 219
-        info = new DailyMissionInfo();
-#pragma warning restore 219
+        DailyMissionInfo info = new DailyMissionInfo();
         info.ViewerIndex = UnityEngine.Random.Range(0, 36);
         info.Category = picked.category;
         info.SubCategory = picked.sub_category;
