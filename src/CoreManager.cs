@@ -985,7 +985,7 @@ public class CoreManager : MonoBehaviour
                 VehicleInfo info = new VehicleInfo();
                 info.DataKey = data_key;
                 info.BrandNew = false;
-                info.Owned = vdata.initial ? true : false;
+                info.Owned = vdata.initial;
                 this._save.Vehicles.Add(data_key.GetHashCode(), info);
 
                 if (is_first == false)
