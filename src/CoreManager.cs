@@ -2450,9 +2450,9 @@ public class CoreManager : MonoBehaviour
     /// </summary>
     private Rarity PickDeliveryRewardRarity(DeliveryRewardType reward_type)
     {
-        int cmn = 0, rare = 80, epic = 80, lgnd = 50, myth = 30, mythic = 5;
+        int none = 0, common = 80, rare = 80, epic = 50, legendary = 30, myth = 5;
 
-        int index = MathUtility.RandomWeighted(cmn, rare, epic, lgnd, myth, mythic);
+        int index = MathUtility.RandomWeighted(none, common, rare, epic, legendary, myth);
         const int index_min = (int)Rarity.Common;
         const int index_max = (int)Rarity.Myth;
         index = Mathf.Clamp(index, index_min, index_max);
