@@ -140,10 +140,10 @@ public class GUIResult : MonoBehaviour
 		}
 
 		// Count
-		Transform tfmBonusCnt = tfmStar.FindChild("Result/Count");
-		if(tfmBonusCnt != null)
+		Transform tfmResCnt = tfmStar.FindChild("Result/Count");
+		if(tfmResCnt != null)
 		{
-			_txtStarFinal = tfmBonusCnt.GetComponent<TMPro.TextMeshProUGUI>();
+			_txtStarFinal = tfmResCnt.GetComponent<TMPro.TextMeshProUGUI>();
 		}
 	}
 
