@@ -568,9 +568,8 @@ public class InGameResult : MonoBehaviour {
             _txtResultCommissionTitle.SetText(sb.ToString());
         }
         if (_txtResultCommissionCount != null && sb != null) {
-            int commission = _starCommission;
             sb.Length = 0;
-            sb.AppendFormat("-{0:N0}", commission);
+            sb.AppendFormat("-{0:N0}", _starCommission);
             _txtResultCommissionCount.color = new Color(1.0f, 0.102f, 0.0f, 1.0f);
             _txtResultCommissionCount.SetText(sb.ToString());
         }
@@ -654,8 +653,7 @@ public class InGameResult : MonoBehaviour {
     }
 
     private IEnumerator ResultStarCountProcess() {
-        int commission = _starCommission;
-        int finalStarCount = Mathf.Max(0, _originalStarCount - commission);
+        int finalStarCount = Mathf.Max(0, _originalStarCount - _starCommission);
         int current = 0;
         while (current < finalStarCount) {
             float factor = ((finalStarCount - current) * 7.5f) + 10f;
