@@ -1260,8 +1260,8 @@ public class InGameResult : MonoBehaviour {
         _wwwContainer.Add("leaderboard", pdata.lb_name);
         _wwwContainer.Add("userid", CoreManager.Instance.UUID);
         _wwwContainer.Add("score", score.ToString());
-        string http = "http://ranking.example:3000/ranking/add";
-        CoreManager.Instance.Post(http, _wwwContainer, (string text) =>
+        string url = "http://ranking.example:3000/ranking/add";
+        CoreManager.Instance.Post(url, _wwwContainer, (string text) =>
         {
             JsonSerializerSettings jsSetting = new JsonSerializerSettings
             {
