@@ -725,7 +725,7 @@ public class InGameResult : MonoBehaviour {
     #region Reward Methods
 
     private void InitializeRewardPanel() {
-        _rewardGUI = new Dictionary<int, RewardGUI>(5);
+        _rewardGUI = new Dictionary<int, RewardGUI>(Globals.MaxPlatformRewardCount);
         Transform tr_root = transform.FindChild("Panel/Reward");
         if(tr_root != null) {
             _rewardPanel = tr_root.gameObject;
@@ -776,7 +776,7 @@ public class InGameResult : MonoBehaviour {
         if (sb == null) {
             return;
         }
-        for (int idx = 1; idx <= 5; idx++) {
+        for (int idx = 1; idx <= Globals.MaxPlatformRewardCount; idx++) {
             sb.Length = 0;
             sb.AppendFormat("Panel/Reward/Body/Rewards/Slot {0}", idx);
             Transform tr_root_slot = transform.FindChild(sb.ToString());
@@ -882,7 +882,7 @@ public class InGameResult : MonoBehaviour {
         }
 
         // 일반 보상 슬롯 초기화.
-        for (int idx = 1; idx <= 5; idx++) {
+        for (int idx = 1; idx <= Globals.MaxPlatformRewardCount; idx++) {
             UpdateRewardSlot(idx);
         }
 
@@ -1178,7 +1178,7 @@ public class InGameResult : MonoBehaviour {
                 int achieve_this_time = next;
                 next += 1;
                 MarkProgressRewardAchieved(achieve_this_time);
-                for (int idx = 1; idx <= 5; idx++) {   // 일반 보상.
+                for (int idx = 1; idx <= Globals.MaxPlatformRewardCount; idx++) {   // 일반 보상.
                     UpdateRewardSlot(idx);
                 }
                 if (_prevPlatformInfo.AchieveReward6) {     // 최종 보상.
