@@ -655,12 +655,12 @@ public class GameManager : MonoBehaviour
             this.StartCoroutine(this.DeactivateBasicWeapon(duration));
         }
 
-        EvntPlayerActivateBasicWeapon a = EventManager.Instance.GetEvent<EvntPlayerActivateBasicWeapon>();
-        a.Success = success;
-        a.Duration = duration;
-        a.RemainCount = max - this._basicWeaponCount;
-        a.SpeedModifier = kBasicWeaponSpeedRatio;
-        EventManager.Instance.QueueEvent(a);
+        EvntPlayerActivateBasicWeapon activation = EventManager.Instance.GetEvent<EvntPlayerActivateBasicWeapon>();
+        activation.Success = success;
+        activation.Duration = duration;
+        activation.RemainCount = max - this._basicWeaponCount;
+        activation.SpeedModifier = kBasicWeaponSpeedRatio;
+        EventManager.Instance.QueueEvent(activation);
     }
 
     private System.Collections.IEnumerator DeactivateBasicWeapon(float duration)
