@@ -25,7 +25,7 @@ namespace UnityEngine
         // Set by the host (its --data option) or a test: the folder the game writes its save to.
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
         public static bool IsQuitting { get; private set; }
-        public static event Action Quitting;
+        public static event Action quitting;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void Quit()
         {
             IsQuitting = true;
-            if (Quitting != null) Quitting();
+            if (quitting != null) quitting();
         }
     }
 
