@@ -42,38 +42,38 @@ namespace Host
             return 0;
         }
 
-        static bool Run(List<string> w)
+        static bool Run(List<string> words)
         {
-            switch (w[0])
+            switch (words[0])
             {
                 case "frames":
-                    EngineLoop.RunFrames(w.Count > 1 ? int.Parse(w[1]) : 1, kFrame);
+                    EngineLoop.RunFrames(words.Count > 1 ? int.Parse(words[1]) : 1, kFrame);
                     break;
                 case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     EngineLoop.RunFrame(kFrame);
                     break;
                 case "tap":
-                    Tap(Find(w[1]), w.Count > 2 ? w[2] : null, w.Skip(3).ToList());
+                    Tap(Find(words[1]), words.Count > 2 ? words[2] : null, words.Skip(3).ToList());
                     EngineLoop.RunFrame(kFrame);
                     break;
                 case "type":
-                    Find(w[1]).GetComponent<TMPro.TMP_InputField>().text = w.Count > 2 ? w[2] : "";
+                    Find(words[1]).GetComponent<TMPro.TMP_InputField>().text = words.Count > 2 ? words[2] : "";
                     EngineLoop.RunFrame(kFrame);
                     break;
                 case "collide":
-                    EngineLoop.SendMessage(Find(w[1]), "OnCollisionEnter", new Collision(Find(w[2])));
+                    EngineLoop.SendMessage(Find(words[1]), "OnCollisionEnter", new Collision(Find(words[2])));
                     EngineLoop.RunFrame(kFrame);
                     break;
                 case "trigger":
-                    EngineLoop.SendMessage(Find(w[1]), "OnTriggerEnter", Find(w[2]).GetComponentInChildren<Collider>());
+                    EngineLoop.SendMessage(Find(words[1]), "OnTriggerEnter", Find(words[2]).GetComponentInChildren<Collider>());
                     EngineLoop.RunFrame(kFrame);
                     break;
                 case "show":
-                    Console.WriteLine(w[2] + " = " + Format(Resolve(Find(w[1]), w[2])));
+                    Console.WriteLine(words[2] + " = " + Format(Resolve(Find(words[1]), words[2])));
                     break;
                 case "tree":
-                    PrintTree(w.Count > 1 ? Find(w[1]).transform : null);
+                    PrintTree(words.Count > 1 ? Find(words[1]).transform : null);
                     break;
                 case "quit":
                     return false;
