@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local user who signs in, achievements and scores kept in memory for the run, UIs that show nothing.
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local user who signs in, achievements and scores kept in memory for the run.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
