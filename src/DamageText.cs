@@ -98,12 +98,12 @@ public class DamageText : ObjectPoolEntry
         Vector3 horizontal = _flyingDirection * (HorizontalSpeed * Time.deltaTime);
         Vector3 position = _transform.position + horizontal;
 
-        float equipoise = VerticalSpeed * _timeElapsed;
-        float acceleration = _kGravity * 0.5f * _timeElapsed * _timeElapsed;
+        float rise = VerticalSpeed * _timeElapsed;
+        float fall = _kGravity * 0.5f * _timeElapsed * _timeElapsed;
         // Height is recomputed from elapsed time, not summed step by step, so frame rate does not
         // change the arc. With VerticalSpeed 10, after 0.5 s it is 10*0.5 - 20*0.5*0.25 = 2.5
         // above the start.
-        position.y = equipoise - acceleration + _initialPosition.y;
+        position.y = rise - fall + _initialPosition.y;
 
         _transform.position = position;
     }
