@@ -9,7 +9,7 @@ public class CanObstruct : Conditional
 	public SharedVector3 Destination;
 
 	Transform _transform;
-	float _distanceCache;
+	float _sqrObstructDistance;
 
 	public override void OnAwake()
 	{
@@ -18,7 +18,7 @@ public class CanObstruct : Conditional
 
 	public override void OnStart()
 	{
-		_distanceCache = ObstructDistance.Value * ObstructDistance.Value;
+		_sqrObstructDistance = ObstructDistance.Value * ObstructDistance.Value;
 	}
 
 	public override TaskStatus OnUpdate()
@@ -48,7 +48,7 @@ public class CanObstruct : Conditional
 			return false;
 
 		float dsqr = (_transform.position - tr_target.position).sqrMagnitude;
-		if(dsqr > _distanceCache)
+		if(dsqr > _sqrObstructDistance)
 			return false;
 
 		return true;
