@@ -284,12 +284,12 @@ public class TrapSpiderMine : TrapController
 			return;
 
 		// The damage is rolled again for each explosion, between the minimum and maximum.
-		int kDamage = GameLogicUtility.CalculateDamage(_kMinDamage, _kMaxDamage);
+		int damage = GameLogicUtility.CalculateDamage(_kMinDamage, _kMaxDamage);
 
 		eventGameExplosion.Owner = gameObject;
 		eventGameExplosion.TargetType = Common.ETargetType.All;
 		eventGameExplosion.Position = _transform.position;
-		eventGameExplosion.Damage = kDamage;
+		eventGameExplosion.Damage = damage;
 		eventGameExplosion.Radius = _kExplosionRadius;
 		eventGameExplosion.ExplosionForce = _kExplosionForce;
 		eventGameExplosion.ExplosionUpwardModifier = _kExplosionUpwardModifier;
