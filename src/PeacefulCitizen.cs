@@ -313,11 +313,9 @@ public class PeacefulCitizen : Citizen
             timer       += Time.deltaTime;
             time_ratio  = timer / info.Duration;
 
-            float ratio     = time_ratio;
-
             // Distance follows log10(6r + 1.085): about 0.035 at r = 0 and 0.85 at r = 1. Movement
             // starts fast and eases out, covering about 85% of the rolled distance.
-            float x         = ratio * 6 + 1.085f;
+            float x         = time_ratio * 6 + 1.085f;
             float dist_ratio = Mathf.Log10(x);
 
             position.x          = start.x + direction.x * distance * dist_ratio;
