@@ -296,21 +296,21 @@ public class PlatformRegion : SelectionEntry, IPointerDownHandler, IPointerClick
         switch (index)
         {
             case 1:
-                conditionType = (int)regionData.unlock_condition1;
-                conditionValue = (int)regionData.unlock_condition1_int_1;
-                conditionData = (string)regionData.unlock_condition1_string_1;
+                conditionType = regionData.unlock_condition1;
+                conditionValue = regionData.unlock_condition1_int_1;
+                conditionData = regionData.unlock_condition1_string_1;
                 break;
 
             case 2:
-                conditionType = (int)regionData.unlock_condition2;
-                conditionValue = (int)regionData.unlock_condition2_int_1;
-                conditionData = (string)regionData.unlock_condition2_string_1;
+                conditionType = regionData.unlock_condition2;
+                conditionValue = regionData.unlock_condition2_int_1;
+                conditionData = regionData.unlock_condition2_string_1;
                 break;
 
             case 3:
-                conditionType = (int)regionData.unlock_condition3;
-                conditionValue = (int)regionData.unlock_condition3_int_1;
-                conditionData = (string)regionData.unlock_condition3_string_1;
+                conditionType = regionData.unlock_condition3;
+                conditionValue = regionData.unlock_condition3_int_1;
+                conditionData = regionData.unlock_condition3_string_1;
                 break;
 
             default:
