@@ -251,8 +251,8 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         if (!valid)
             return;
 
-        GameDataEditor.GDEPlatformData xdata = CoreManager.Instance.GetPlatformData(DataKey);
-        if (xdata == null)
+        GameDataEditor.GDEPlatformData platformData = CoreManager.Instance.GetPlatformData(DataKey);
+        if (platformData == null)
             return;
 
         if(_progress != null)
@@ -309,7 +309,7 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         // Progress is measured against the sixth reward threshold and clamped to 0..1. Example:
         // 2,500 viewers against 10,000 gives 0.25, shown as "25%", and a 200-wide gauge becomes 50
         // wide.
-        float percent = Mathf.Clamp01((float)platformInfo.TotalViewer / (float)xdata.reward_6_threshold);
+        float percent = Mathf.Clamp01((float)platformInfo.TotalViewer / (float)platformData.reward_6_threshold);
         // Floored, so 99.9% shows as "99%" and "100%" appears only once the threshold is reached.
         int intPercent = Mathf.FloorToInt(percent * 100.0f);
         float positionX = percent * _kDefaultProgressGaugeWidth;

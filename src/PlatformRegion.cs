@@ -70,8 +70,8 @@ public class PlatformRegion : SelectionEntry, IPointerDownHandler, IPointerClick
             return;
         }
 
-        GameDataEditor.GDERegionData xdata = CoreManager.Instance.GetRegionData(RegionKey);
-        if (xdata == null)
+        GameDataEditor.GDERegionData regionData = CoreManager.Instance.GetRegionData(RegionKey);
+        if (regionData == null)
         {
             return;
         }
