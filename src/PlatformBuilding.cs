@@ -102,10 +102,9 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         // Stopping the group first keeps rapid reselection from stacking overlapping selection
         // sounds.
         MasterAudio.StopAllOfSound("Platform_Selection");
-        var dataKey = DataKey;
         // The data key is passed as the variation name, so each platform plays its own variation
         // within the Platform_Selection group.
-        MasterAudio.PlaySoundAndForget("Platform_Selection", 1.0f, null, 0.0f, dataKey);
+        MasterAudio.PlaySoundAndForget("Platform_Selection", 1.0f, null, 0.0f, DataKey);
     }
 
     /// <summary>
