@@ -331,8 +331,8 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
     /// </summary>
     private bool IsCurrentActivatedPlatform()
     {
-        var clickData = CoreManager.Instance.CurrentPlatformKey;
-        return clickData.Equals(DataKey);
+        var currentDataKey = CoreManager.Instance.CurrentPlatformKey;
+        return currentDataKey.Equals(DataKey);
     }
 
     /// <summary>
