@@ -90,7 +90,7 @@ public class SEQSelection : ScrollSelection
             {
                 // The first argument runs 0..ColsCount-1 and the second grows on each wrap. With
                 // ColsCount 4, items 0-3 get (0..3, 0) and item 4 gets (0, 1).
-                rt.anchoredPosition = CalculateEntryPosition(row_count, col_count);
+                rt.anchoredPosition = CalculateEntryPosition(col_count, row_count);
                 rt.localScale = Vector3.one;
             }
 
@@ -104,13 +104,13 @@ public class SEQSelection : ScrollSelection
             }
             _entries.Add(go);
 
-            row_count++;
+            col_count++;
             // If ColsCount is 0 or less, this test always passes after the increment, so every
             // entry starts a new line.
-            if (row_count >= ColsCount)
+            if (col_count >= ColsCount)
             {
-                row_count = 0;
-                col_count++;
+                col_count = 0;
+                row_count++;
             }
         }
     }
