@@ -515,12 +515,12 @@ public class LobbyMainMenu : MonoBehaviour
 		// after moving mart. At most one is shown per call.
 		if(CoreManager.Instance.IsOpenMovingMart)
 		{
-			var foundType = UserBehaviourCheckType.Tutorial_Ingame_UI;
-			var genericType = UserBehaviourCheckType.Tutorial_Lobby_MovingMart;
-			if(CoreManager.Instance.IsDoneUserBehaviour(foundType) && 
-				!CoreManager.Instance.IsDoneUserBehaviour(genericType)) 
+			var ingameUIType = UserBehaviourCheckType.Tutorial_Ingame_UI;
+			var movingMartType = UserBehaviourCheckType.Tutorial_Lobby_MovingMart;
+			if(CoreManager.Instance.IsDoneUserBehaviour(ingameUIType) && 
+				!CoreManager.Instance.IsDoneUserBehaviour(movingMartType)) 
 			{
-				UIManager.Instance.ShowTutorial(genericType, false, 0.0f);
+				UIManager.Instance.ShowTutorial(movingMartType, false, 0.0f);
 				return;
 			}
 		}
