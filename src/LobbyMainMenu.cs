@@ -191,10 +191,10 @@ public class LobbyMainMenu : MonoBehaviour
 	{
 		var userBehaviourType = UserBehaviourCheckType.VehicleShop_FreeDraw;
 
-		bool bOpen = CoreManager.Instance.IsDoneUserBehaviour(userBehaviourType);
+		bool bFreeDrawDone = CoreManager.Instance.IsDoneUserBehaviour(userBehaviourType);
 		if(_vehicleShopFreeBubble != null) {
 			// The free-draw bubble shows until the free draw behaviour is recorded as done.
-			_vehicleShopFreeBubble.SetActive(!bOpen);
+			_vehicleShopFreeBubble.SetActive(!bFreeDrawDone);
 		}
 	}
 
