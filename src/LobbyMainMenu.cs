@@ -104,8 +104,8 @@ public class LobbyMainMenu : MonoBehaviour
 	void AssignMode(LobbyMenuType current, LobbyMenuType prev)
 	{			
 		// StopCoroutine with a string halts only coroutines started by that same name, so the menu
-		// and back slides must keep being started by name. The money slide at 110 is not stopped
-		// here.
+		// and back slides must keep being started by name. The money slide started below is not
+		// stopped here.
 		StopCoroutine("SlideMenuPanelProcess");
 		StopCoroutine("SlideBackPanelProcess");
 
