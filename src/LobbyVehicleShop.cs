@@ -190,8 +190,8 @@ public class LobbyVehicleShop : LobbyMenu
         }
         else
         {
-            string canvasPath = "Lobby/modal_not_enough_star";
-            string message = ScriptLocalization.Get(canvasPath).Replace("\\n", "\n");
+            string localKey = "Lobby/modal_not_enough_star";
+            string message = ScriptLocalization.Get(localKey).Replace("\\n", "\n");
 
             UnityAction okAction = new UnityAction(() => {
                 UIManager.Instance.ShowShopPanel();
