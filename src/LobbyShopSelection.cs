@@ -59,7 +59,7 @@ public class LobbyShopSelection : ScrollSelection
                 continue;
             }
 
-            RectTransform transform = selection_game_object.GetComponent<RectTransform>();
+            RectTransform rttr = selection_game_object.GetComponent<RectTransform>();
 
             ShopSelectionEntry entry = selection_game_object.GetComponent<ShopSelectionEntry>();
             if (entry != null)
@@ -70,10 +70,10 @@ public class LobbyShopSelection : ScrollSelection
                 entry.OnUsed(_rttrContents);
             }
 
-            if (transform != null)
+            if (rttr != null)
             {
-                transform.anchoredPosition = CalculateEntryPosition(i, 0);
-                transform.localScale = Vector3.one;
+                rttr.anchoredPosition = CalculateEntryPosition(i, 0);
+                rttr.localScale = Vector3.one;
             }
 
             _entries.Add(selection_game_object);
