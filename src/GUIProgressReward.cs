@@ -258,7 +258,7 @@ public class GUIProgressReward : MonoBehaviour {
 			if (reward.IconImage != null) {
 				Sprite icon = null;
 				switch (category) {
-				case 1:
+				case (int)RewardCategory.Vehicle:
 					_vehicleDataCache = new GameDataEditor.GDEVehicleData (rewardKey);
 					// The icon is set only when the loaded entry has a non-empty Key. Otherwise
 					// the image gets a null sprite.
@@ -268,7 +268,7 @@ public class GUIProgressReward : MonoBehaviour {
 					}
 					break;
 
-                case 2:
+                case (int)RewardCategory.Platform:
                     _platformDataCache = new GameDataEditor.GDEPlatformData(rewardKey);
                     if (_platformDataCache != null && !string.IsNullOrEmpty(_platformDataCache.Key))
                     {
@@ -277,15 +277,15 @@ public class GUIProgressReward : MonoBehaviour {
                     }
                     break;
 
-                case 3:
+                case (int)RewardCategory.Viewer:
 					icon = ResourceManager.Instance.LikeSprite;
 					break;
 
-				case 4:
+				case (int)RewardCategory.Money:
 					icon = ResourceManager.Instance.StarSprite;
 					break;
 
-				case 5:
+				case (int)RewardCategory.StudioEquipment:
 					_seqDataCache = new GameDataEditor.GDEStudioEquipmentData (rewardKey);
 					if (_seqDataCache != null && !string.IsNullOrEmpty (_seqDataCache.Key)) {
 						var category2 = GameLogicUtility.ConvertToSEQType (_seqDataCache.category);
@@ -312,7 +312,7 @@ public class GUIProgressReward : MonoBehaviour {
 
 			if (reward.RewardCountText != null) {
 				
-				if (category == 3 || category == 4) { // 하트나 별인 경우에만
+				if (category == (int)RewardCategory.Viewer || category == (int)RewardCategory.Money) { // 하트나 별인 경우에만
 					reward.RewardCountText.SetText (rewardCount.ToString("N0"));
 				} else {
 					reward.RewardCountText.SetText (string.Empty);
