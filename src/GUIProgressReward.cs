@@ -288,9 +288,9 @@ public class GUIProgressReward : MonoBehaviour {
 				case (int)RewardCategory.StudioEquipment:
 					_seqDataCache = new GameDataEditor.GDEStudioEquipmentData (rewardKey);
 					if (_seqDataCache != null && !string.IsNullOrEmpty (_seqDataCache.Key)) {
-						var category2 = GameLogicUtility.ConvertToSEQType (_seqDataCache.category);
+						var seqType = GameLogicUtility.ConvertToSEQType (_seqDataCache.category);
 						int index = _seqDataCache.icon_index;
-						icon = ResourceManager.Instance.GetSEQIcon (category2, index);
+						icon = ResourceManager.Instance.GetSEQIcon (seqType, index);
 					}
 					break;
 
