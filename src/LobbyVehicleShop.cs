@@ -208,33 +208,33 @@ public class LobbyVehicleShop : LobbyMenu
     {
         // Found by an absolute scene path. If the path changes, every control panel field stays
         // null and the state changes do nothing.
-        GameObject temp = GameObject.Find("/BaseCamp/Rooms/Vehicle Shop/Canvas/Control Panel");
-        if (temp == null || temp.transform == null)
+        GameObject controlPanel = GameObject.Find("/BaseCamp/Rooms/Vehicle Shop/Canvas/Control Panel");
+        if (controlPanel == null || controlPanel.transform == null)
         {
             return;
         }
 
         Transform trans = null;
 
-        trans = temp.transform.FindChild("Purchase Button");
+        trans = controlPanel.transform.FindChild("Purchase Button");
         if (trans != null)
         {
             _purchaseButton = trans.gameObject;
         }
 
-        trans = temp.transform.FindChild("Purchase Button/Text");
+        trans = controlPanel.transform.FindChild("Purchase Button/Text");
         if (trans != null)
         {
             _txtPurchaseButton = trans.GetComponent<TextMeshProUGUI>();
         }
 
-        trans = temp.transform.FindChild("Proceed Button");
+        trans = controlPanel.transform.FindChild("Proceed Button");
         if (trans != null)
         {
             _proceedButton = trans.gameObject;
         }
 
-        trans = temp.transform.FindChild("Busy Message");
+        trans = controlPanel.transform.FindChild("Busy Message");
         if (trans != null)
         {
             _busyMessage = trans.gameObject;
@@ -372,8 +372,8 @@ public class LobbyVehicleShop : LobbyMenu
             return;
         }
 
-        GameObject temp = GameObject.Find("/BaseCamp/Rooms/Vehicle Shop/Canvas");
-        if (temp == null || temp.transform == null)
+        GameObject canvas = GameObject.Find("/BaseCamp/Rooms/Vehicle Shop/Canvas");
+        if (canvas == null || canvas.transform == null)
         {
             return;
         }
@@ -381,7 +381,7 @@ public class LobbyVehicleShop : LobbyMenu
         Transform trans = null;
 
         // Retrieve graph.
-        trans = temp.transform.FindChild("Graph");
+        trans = canvas.transform.FindChild("Graph");
         if (trans != null)
         {
             _rttrGraph = trans.transform as RectTransform;
@@ -400,7 +400,7 @@ public class LobbyVehicleShop : LobbyMenu
             sb.Length = 0;
             // Child names must match Rarity.ToString() exactly.
             sb.AppendFormat("Texts/{0}", rarity.ToString());
-            trans = temp.transform.FindChild(sb.ToString());
+            trans = canvas.transform.FindChild(sb.ToString());
             if (trans != null)
             {
                 info.TxtScore = trans.GetComponent<TextMeshProUGUI>();
