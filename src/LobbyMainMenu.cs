@@ -104,8 +104,8 @@ public class LobbyMainMenu : MonoBehaviour
 	void AssignMode(LobbyMenuType current, LobbyMenuType prev)
 	{			
 		// StopCoroutine with a string halts only coroutines started by that same name, so the menu
-		// and back slides must keep being started by name. The money slide at 110 is not stopped
-		// here.
+		// and back slides must keep being started by name. The money slide started below is not
+		// stopped here.
 		StopCoroutine("SlideMenuPanelProcess");
 		StopCoroutine("SlideBackPanelProcess");
 
@@ -191,10 +191,10 @@ public class LobbyMainMenu : MonoBehaviour
 	{
 		var userBehaviourType = UserBehaviourCheckType.VehicleShop_FreeDraw;
 
-		bool bOpen = CoreManager.Instance.IsDoneUserBehaviour(userBehaviourType);
+		bool bFreeDrawDone = CoreManager.Instance.IsDoneUserBehaviour(userBehaviourType);
 		if(_vehicleShopFreeBubble != null) {
 			// The free-draw bubble shows until the free draw behaviour is recorded as done.
-			_vehicleShopFreeBubble.SetActive(!bOpen);
+			_vehicleShopFreeBubble.SetActive(!bFreeDrawDone);
 		}
 	}
 
@@ -515,12 +515,12 @@ public class LobbyMainMenu : MonoBehaviour
 		// after moving mart. At most one is shown per call.
 		if(CoreManager.Instance.IsOpenMovingMart)
 		{
-			var foundType = UserBehaviourCheckType.Tutorial_Ingame_UI;
-			var genericType = UserBehaviourCheckType.Tutorial_Lobby_MovingMart;
-			if(CoreManager.Instance.IsDoneUserBehaviour(foundType) && 
-				!CoreManager.Instance.IsDoneUserBehaviour(genericType)) 
+			var ingameUIType = UserBehaviourCheckType.Tutorial_Ingame_UI;
+			var movingMartType = UserBehaviourCheckType.Tutorial_Lobby_MovingMart;
+			if(CoreManager.Instance.IsDoneUserBehaviour(ingameUIType) && 
+				!CoreManager.Instance.IsDoneUserBehaviour(movingMartType)) 
 			{
-				UIManager.Instance.ShowTutorial(genericType, false, 0.0f);
+				UIManager.Instance.ShowTutorial(movingMartType, false, 0.0f);
 				return;
 			}
 		}

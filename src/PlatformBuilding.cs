@@ -102,10 +102,9 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         // Stopping the group first keeps rapid reselection from stacking overlapping selection
         // sounds.
         MasterAudio.StopAllOfSound("Platform_Selection");
-        var dataKey = DataKey;
         // The data key is passed as the variation name, so each platform plays its own variation
         // within the Platform_Selection group.
-        MasterAudio.PlaySoundAndForget("Platform_Selection", 1.0f, null, 0.0f, dataKey);
+        MasterAudio.PlaySoundAndForget("Platform_Selection", 1.0f, null, 0.0f, DataKey);
     }
 
     /// <summary>
@@ -251,8 +250,8 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         if (!valid)
             return;
 
-        GameDataEditor.GDEPlatformData xdata = CoreManager.Instance.GetPlatformData(DataKey);
-        if (xdata == null)
+        GameDataEditor.GDEPlatformData platformData = CoreManager.Instance.GetPlatformData(DataKey);
+        if (platformData == null)
             return;
 
         if(_progress != null)
@@ -309,7 +308,7 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
         // Progress is measured against the sixth reward threshold and clamped to 0..1. Example:
         // 2,500 viewers against 10,000 gives 0.25, shown as "25%", and a 200-wide gauge becomes 50
         // wide.
-        float percent = Mathf.Clamp01((float)platformInfo.TotalViewer / (float)xdata.reward_6_threshold);
+        float percent = Mathf.Clamp01((float)platformInfo.TotalViewer / (float)platformData.reward_6_threshold);
         // Floored, so 99.9% shows as "99%" and "100%" appears only once the threshold is reached.
         int intPercent = Mathf.FloorToInt(percent * 100.0f);
         float positionX = percent * _kDefaultProgressGaugeWidth;
@@ -332,8 +331,8 @@ public class PlatformBuilding : MonoBehaviour, IPointerDownHandler, IPointerClic
     /// </summary>
     private bool IsCurrentActivatedPlatform()
     {
-        var clickData = CoreManager.Instance.CurrentPlatformKey;
-        return clickData.Equals(DataKey);
+        var currentDataKey = CoreManager.Instance.CurrentPlatformKey;
+        return currentDataKey.Equals(DataKey);
     }
 
     /// <summary>
